@@ -1,0 +1,17 @@
+using TabTale.PackageServices;
+using strange.extensions.signal.impl;
+
+
+namespace TabTale.CityGirl
+{
+	/// <summary>
+	/// Dispatched with the new social player's data as its only argument.
+	/// </summary>
+	public class ConnectionAllowUserToStartNewGameSignal:Signal<NewSocialPlayerData>
+	{
+		public ConnectionAllowUserToStartNewGameSignal()
+		{
+		
+		}	
+	}
+}

@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+
+namespace TabTale.CityGirl {
+    // =======================================================================
+    public class GivePickupRewardsSignal : Signal<PickupRewardData> {
+    }
+}

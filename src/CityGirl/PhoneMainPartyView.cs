@@ -1,0 +1,17 @@
+using DG.Tweening;
+using TabTale.UIElements;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TabTale.CityGirl
+{
+	/// <summary>
+	/// Opening this panel does nothing beyond the base class.
+	/// </summary>
+	public class PhoneMainPartyView : PhonePanelView
+	{
+		protected override void OnOpenPanel ()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+
+namespace TabTale.CityGirl
+{
+    public class SaveCurrentOutfitForPartySignal : Signal
+    {
+        public SaveCurrentOutfitForPartySignal()
+        {
+        }
+    }
+}

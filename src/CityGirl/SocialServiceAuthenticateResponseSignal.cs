@@ -1,0 +1,9 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+
+namespace TabTale.CityGirl
+{
+    public class SocialServiceAuthenticateResponseSignal : Signal<bool,string>
+    {
+    }
+}

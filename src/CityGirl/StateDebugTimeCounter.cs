@@ -1,0 +1,16 @@
+using TabTale.CityGirl;
+using BestHTTP.JSON;
+using TabTale;
+using Services.Social;
+using ModularFramework.Core;
+
+namespace TabTale.CityGirl
+{
+    internal static class StateDebugTimeCounter
+    {
+        /// <summary>
+        /// Static and shared by every caller in the assembly; it starts at zero.
+        /// </summary>
+        public static double time = 0;
+    }
+}

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using TabTale.Plugins.HotaLocalization;
+using System;
+
+namespace TabTale.CityGirl {
+	[Serializable]
+	public class TutorialStateData : IStateData {
+		public string activeTutorial = string.Empty;
+		/// <summary>
+		/// Steps start at 1.
+		/// </summary>
+		public int tutorialStep = 1;
+		public string scene = string.Empty;
+		public List<string> startedTutorials = new List<string>();
+		public List<string> finishedTutorials = new List<string>();
+		public RewardConfigData accumulatedStepReward = new RewardConfigData();
+
+		public TutorialStateData(){
+		}
+
+		public string GetStateName()
+		{
+			// Fixed name for this state entry.
+			return "tutorialState";
+		}
+
+		public  string ToLogString()
+		{
+			// Null lists print as none, but accumulatedStepReward is used without a null check.
+			return "{ activeTutorial=" + this.activeTutorial + " tutorialStep=" + this.tutorialStep + " scene=" + this.scene  
+        		+ " startedTutorials: [" + (startedTutorials!=null ?  startedTutorials.Aggregate(string.Empty, (text, next) => text + next + ",") : "none") + "] "
+				+ " finishedTutorials: [" + (finishedTutorials!=null ?  finishedTutorials.Aggregate(string.Empty, (text, next) => text + next + ",") : "none") + "] "
+				+ "accumulatedStepReward=" + accumulatedStepReward.ToLogString() + " }";
+		}
+
+		public IStateData Clone()
+		{
+			TutorialStateData clone = new TutorialStateData();
+			
+			clone.activeTutorial = activeTutorial;
+			clone.tutorialStep = tutorialStep;
+			clone.scene = scene;
+			// The lists are shared with the source, so adding to one clone's list changes the
+			// other; only the reward is cloned.
+			clone.finishedTutorials = finishedTutorials;
+			clone.startedTutorials = startedTutorials;
+			clone.accumulatedStepReward = (accumulatedStepReward.Clone() as RewardConfigData);
+			
+			return clone;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using strange.extensions.command.impl;
+using UnityEngine;
+using TabTale;
+
+
+namespace TabTale.CityGirl
+{
+	/// <summary>
+	/// Init step for the mall scene, which needs no setup, so it reports done straight away.
+	/// </summary>
+	public class TutorialStepInitMallSceneCommand : TutorialStepCommand
+	{
+		public TutorialStepInitMallSceneCommand()
+		{
+		}
+
+		public override void DoExecute()
+		{
+			base.DoExecute();
+
+			initTutorialStepEndedSignal.Dispatch();
+		}
+	}
+
+}

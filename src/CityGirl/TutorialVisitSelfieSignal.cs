@@ -1,0 +1,10 @@
+namespace TabTale.CityGirl
+{
+	/// <summary>
+	/// Signal that starts the visit selfie tutorial step.
+	/// </summary>
+	public class TutorialVisitSelfieSignal : TutorialStepSignal
+	{
+
+	}
+}

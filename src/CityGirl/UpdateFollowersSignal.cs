@@ -1,0 +1,8 @@
+namespace TabTale.CityGirl
+{
+	using strange.extensions.signal.impl;
+
+	public class UpdateFollowersSignal : Signal<PlayerStateData>
+	{
+	}
+}

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TabTale
+{
+  public static class FrameworkResources
+  {
+    private static string s_frameworkResourcePath = "Framework";
+    private static string s_applicationResourceName = "TabTale_Application";
+
+    /// <summary>
+    /// Tries paths in this order: platform/LocalFramework, LocalFramework, platform/Framework,
+    /// Framework. The first hit wins. On Android, "X" is looked up first as
+    /// "Android/LocalFramework/X". Returns null after logging a warning when nothing is found.
+    /// </summary>
+    public static TResource LoadFrameworkResource<TResource>(string name) where TResource : Object
+    {
+      string str1 = "/";
+      string s1 = "Local" + FrameworkResources.s_frameworkResourcePath;
+      string s2 = Application.platform.ToString() + str1 + s1;
+      string s3 = Application.platform.ToString() + str1 + FrameworkResources.s_frameworkResourcePath;
+      TResource resource = Resources.Load<TResource>(s2 + str1 + name);
+      if ((Object) resource == (Object) null)
+      {
+        resource = Resources.Load<TResource>(s1 + str1 + name);
+        if ((Object) resource == (Object) null)
+        {
+          resource = Resources.Load<TResource>(s3 + str1 + name);
+          if ((Object) resource == (Object) null)
+            resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + str1 + name);
+        }
+      }
+      if ((Object) resource == (Object) null)
+        Logger.LogWarning(LoggerModules.GameApplication, string.Format("resource {0} not found in framework paths!", (object) name));
+      return resource;
+    }
+
+    public static Object LoadFrameworkResource(string name)
+    {
+      return FrameworkResources.LoadFrameworkResource<Object>(name);
+    }
+
+    /// <summary>
+    /// Uses the same four paths and order, but keeps every hit, most specific first. Returns an
+    /// empty list without warning when none load.
+    /// </summary>
+    public static IList<TResource> LoadCascadingFrameworkResource<TResource>(string name) where TResource : Object
+    {
+      IList<TResource> resources = (IList<TResource>) new List<TResource>();
+      char ch = '/';
+      string s1 = "Local" + FrameworkResources.s_frameworkResourcePath;
+      string s2 = Application.platform.ToString() + ch + s1;
+      string s3 = Application.platform.ToString() + ch + FrameworkResources.s_frameworkResourcePath;
+      TResource resource = Resources.Load<TResource>(s2 + ch + name);
+      if ((Object) resource != (Object) null)
+        resources.Add(resource);
+      resource = Resources.Load<TResource>(s1 + ch + name);
+      if ((Object) resource != (Object) null)
+        resources.Add(resource);
+      resource = Resources.Load<TResource>(s3 + ch + name);
+      if ((Object) resource != (Object) null)
+        resources.Add(resource);
+      resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + ch + name);
+      if ((Object) resource != (Object) null)
+        resources.Add(resource);
+      return resources;
+    }
+
+    public static string ApplicationResourceName
+    {
+      get
+      {
+        return FrameworkResources.s_applicationResourceName;
+      }
+    }
+  }
+}

@@ -1,0 +1,5 @@
+namespace strange.extensions.dispatcher.eventdispatcher.api
+{
+    // ****** Event Callbacks ******
+    public delegate void EmptyCallback();
+}
