@@ -73,7 +73,7 @@ namespace TabTale.GameServices
                                 {
                                     var value = jdata[key];
                                     var valueJson = value.ToJson();
-                                    var valueObj = JsonMapper.ToObject(type, valueJson) as DataModel;
+                                    var valueObj = JsonMapper.ToObject(valueJson, type) as DataModel;
                                     if (valueObj == null)
                                     {
                                         Logger.LogWarning(name, string.Format("failed to deserialize object of type {0} from json {1}", typeName, valueJson));
