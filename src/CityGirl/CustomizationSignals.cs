@@ -1,0 +1,36 @@
+using strange.extensions.signal.impl;
+
+namespace TabTale.CityGirl
+{
+	/// <summary>
+	/// Carries the makeup item the player agreed to buy.
+	/// </summary>
+	public class ApprovePurchaseSignal : Signal<MakeupItemConfigData>
+	{
+	}
+
+	/// <summary>
+	/// Carries the makeup item to try on the local avatar without buying it.
+	/// </summary>
+	public class PreviewCustomizationItemSignal : Signal<MakeupItemConfigData>
+	{
+	}
+
+	/// <summary>
+	/// True when previews were made, so the avatar goes back to the saved makeup.
+	/// </summary>
+	public class CustomizationPanelResetSignal : Signal<bool>
+	{
+	}
+
+	/// <summary>
+	/// True shows the avatar rotate control, false hides it.
+	/// </summary>
+	public class ShowAvatarRotateSignal : Signal<bool>
+	{
+	}
+
+	public class PlayerAvatarShownSignal : Signal
+	{
+	}
+}
