@@ -2,7 +2,6 @@
 #define LOG_WARNING
 #endif
 
-using strange.extensions.downloader.api;
 using strange.extensions.signal.impl;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using strange.extensions.command.impl;
-using strange.extensions;
 
 namespace TabTale.CityGirl
 {

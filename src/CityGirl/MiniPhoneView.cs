@@ -5,17 +5,12 @@ using TabTale.Monetization;
 using strange.extensions.injector.api;
 using strange.extensions.command.api;
 using strange.extensions.context.api;
-using StrangeIoC.scripts.strange.extensions.signal.impl;
 using strange.extensions.context.impl;
-using strange.extensions.implicitBind.api;
-using strange.extensions.implicitBind.impl;
 using strange.extensions.injector.impl;
 using strange.extensions.mediation.api;
 using strange.extensions.mediation.impl;
-using strange.extensions.sequencer.api;
-using strange.extensions.sequencer.impl;
 using TabTale;
-using strange.extensions.signal.api;using strange.extensions.signal.impl;
+using strange.extensions.signal.impl;
 using UnityEngine.UI;
 using Object = System.Object;
 

@@ -1,4 +1,3 @@
-using BlackBelt.CommandsExt;
 using BlackBelt.MVCS.ModalSupport;
 using BlackBelt.MVCS.Utils;
 using strange.extensions.signal.impl;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BlackBelt.CommandsExt;
 using BlackBelt.MVCS.Localization;
 using DG.Tweening;
 using TabTale;

@@ -1,7 +1,6 @@
 using System;
 using strange.extensions.command.impl;
 using strange.extensions.mediation.impl;
-using strange.extensions.dispatcher.eventdispatcher.impl;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

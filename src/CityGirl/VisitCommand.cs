@@ -1,6 +1,4 @@
 using strange.extensions.command.impl;
-using strange.extensions.model.api;
-using strange.extensions.dispatcher.api;
 using TabTale.SceneManager;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Boomlagoon.JSON;
 using strange.extensions.context.api;
-using strange.extensions.implicitBind.api;
 using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Facebook.Unity;
 using strange.extensions.context.api;
-using strange.extensions.implicitBind.api;
 using UnityEngine;
 using UnityEngine.UI;
 

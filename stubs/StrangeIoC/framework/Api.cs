@@ -1,0 +1,44 @@
+// Stand-in for StrangeIoC's framework interfaces, written from the api files in src/strange that name them.
+using System;
+
+namespace strange.framework.api
+{
+	/// <summary>A binding is found by its key: the bound type.</summary>
+	public interface IBinding
+	{
+		object key { get; }
+	}
+
+	/// <summary>A set of bindings; a key's binding can be taken out.</summary>
+	public interface IBinder
+	{
+		void Unbind<T>();
+	}
+
+	public interface IInstanceProvider
+	{
+		T GetInstance<T>();
+		object GetInstance(Type key);
+	}
+
+	/// <summary>Base of the api's IPool&lt;T&gt;; nothing in the game uses pools.</summary>
+	public interface IManagedList
+	{
+	}
+}
+
+namespace strange.extensions.pool.api
+{
+	/// <summary>Base of the api's IPool&lt;T&gt;; nothing in the game uses pools.</summary>
+	public interface IPool
+	{
+	}
+}
+
+namespace strange.extensions.dispatcher.eventdispatcher.api
+{
+	/// <summary>The type of IEvent.target; nothing in the game uses the event dispatcher.</summary>
+	public interface IEventDispatcher : strange.extensions.dispatcher.api.IDispatcher
+	{
+	}
+}
