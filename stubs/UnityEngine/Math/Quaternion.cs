@@ -43,18 +43,19 @@ namespace UnityEngine
             get
             {
                 // Rotation matrix entries that the Y*X*Z decomposition needs.
-                float m12 = 2f * (y * z - w * x);
-                float m02 = 2f * (x * z + w * y);
-                float m22 = 1f - 2f * (x * x + y * y);
-                float m10 = 2f * (x * y + w * z);
-                float m11 = 1f - 2f * (x * x + z * z);
-                float m00 = 1f - 2f * (y * y + z * z);
-                float m20 = 2f * (x * z - w * y);
+                double qx = x, qy = y, qz = z, qw = w;
+                double m12 = 2 * (qy * qz - qw * qx);
+                double m02 = 2 * (qx * qz + qw * qy);
+                double m22 = 1 - 2 * (qx * qx + qy * qy);
+                double m10 = 2 * (qx * qy + qw * qz);
+                double m11 = 1 - 2 * (qx * qx + qz * qz);
+                double m00 = 1 - 2 * (qy * qy + qz * qz);
+                double m20 = 2 * (qx * qz - qw * qy);
 
-                float sx = Mathf.Clamp(-m12, -1f, 1f);
+                double sx = Math.Max(-1.0, Math.Min(1.0, -m12));
                 double ax = Math.Asin(sx);
                 double ay, az;
-                if (Math.Abs(sx) < 0.99999f)
+                if (Math.Abs(sx) < 0.9999999)
                 {
                     ay = Math.Atan2(m02, m22);
                     az = Math.Atan2(m10, m11);
@@ -73,7 +74,7 @@ namespace UnityEngine
         {
             float deg = (float)(radians * Mathf.Rad2Deg) % 360f;
             if (deg < 0f) deg += 360f;
-            return deg;
+            return deg + 0f;
         }
 
         public static Quaternion Inverse(Quaternion q)
