@@ -1,0 +1,70 @@
+// Stands in for the publishing SDK's (PSDK) rewarded ads: an ad is always ready; showing it
+// announces it, plays it through at once and closes it as watched (rewarded).
+using System;
+
+namespace TabTale.Plugins.PSDK
+{
+    public interface IPsdkRewardedAds
+    {
+        bool IsAdReady();
+
+        void ShowAd();
+    }
+
+    public class PSDKMgr
+    {
+        static readonly PSDKMgr instance = new PSDKMgr();
+        readonly RewardedAds rewardedAds = new RewardedAds();
+
+        public static PSDKMgr Instance { get { return instance; } }
+
+        public IPsdkRewardedAds GetRewardedAdsService()
+        {
+            return rewardedAds;
+        }
+
+        class RewardedAds : IPsdkRewardedAds
+        {
+            public bool IsAdReady()
+            {
+                return true;
+            }
+
+            public void ShowAd()
+            {
+                var events = PsdkSingleton<PsdkEventSystem>.Instance;
+                events.RaiseRewardedAdWillShow();
+                events.RaiseRewardedAdDidClosedWithResult(true);
+            }
+        }
+    }
+
+    /// <summary>Holds the one instance of T.</summary>
+    public static class PsdkSingleton<T> where T : new()
+    {
+        static readonly T instance = new T();
+
+        public static T Instance { get { return instance; } }
+    }
+
+    /// <summary>The SDK's events about its ads.</summary>
+    public class PsdkEventSystem
+    {
+        public event Action onRewardedAdWillShowEvent;
+
+        /// <summary>The ad closed; true when it was watched to the end and earns its reward.</summary>
+        public event Action<bool> onRewardedAdDidClosedWithResultEvent;
+
+        internal void RaiseRewardedAdWillShow()
+        {
+            var handler = onRewardedAdWillShowEvent;
+            if (handler != null) handler();
+        }
+
+        internal void RaiseRewardedAdDidClosedWithResult(bool rewarded)
+        {
+            var handler = onRewardedAdDidClosedWithResultEvent;
+            if (handler != null) handler(rewarded);
+        }
+    }
+}
