@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TabTale;
 using System.Collections.Generic;
-using Spine.Unity;
 using System;
 
 namespace TabTale

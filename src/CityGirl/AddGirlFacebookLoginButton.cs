@@ -2,7 +2,6 @@ using TabTale.DataProviders;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UILibrary;
 using TabTale.Analytics_New;
 
 namespace TabTale.CityGirl

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using Facebook.Unity;
 using System;
 using TabTale.Promotions;

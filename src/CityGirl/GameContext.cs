@@ -10,7 +10,6 @@ using TabTale.SceneManager;
 using TabTale.AssetManagement;
 using TabTale.NotificationCenter;
 using TabTale.Monetization;
-using FFTWrapper;
 using ILogger = UnityEngine.ILogger;
 using Assets.SDK;
 using Assets.Scripts.Managers.Social;

@@ -1,5 +1,4 @@
 using TabTale;
-using TabTale.Plugins.GAEvents;
 using TabTale.SceneManager;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using strange.extensions.signal.impl;
-using TabTale.Plugins.Ndk;
 using TabTale.SceneManager;
 using UnityEngine;
 using UnityEngine.UI;

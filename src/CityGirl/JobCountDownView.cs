@@ -1,4 +1,3 @@
-using TabTale.Plugins.Ndk;
 using UnityEngine;
 using UnityEngine.UI;
 

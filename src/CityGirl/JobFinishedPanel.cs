@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using strange.extensions.signal.impl;
-using TabTale.Plugins.SoundManager;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

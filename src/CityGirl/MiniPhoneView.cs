@@ -16,10 +16,8 @@ using Object = System.Object;
 
 //// Generator '_File_Header.cs'
 using UnityEngine;
-using isGames.SingularSDK;
 using System;
 using TabTale.Analytics_New;
-using UILibrary;
 
 //// Generator '_File_Footer.cs'
 

@@ -20,10 +20,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
-using isGames.SingularSDK;
 using System;
 using TabTale.Analytics_New;
-using UILibrary;
 using System.Text;
 
 //// Generator '_File_Footer.cs'

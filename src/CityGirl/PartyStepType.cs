@@ -1,4 +1,3 @@
-using ifunny;
 using UnityEngine;
 
 namespace TabTale.CityGirl

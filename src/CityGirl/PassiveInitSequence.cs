@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SmartLocalization;
 using TabTale.CityGirl;
 using TabTale.Common;
 using TabTale.Common.Utility;

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using TabTale.UIElements;
 using UnityEngine;
 using UnityEngine.UI;

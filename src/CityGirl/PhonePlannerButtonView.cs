@@ -1,5 +1,3 @@
-using UzEngine;
-using TMPro;
 using UnityEngine;
 
 namespace TabTale.CityGirl

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using BlackBelt.MVCS.Localization;
-using DG.Tweening;
 using TabTale;
 using UnityEngine;
-using Sequence = DG.Tweening.Sequence;
 
 namespace TabTale.CityGirl
 {

@@ -1,6 +1,5 @@
 using TabTale.UIElements;
 using UnityEngine;
-using DG.Tweening;
 using UnityEngine.UI;
 using TabTale;
 

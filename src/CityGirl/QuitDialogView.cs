@@ -1,5 +1,4 @@
 using TabTale;
-using TabTale.Plugins.TTPCrossPromotion;
 using TabTale.TTPLocalNotifications;
 using TabTale.UI;
 using UnityEngine;

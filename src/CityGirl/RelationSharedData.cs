@@ -1,5 +1,4 @@
 using System;
-using SgLib;
 using strange.extensions.signal.impl;
 using TabTale;
 using UnityEngine.Assertions;

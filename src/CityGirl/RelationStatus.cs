@@ -1,4 +1,3 @@
-using BestHTTP.JSON;
 using System;
 using TabTale.CityGirl;
 

@@ -1,5 +1,4 @@
 using TabTale;
-using TabTale.Plugins.GAEvents;
 using UnityEngine;
 using TabTale.CityGirl.AvatarSystem;
 

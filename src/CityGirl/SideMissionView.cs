@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using TabTale.Plugins.TTPackages;
 using System;
 using System.Collections.Generic;
 using System.Linq;

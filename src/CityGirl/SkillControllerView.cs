@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using strange.extensions.mediation.impl;
-using fastJSON;
 using UnityObject = UnityEngine.Object;
 using UnityEngine;
 using TabTale.SceneManager;

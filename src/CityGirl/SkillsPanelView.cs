@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Util.Signal.Impl;
 using System.Collections.Generic;
 using strange.extensions.mediation.impl;
-using fastJSON;
 
 namespace TabTale.CityGirl
 {

@@ -1,5 +1,4 @@
 using TabTale.CityGirl;
-using BestHTTP.JSON;
 using TabTale;
 using Services.Social;
 using ModularFramework.Core;

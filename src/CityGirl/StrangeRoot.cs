@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Analytics.Strange.Events;
 using strange.extensions.signal.impl;
-using TabTale.Plugins.Ads.GameAnalytics;
 using strange.extensions.mediation.impl;
 using strange.extensions.mediation.api;
 using strange.extensions.context.impl;

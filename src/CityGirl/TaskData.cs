@@ -1,8 +1,6 @@
-using fastJSON;
 using System;
 using System.Linq;
 using TabTale;
-using TabTale.Plugins.HotaLocalization;
 using UnityEngine;
 
 namespace TabTale.CityGirl

@@ -1,8 +1,6 @@
 using System.Linq;
 
-using UzEngine;
 using UnityEngine;
-using UzEngine.Modules.Tracking;
 using TabTale;
 using TabTale.Commands;
 

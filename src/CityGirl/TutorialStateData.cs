@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TabTale.Plugins.HotaLocalization;
 using System;
 
 namespace TabTale.CityGirl {

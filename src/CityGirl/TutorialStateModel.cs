@@ -1,28 +1,9 @@
 using System.Linq;
 using UnityEngine;
-using SceneManagerComponent;
-using SceneManagerInterface;
-using StencilController;
-using StencilCommon;
-using StencilCommands;
-using TMPro;
-using cp;
-using Log;
-using Stencil;
-using UI.Popups;
-using Utils;
 using System.Collections.Generic;
 using TabTale.SceneManager;
-using TabTale.Plugins.DataBase.Query;
-using St.Shapes;
-using GameBalance;
 using TabTale;
-using UI.Popup.DebugConsole;
-using TabTale.Plugins.DataBase;
 using System;
-using TouchScript.Gestures.TransformGestures;
-using System.Security.Cryptography.X509Certificates;
-using UI.Popup.Tutorial;
 
 namespace TabTale.CityGirl
 {

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using strange.extensions.context.api;
 using strange.extensions.injector.api;
 using UnityEngine;
