@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using strange.extensions.command.impl;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
 
 namespace TabTale.CityGirl
 {
