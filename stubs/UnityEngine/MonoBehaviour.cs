@@ -1,20 +1,53 @@
-// Stand-in for Unity's MonoBehaviour: coroutines, Invoke and the script messages (the engine is not here).
+// Stand-in for Unity's MonoBehaviour: coroutines, Invoke and the script messages (sent by Engine).
 using System.Collections;
 
 namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public Coroutine StartCoroutine(IEnumerator routine) { return null; }
-        public Coroutine StartCoroutine(string methodName) { return null; }
-        public void StopCoroutine(IEnumerator routine) { }
-        public void StopCoroutine(Coroutine routine) { }
-        public void StopCoroutine(string methodName) { }
-        public void StopAllCoroutines() { }
-        public void Invoke(string methodName, float time) { }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { }
-        public void CancelInvoke() { }
-        public void CancelInvoke(string methodName) { }
-        public bool IsInvoking(string methodName) { return false; }
+        internal bool m_awoken;
+        internal bool m_enableSent;
+        internal bool m_started;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Scheduler.Start(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine(methodName, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var routine = Messages.CallForRoutine(this, methodName, value);
+            return routine == null ? null : Scheduler.Start(this, routine, methodName);
+        }
+
+        public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.m_routine == routine); }
+
+        public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
+
+        public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.m_methodName == methodName); }
+
+        public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
+
+        public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time, -1f); }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            Scheduler.Invoke(this, methodName, time, repeatRate);
+        }
+
+        public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
+
+        public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
+
+        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
+
+        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
     }
 }

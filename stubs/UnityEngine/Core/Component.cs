@@ -5,23 +5,58 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        public GameObject gameObject { get { return null; } }
-        public Transform transform { get { return null; } }
-        public string tag { get { return null; } set { } }
-        public bool CompareTag(string tag) { return false; }
-        public T GetComponent<T>() { return default(T); }
-        public Component GetComponent(Type type) { return null; }
-        public T[] GetComponents<T>() { return new T[0]; }
-        public T GetComponentInChildren<T>() { return default(T); }
-        public T[] GetComponentsInChildren<T>() { return new T[0]; }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return new T[0]; }
-        public T GetComponentInParent<T>() { return default(T); }
-        public void SendMessage(string methodName) { }
+        internal GameObject m_go;
+
+        public GameObject gameObject { get { return m_go; } }
+
+        public Transform transform { get { return (object)m_go == null ? null : m_go.transform; } }
+
+        public string tag
+        {
+            get { return m_go.tag; }
+            set { m_go.tag = value; }
+        }
+
+        public bool CompareTag(string tag) { return m_go.CompareTag(tag); }
+
+        public T GetComponent<T>() { return m_go.GetComponent<T>(); }
+
+        public Component GetComponent(Type type) { return m_go.GetComponent(type); }
+
+        public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
+
+        public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
+
+        public T GetComponentInChildren<T>(bool includeInactive) { return m_go.GetComponentInChildren<T>(includeInactive); }
+
+        public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
+
+        public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; }
-        public bool isActiveAndEnabled { get { return false; } }
+        internal bool m_enabled = true;
+
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                if (m_enabled == value)
+                    return;
+                m_enabled = value;
+                var mb = this as MonoBehaviour;
+                if (mb != null && !m_destroyed)
+                    Engine.EnabledChanged(mb);
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return m_enabled && (object)m_go != null && m_go.activeInHierarchy; }
+        }
     }
 }

@@ -1,28 +1,168 @@
 // Stand-in for Unity's UnityEngine.Object: identity, name, Unity's null after Destroy, Instantiate, Find.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Object
     {
-        public string name { get; set; }
-        public int GetInstanceID() { return 0; }
-        public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b); }
+        private static int s_nextId;
+
+        internal int m_id;
+        internal string m_name;
+        internal bool m_destroying;
+        internal bool m_destroyed;
+
+        public Object()
+        {
+            m_id = ++s_nextId;
+        }
+
+        public string name
+        {
+            get
+            {
+                var component = this as Component;
+                if (component != null && (object)component.m_go != null)
+                    return component.m_go.name;
+                return m_name ?? string.Empty;
+            }
+            set
+            {
+                var component = this as Component;
+                if (component != null && (object)component.m_go != null)
+                    component.m_go.name = value;
+                else
+                    m_name = value;
+            }
+        }
+
+        public int GetInstanceID() { return m_id; }
+
+        internal static bool IsAlive(Object o)
+        {
+            return (object)o != null && !o.m_destroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aGone = !IsAlive(a);
+            bool bGone = !IsAlive(b);
+            if (aGone || bGone)
+                return aGone && bGone;
+            return ReferenceEquals(a, b);
+        }
+
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
-        public override bool Equals(object other) { return ReferenceEquals(this, other); }
-        public override int GetHashCode() { return base.GetHashCode(); }
-        public static void Destroy(Object obj) { }
-        public static void Destroy(Object obj, float t) { }
-        public static void DestroyImmediate(Object obj) { }
-        public static void DestroyObject(Object obj) { }
-        public static void DestroyObject(Object obj, float t) { }
-        public static void DontDestroyOnLoad(Object target) { }
-        public static Object Instantiate(Object original) { return null; }
-        public static T Instantiate<T>(T original) where T : Object { return null; }
-        public static T FindObjectOfType<T>() where T : Object { return null; }
-        public static T[] FindObjectsOfType<T>() where T : Object { return new T[0]; }
-        public static Object FindObjectOfType(Type type) { return null; }
-        public static Object[] FindObjectsOfType(Type type) { return new Object[0]; }
+
+        public static implicit operator bool(Object o) { return IsAlive(o); }
+
+        public override bool Equals(object other)
+        {
+            var o = other as Object;
+            if (o == null && other != null)
+                return false;
+            return this == o;
+        }
+
+        public override int GetHashCode() { return m_id; }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
+
+        public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
+
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+
+        public static void DestroyObject(Object obj) { Engine.DestroyLater(obj, 0f); }
+
+        public static void DestroyObject(Object obj, float t) { Engine.DestroyLater(obj, t); }
+
+        public static void DontDestroyOnLoad(Object target) { SceneManagement.SceneManager.KeepOnLoad(target); }
+
+        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null); }
+
+        public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null); }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Instantiate(original, null, true, new Placement(position, rotation));
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, true, new Placement(position, rotation));
+        }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent, worldPositionStays);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation, parent);
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (var o in Engine.FindObjects(typeof(T), false))
+                found.Add((T)o);
+            return found.ToArray();
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (var o in Engine.FindObjects(type, true))
+                return o;
+            return null;
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return new List<Object>(Engine.FindObjects(type, false)).ToArray();
+        }
+
+        internal Object ShallowCopy()
+        {
+            var copy = (Object)MemberwiseClone();
+            copy.m_id = ++s_nextId;
+            copy.m_destroying = false;
+            copy.m_destroyed = false;
+            return copy;
+        }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
     }
 }

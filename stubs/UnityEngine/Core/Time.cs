@@ -1,15 +1,55 @@
-// Stand-in for Unity's Time: the frame clock that EngineLoop advances.
+// Stand-in for Unity's Time: the frame clock that EngineLoop advances (real time is the sum of the frames' real durations).
 namespace UnityEngine
 {
     public static class Time
     {
-        public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
-        public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
+        private static float s_levelLoadTime;
+        private static float s_timeScale = 1f;
+
+        public static float time { get; private set; }
+
+        public static float deltaTime { get; private set; }
+
+        public static float unscaledDeltaTime { get; private set; }
+
+        public static float unscaledTime { get; private set; }
+
+        public static float realtimeSinceStartup { get; private set; }
+
+        public static float timeSinceLevelLoad { get { return time - s_levelLoadTime; } }
+
+        public static int frameCount { get; private set; }
+
+        public static float timeScale
+        {
+            get { return s_timeScale; }
+            set { s_timeScale = value < 0f ? 0f : value; }
+        }
+
+        internal static void Advance(float realDelta)
+        {
+            if (realDelta < 0f)
+                realDelta = 0f;
+            frameCount++;
+            unscaledDeltaTime = realDelta;
+            unscaledTime += realDelta;
+            realtimeSinceStartup += realDelta;
+            deltaTime = realDelta * s_timeScale;
+            time += deltaTime;
+        }
+
+        internal static void LevelLoaded() { s_levelLoadTime = time; }
+
+        internal static void Reset()
+        {
+            time = 0f;
+            deltaTime = 0f;
+            unscaledDeltaTime = 0f;
+            unscaledTime = 0f;
+            realtimeSinceStartup = 0f;
+            frameCount = 0;
+            s_levelLoadTime = 0f;
+            s_timeScale = 1f;
+        }
     }
 }

@@ -1,0 +1,113 @@
+// Stand-in for Unity's Application, Screen, SystemInfo, QualitySettings and SleepTimeout: plain values from settings.
+using System;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16
+    }
+
+    public enum ThreadPriority
+    {
+        Low = 0,
+        BelowNormal = 1,
+        Normal = 2,
+        High = 4
+    }
+
+    public static class Application
+    {
+        /// <summary>UNITY_PLATFORM (a RuntimePlatform name) or LinuxPlayer.</summary>
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                RuntimePlatform value;
+                var setting = Environment.GetEnvironmentVariable("UNITY_PLATFORM");
+                return !string.IsNullOrEmpty(setting) && Enum.TryParse(setting, true, out value) ? value : RuntimePlatform.LinuxPlayer;
+            }
+        }
+
+        public static bool isEditor { get { return false; } }
+
+        /// <summary>UNITY_PERSISTENT_DATA_PATH, or a folder under the system temp folder; created when asked for.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                    path = Path.Combine(Path.GetTempPath(), "unity-game", "persistent");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        /// <summary>The folder that holds Resources (src/ of the checkout: Unity's Assets folder).</summary>
+        public static string dataPath
+        {
+            get { return Path.GetDirectoryName(Resources.RootPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)); }
+        }
+
+        public static string version { get { return "1.0"; } }
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static bool runInBackground { get; set; }
+
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+
+        public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
+
+        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
+
+        public static void Quit() { EngineLoop.QuitRequested = true; }
+
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+        public static void LoadLevel(string name) { SceneManager.LoadScene(name, LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Additive); }
+
+        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return SceneManager.LoadSceneAsync(index, LoadSceneMode.Additive); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+
+        public static int height { get; set; } = 1920;
+
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class SystemInfo
+    {
+        public static int systemMemorySize { get { return 2048; } }
+
+        public static int graphicsMemorySize { get { return 1024; } }
+    }
+
+    public static class QualitySettings
+    {
+        public static int masterTextureLimit { get; set; }
+    }
+}
