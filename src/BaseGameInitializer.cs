@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TabTale.Data;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace TabTale
 {
@@ -391,7 +390,7 @@ namespace TabTale
     {
       UnityEngine.Application.backgroundLoadingPriority = this.backgroundLoadingPriority;
       DebugLoadingView.SetText("load init sequence scene");
-      AsyncOperation additiveLoadOperation = SceneManager.LoadSceneAsync(this.initSequenceScene);
+      AsyncOperation additiveLoadOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(this.initSequenceScene);
       // While activation is held back, Unity reports progress no higher than 0.9. A watermark
       // above 0.9 would keep this loop waiting forever.
       additiveLoadOperation.allowSceneActivation = false;

@@ -1,16 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using TabTale.CityGirl;
-using TabTale.Common;
-using TabTale.Common.Utility;
-using TabTale.Missions;
-using TabTale.Misc;
-using TabTale.ScenesFlow;
-using TabTale.Settings;
-using TabTale.SettingsInjection;
-using TabTale.SquadsSettingsInject;
-using TabTale.Util;
-using TabTale.Util.Mappers;
 using UnityEngine;
 
 namespace TabTale.CityGirl
@@ -133,7 +123,7 @@ namespace TabTale.CityGirl
         {
             base.Awake();
             // turn off sleep while in tis mode. we have no control when the animation ends
-            Screen.sleepTimeout = SleepTimeout.NeverSleep;
+            UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 
 

@@ -29,10 +29,10 @@ namespace TabTale.CityGirl
 			SceneEventsBlockerView.ToggleBlock(true);
 			_texture = new Texture2D(1, 1, TextureFormat.RGB24,false);
 
-			_rect = new Rect(0, 0, Screen.width, Screen.height);
+			_rect = new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
 
 			int smallDim = 100;
-			_smallRect = new Rect(Screen.width / 2 - smallDim/2, Screen.height / 2 - smallDim/2, smallDim, smallDim);
+			_smallRect = new Rect(UnityEngine.Screen.width / 2 - smallDim/2, UnityEngine.Screen.height / 2 - smallDim/2, smallDim, smallDim);
 			DebugLoadingView.SetText("== FadeIn created");
 		}
 

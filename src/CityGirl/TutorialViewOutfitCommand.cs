@@ -39,7 +39,7 @@ namespace TabTale.CityGirl
 
 			toggleTagSignal.AddListener (OnShopTagToggled);
 
-			_missionsSidePanelView = FindObjectOfType<MissionsSidePanelView> ();
+			_missionsSidePanelView = Object.FindObjectOfType<MissionsSidePanelView> ();
 			// Stops the mission panel reacting to the shop tag popups while this step runs.
 			_missionsSidePanelView.ToggleListenerForInnerPopupEvents (false);
 			WaitForScroll ();
@@ -162,7 +162,7 @@ namespace TabTale.CityGirl
 
 		private void ToggleDressesClickable(bool toggle)
 		{
-			var toggleClickables = FindObjectOfType<TutorialToggleShopItems> ();
+			var toggleClickables = Object.FindObjectOfType<TutorialToggleShopItems> ();
 			if (toggle) {
 				toggleClickables.EnableShopItems ();
 			} else {

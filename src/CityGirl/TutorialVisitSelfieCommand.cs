@@ -45,11 +45,11 @@ namespace TabTale.CityGirl
 		{
 			base.DoExecute();
 
-			var visitSelfieController = FindObjectOfType<VisitSelfieController> ();
-			var visitHandler = FindObjectOfType<VisitHandler> ();
+			var visitSelfieController = GameObject.FindObjectOfType<VisitSelfieController> ();
+			var visitHandler = GameObject.FindObjectOfType<VisitHandler> ();
 
-			var localAvatarZone = FindObjectOfType<LocalAvatarZone> ();
-			var npcAvatarZone = FindObjectOfType<NpcAvatarZone> ();
+			var localAvatarZone = GameObject.FindObjectOfType<LocalAvatarZone> ();
+			var npcAvatarZone = GameObject.FindObjectOfType<NpcAvatarZone> ();
 
 			_conversationController.Hide (false);
 			visitHandler.ToggleClosetButton (false);
@@ -78,7 +78,7 @@ namespace TabTale.CityGirl
 		private void OnModalOpen(string modalId)
 		{
 			if (modalId.Equals (VisitMessage.pathToResource)) {
-				_selfiePanel = FindObjectOfType<VisitSelfiePanel> ();
+				_selfiePanel = GameObject.FindObjectOfType<VisitSelfiePanel> ();
 				_selfiePanel.PersonalMessageSelected += SelfiePanel_PersonalMessageSelected;
 
 				// The delay is bound to the panel object, so cancelling by that object and id
@@ -89,7 +89,7 @@ namespace TabTale.CityGirl
 
 					// This handler is never removed; each scroll after the first just hides the
 					// hand again.
-					FindObjectOfType<VisitPersonalMessagesView> ().ScrollChangedEvent += v2 =>
+					GameObject.FindObjectOfType<VisitPersonalMessagesView> ().ScrollChangedEvent += v2 =>
 					{
 						HideActiveHand ();
 					};
