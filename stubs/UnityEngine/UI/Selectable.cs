@@ -73,7 +73,7 @@ namespace UnityEngine.UI
             {
                 if (_group != null) _group.UnregisterToggle(this);
                 _group = value;
-                if (_group != null)
+                if (_group != null && IsActive())
                 {
                     _group.RegisterToggle(this);
                     if (_isOn) _group.NotifyToggleOn(this);
@@ -98,6 +98,21 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
+        }
+
+        // A group counts only its active toggles.
+        private void OnEnable()
+        {
+            if (_group != null)
+            {
+                _group.RegisterToggle(this);
+                if (_isOn) _group.NotifyToggleOn(this);
+            }
+        }
+
+        private void OnDisable()
+        {
+            if (_group != null) _group.UnregisterToggle(this);
         }
     }
 
