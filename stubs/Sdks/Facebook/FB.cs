@@ -1,6 +1,6 @@
 // Stands in for the Facebook SDK (Facebook.Unity.FB): no network. Init succeeds, and logging in
 // signs in the local user whom the settings SOCIAL_USER_ID and SOCIAL_USER_NAME (environment)
-// name; with no SOCIAL_USER_ID, login reports an error. Graph calls answer from what the game
+// name, "local-player" and "Player" when they are unset. Graph calls answer from what the game
 // and the settings give (the user's id and name, the granted permissions); there are no friends
 // and no pictures. Payments answer unpaid.
 using System;
@@ -96,12 +96,7 @@ namespace Facebook.Unity
 
         static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            string userId = Environment.GetEnvironmentVariable("SOCIAL_USER_ID");
-            if (string.IsNullOrEmpty(userId))
-            {
-                callback(new Result(null, "no local user: SOCIAL_USER_ID is not set"));
-                return;
-            }
+            string userId = Setting("SOCIAL_USER_ID", "local-player");
             var granted = new List<string>();
             if (AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.UserId == userId)
                 granted.AddRange(AccessToken.CurrentAccessToken.Permissions);
@@ -125,7 +120,7 @@ namespace Facebook.Unity
 
             if (parts.Length == 1 && method == HttpMethod.GET)
             {
-                string name = Environment.GetEnvironmentVariable("SOCIAL_USER_NAME") ?? string.Empty;
+                string name = Setting("SOCIAL_USER_NAME", "Player");
                 return new Result("{\"id\":" + Json(token.UserId) + ",\"name\":" + Json(name) + "}");
             }
             if (parts.Length == 2 && parts[1] == "permissions" && method == HttpMethod.GET)
@@ -139,6 +134,12 @@ namespace Facebook.Unity
                 return new Result("{\"id\":\"" + NewPostId() + "\"}");
             }
             return new Result(null, "not available: " + method + " " + query);
+        }
+
+        static string Setting(string name, string fallback)
+        {
+            string value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? fallback : value;
         }
 
         static string NewPostId()

@@ -1,6 +1,8 @@
-// Stands in for the publishing SDK's (PSDK) rewarded ads: an ad is always ready; showing it
-// announces it, plays it through at once and closes it as watched (rewarded).
+// Stands in for the publishing SDK (PSDK), for the services the game calls: rewarded ads (an ad
+// is always ready; showing it announces it, plays it through at once and closes it as watched,
+// rewarded) and AppsFlyer attribution (a reported purchase is only logged).
 using System;
+using System.Globalization;
 
 namespace TabTale.Plugins.PSDK
 {
@@ -15,12 +17,35 @@ namespace TabTale.Plugins.PSDK
     {
         static readonly PSDKMgr instance = new PSDKMgr();
         readonly RewardedAds rewardedAds = new RewardedAds();
+        readonly AppsFlyer appsFlyer = new AppsFlyer();
 
         public static PSDKMgr Instance { get { return instance; } }
 
         public IPsdkRewardedAds GetRewardedAdsService()
         {
             return rewardedAds;
+        }
+
+        public IPsdkAppsFlyer GetAppsFlyerService()
+        {
+            return appsFlyer;
+        }
+
+        class AppsFlyer : IPsdkAppsFlyer
+        {
+            public void ReportPurchase(string price, string currency)
+            {
+                Logger.Log(string.Format(CultureInfo.InvariantCulture, "[AppsFlyer] purchase {0} {1}", price, currency));
+            }
+
+            public IPsdkAppsFlyer GetImplementation()
+            {
+                return this;
+            }
+
+            public void psdkStartedEvent()
+            {
+            }
         }
 
         class RewardedAds : IPsdkRewardedAds
