@@ -328,7 +328,7 @@ namespace TabTale.CityGirl
             if (success)
                 Logger.Log("LoginCallback success");
             
-            loginCompletedSignal.Dispatch(success ? SocialLoginResult.Connected : SocialLoginResult.CanceledOrError, UserId);
+            loginCompletedSignal.Dispatch(success ? SocialLoginResult.Connected : SocialLoginResult.Failed, UserId);
         }
 
 

@@ -825,7 +825,7 @@ namespace TabTale.CityGirl
 
 		private void HandleOnPurchasedEvent(PurchaseIAPResult result)
 		{
-			if (result.result == PurchaseResult.Success)
+			if (result.result == PurchaseIAPResultCode.Success)
 			{
 				SetPayingUserFlag();
 			} 

@@ -27,7 +27,7 @@ public class RequestSocialNetworkUserDetailsCommand : Command
 		//should only happened right after we come back from the FB dialog away app
 		else if(socialNetworkService.IsLoggedIn && socialStateModel.WaitingForSocialLogin)
 		{
-            loginCompletedSignal.Dispatch(socialNetworkService.IsLoggedIn ? SocialLoginResult.Connected : SocialLoginResult.CanceledOrError, socialNetworkService.UserId);
+            loginCompletedSignal.Dispatch(socialNetworkService.IsLoggedIn ? SocialLoginResult.Connected : SocialLoginResult.Failed, socialNetworkService.UserId);
 		}
 		socialStateModel.WaitingForSocialLogin = false;
 	}

@@ -76,7 +76,7 @@ namespace TabTale.CityGirl
         /// </summary>
         private void OnFacebookLoginComplete(SocialLoginResult result, string data)
         {
-            if (result != SocialLoginResult.Success)            
+            if (result != SocialLoginResult.Connected)            
                 ExecuteFinalStep();            
         }
 
