@@ -59,7 +59,20 @@ namespace UnityEngine
             get { return Path.GetDirectoryName(Resources.RootPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)); }
         }
 
-        public static string version { get { return "1.0"; } }
+        /// <summary>UNITY_APP_VERSION, or 1.0.</summary>
+        public static string version { get { return Setting("UNITY_APP_VERSION", "1.0"); } }
+
+        /// <summary>UNITY_PRODUCT_NAME, or CityGirl.</summary>
+        public static string productName { get { return Setting("UNITY_PRODUCT_NAME", "CityGirl"); } }
+
+        /// <summary>UNITY_APP_IDENTIFIER, or com.example.citygirl.</summary>
+        public static string identifier { get { return Setting("UNITY_APP_IDENTIFIER", "com.example.citygirl"); } }
+
+        private static string Setting(string name, string fallback)
+        {
+            var value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? fallback : value;
+        }
 
         public static int targetFrameRate { get; set; } = -1;
 
