@@ -45,11 +45,18 @@ namespace UnityEngine
         {
             get
             {
-                var path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-                if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Path.GetTempPath(), "unity-game", "persistent");
+                var path = PersistentRoot;
                 Directory.CreateDirectory(path);
                 return path;
+            }
+        }
+
+        internal static string PersistentRoot
+        {
+            get
+            {
+                var path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                return string.IsNullOrEmpty(path) ? Path.Combine(Path.GetTempPath(), "unity-game", "persistent") : Path.GetFullPath(path);
             }
         }
 

@@ -151,11 +151,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void MoveToScene(GameObject go, SceneData scene, bool isAsset)
+        internal static void MoveToScene(GameObject go, SceneData scene)
         {
             go.m_scene = scene;
             foreach (var child in go.m_transform.m_children)
-                MoveToScene(child.m_go, scene, isAsset);
+                MoveToScene(child.m_go, scene);
         }
 
         // ---- lifecycle ----

@@ -23,7 +23,6 @@ namespace UnityEngine
             Engine.Broadcast("Update", true);
             Scheduler.RunInvokes();
             Scheduler.RunCoroutines();
-            Engine.RunStarts();
             Engine.Broadcast("LateUpdate", true);
             Scheduler.RunEndOfFrame();
             Engine.FlushDestroys();

@@ -53,7 +53,18 @@ namespace UnityEngine
 
         public bool activeSelf { get { return m_activeSelf; } }
 
-        public bool activeInHierarchy { get { return !m_isAsset && ActiveChain; } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (var t = m_transform; (object)t != null; t = t.m_parent)
+                {
+                    if (!t.m_go.m_activeSelf || t.m_go.m_isAsset)
+                        return false;
+                }
+                return true;
+            }
+        }
 
         internal bool ActiveChain
         {

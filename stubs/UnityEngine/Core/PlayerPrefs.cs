@@ -16,7 +16,7 @@ namespace UnityEngine
         {
             get
             {
-                var file = Path.Combine(Application.persistentDataPath, FileName);
+                var file = Path.Combine(Application.PersistentRoot, FileName);
                 if (s_values == null || s_file != file)
                 {
                     s_file = file;

@@ -161,7 +161,7 @@ namespace UnityEngine
             if ((object)parent != null)
             {
                 parent.m_children.Add(this);
-                Engine.MoveToScene(m_go, parent.m_go.m_scene, parent.m_go.m_isAsset);
+                Engine.MoveToScene(m_go, parent.m_go.m_scene);
             }
 
             if (worldPositionStays)

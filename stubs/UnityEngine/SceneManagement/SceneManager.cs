@@ -179,7 +179,7 @@ namespace UnityEngine.SceneManagement
                 Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
                 return;
             }
-            Engine.MoveToScene(go, s_keep, go.m_isAsset);
+            Engine.MoveToScene(go, s_keep);
         }
 
         // Called by EngineLoop at the start of each frame: pending loads; an async one waits at 0.9 while activation is held.
