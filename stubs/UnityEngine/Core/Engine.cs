@@ -286,6 +286,24 @@ namespace UnityEngine
             }
         }
 
+        // Lists of engine objects are searched by reference: Unity's Equals treats all destroyed objects as equal.
+        internal static int IndexOfRef<T>(List<T> list, T item) where T : class
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (ReferenceEquals(list[i], item))
+                    return i;
+            }
+            return -1;
+        }
+
+        internal static void RemoveRef<T>(List<T> list, T item) where T : class
+        {
+            int i = IndexOfRef(list, item);
+            if (i >= 0)
+                list.RemoveAt(i);
+        }
+
         // ---- destruction ----
 
         internal static void DestroyLater(Object obj, float delay)
@@ -338,7 +356,7 @@ namespace UnityEngine
             if (component != null)
             {
                 DestroyComponentMessages(component);
-                component.m_go.m_components.Remove(component);
+                RemoveRef(component.m_go.m_components, component);
                 MarkDestroyed(component);
             }
             else
@@ -383,7 +401,7 @@ namespace UnityEngine
             }
             var parent = go.m_transform.m_parent;
             if ((object)parent != null)
-                parent.m_children.Remove(go.m_transform);
+                RemoveRef(parent.m_children, go.m_transform);
             foreach (var g in all)
             {
                 foreach (var c in g.m_components)

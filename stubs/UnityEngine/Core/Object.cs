@@ -59,10 +59,10 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
+            if (other == null)
+                return !IsAlive(this);
             var o = other as Object;
-            if (o == null && other != null)
-                return false;
-            return this == o;
+            return (object)o != null && this == o;
         }
 
         public override int GetHashCode() { return m_id; }

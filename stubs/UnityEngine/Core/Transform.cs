@@ -156,7 +156,7 @@ namespace UnityEngine
             bool wasActive = m_go.activeInHierarchy;
 
             if ((object)m_parent != null)
-                m_parent.m_children.Remove(this);
+                Engine.RemoveRef(m_parent.m_children, this);
             m_parent = parent;
             if ((object)parent != null)
             {
@@ -181,7 +181,7 @@ namespace UnityEngine
 
         public int GetSiblingIndex()
         {
-            return (object)m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
+            return (object)m_parent == null ? 0 : Engine.IndexOfRef(m_parent.m_children, this);
         }
 
         public void SetSiblingIndex(int index)
@@ -189,7 +189,7 @@ namespace UnityEngine
             if ((object)m_parent == null)
                 return;
             var siblings = m_parent.m_children;
-            siblings.Remove(this);
+            Engine.RemoveRef(siblings, this);
             siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
         }
 
@@ -257,7 +257,7 @@ namespace UnityEngine
             t.CopyPlacementFrom(old);
             t.m_parent = old.m_parent;
             if ((object)old.m_parent != null)
-                old.m_parent.m_children[old.m_parent.m_children.IndexOf(old)] = t;
+                old.m_parent.m_children[Engine.IndexOfRef(old.m_parent.m_children, old)] = t;
             foreach (var child in old.m_children)
             {
                 child.m_parent = t;
@@ -266,7 +266,7 @@ namespace UnityEngine
             old.m_children.Clear();
             old.m_parent = null;
             old.m_destroyed = true;
-            go.m_components[go.m_components.IndexOf(old)] = t;
+            go.m_components[Engine.IndexOfRef(go.m_components, (Component)old)] = t;
             go.m_transform = t;
             return t;
         }
