@@ -59,7 +59,7 @@ namespace UnityEngine
             get
             {
                 Vector2 size = _sizeDelta + Vector2.Scale(ParentSize(), _anchorMax - _anchorMin);
-                return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+                return new Rect(0f - _pivot.x * size.x, 0f - _pivot.y * size.y, size.x, size.y);
             }
         }
 
