@@ -1,5 +1,6 @@
 // Stand-in for StrangeIoC's injector, written from its use in src.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -12,8 +13,8 @@ namespace strange.extensions.injector.impl
 	/// this way.</summary>
 	public class Injector : IInjector
 	{
-		static readonly Dictionary<Type, PropertyInfo[]> _setters = new Dictionary<Type, PropertyInfo[]>();
-		static readonly Dictionary<Type, MethodInfo[]> _postConstructors = new Dictionary<Type, MethodInfo[]>();
+		static readonly ConcurrentDictionary<Type, PropertyInfo[]> _setters = new ConcurrentDictionary<Type, PropertyInfo[]>();
+		static readonly ConcurrentDictionary<Type, MethodInfo[]> _postConstructors = new ConcurrentDictionary<Type, MethodInfo[]>();
 		readonly InjectionBinder _binder;
 
 		internal Injector(InjectionBinder binder)
@@ -40,7 +41,7 @@ namespace strange.extensions.injector.impl
 					p.SetValue(target, value);
 			}
 			foreach (var m in PostConstructors(type))
-				m.Invoke(target, null);
+				m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
 			return target;
 		}
 
@@ -52,14 +53,14 @@ namespace strange.extensions.injector.impl
 				throw new InvalidOperationException("StrangeIoC: cannot make an instance of " + type + "; bind it To a concrete type");
 			var ctor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).LastOrDefault();
 			if (ctor == null || type.GetConstructor(Type.EmptyTypes) != null)
-				return Activator.CreateInstance(type, true);
+				return Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DoNotWrapExceptions, null, null, null);
 			var args = ctor.GetParameters().Select(a =>
 			{
 				object value;
 				TryLookup(a.ParameterType, payload, out value);
 				return value;
 			}).ToArray();
-			return ctor.Invoke(args);
+			return ctor.Invoke(BindingFlags.DoNotWrapExceptions, null, args, null);
 		}
 
 		bool TryLookup(Type key, IDictionary<Type, object> payload, out object value)
@@ -79,28 +80,16 @@ namespace strange.extensions.injector.impl
 
 		static PropertyInfo[] Setters(Type type)
 		{
-			PropertyInfo[] found;
-			if (!_setters.TryGetValue(type, out found))
-			{
-				found = type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-					.Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && Attribute.IsDefined(p, typeof(InjectAttribute), true))
-					.ToArray();
-				_setters[type] = found;
-			}
-			return found;
+			return _setters.GetOrAdd(type, t => t.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+				.Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && Attribute.IsDefined(p, typeof(InjectAttribute), true))
+				.ToArray());
 		}
 
 		static MethodInfo[] PostConstructors(Type type)
 		{
-			MethodInfo[] found;
-			if (!_postConstructors.TryGetValue(type, out found))
-			{
-				found = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-					.Where(m => m.GetParameters().Length == 0 && Attribute.IsDefined(m, typeof(PostConstructAttribute), true))
-					.ToArray();
-				_postConstructors[type] = found;
-			}
-			return found;
+			return _postConstructors.GetOrAdd(type, t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+				.Where(m => m.GetParameters().Length == 0 && Attribute.IsDefined(m, typeof(PostConstructAttribute), true))
+				.ToArray());
 		}
 	}
 }
