@@ -31,31 +31,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get { return _keys.ToArray(); }
-            set
-            {
-                _keys.Clear();
-                if (value != null) _keys.AddRange(value);
-                _keys.Sort((a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public int length { get { return _keys.Count; } }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+            if (keys != null) _keys.AddRange(keys);
+            _keys.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
         // No keys: 0. Outside the keys: the end value is held (clamped wrap mode).
