@@ -118,7 +118,7 @@ namespace UnityEngine
         }
 
         // CRC-32 of the name, a stable id for a state or parameter name.
-        public static int StringToHash(string name)
+        internal static int StringToHash(string name)
         {
             uint crc = 0xFFFFFFFFu;
             foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name))

@@ -23,11 +23,7 @@ namespace UnityEngine.UI
             for (Transform t = transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.interactable) return false;
-                    if (group.ignoreParentGroups) break;
-                }
+                if (group != null && group.enabled && !group.interactable) return false;
             }
             return true;
         }
@@ -155,13 +151,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn()
-        {
-            foreach (Toggle t in _toggles)
-                if (t.isOn) return true;
-            return false;
-        }
-
         public void SetAllTogglesOff()
         {
             IsSwitchingOff = true;
@@ -189,8 +178,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public bool wholeNumbers;
-
         public float minValue
         {
             get { return _minValue; }
@@ -203,23 +190,16 @@ namespace UnityEngine.UI
             set { _maxValue = value; Set(_value); }
         }
 
-        // Kept within [minValue, maxValue] (rounded if wholeNumbers); a change raises onValueChanged.
+        // Kept within [minValue, maxValue]; a change raises onValueChanged.
         public float value
         {
             get { return _value; }
             set { Set(value); }
         }
 
-        public float normalizedValue
-        {
-            get { return _maxValue == _minValue ? 0f : Mathf.InverseLerp(_minValue, _maxValue, _value); }
-            set { Set(Mathf.Lerp(_minValue, _maxValue, value)); }
-        }
-
         private void Set(float input)
         {
             float v = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
-            if (wholeNumbers) v = Mathf.Round(v);
             if (v == _value) return;
             _value = v;
             onValueChanged.Invoke(v);
