@@ -6,6 +6,7 @@ namespace TabTale.AssetManagement
     /// </summary>
     public enum Availability
     {
+        None = -1,
         Remote,
         LocalArchived,
         Local,

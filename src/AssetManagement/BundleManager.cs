@@ -7,14 +7,12 @@ using System.Linq;
 using UnityEngine;
 
 using TabTale.Data;
-using TabTale.Services;
-using TabTale.AssetManagement.ExtensionMethods;
 
 namespace TabTale.AssetManagement
 {
     using Object = UnityEngine.Object;
  
-    using LoggerModules = TabTale.Diagnostics.LoggerModules;
+    using LoggerModules = TabTale.LoggerModules;
 
     /// <summary>
     /// Service that tracks where each bundle lives (memory, Unity cache, archived file on disk,
