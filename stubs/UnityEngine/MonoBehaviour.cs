@@ -16,12 +16,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = Messages.CallForRoutine(this, methodName, value);
+            var routine = Messages.CallForRoutine(this, methodName);
             return routine == null ? null : Scheduler.Start(this, routine, methodName);
         }
 
@@ -44,10 +39,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
 
-        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
-
         public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

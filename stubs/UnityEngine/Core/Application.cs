@@ -9,20 +9,15 @@ namespace UnityEngine
     {
         OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum ThreadPriority
     {
-        Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
-        High = 4
+        Normal = 2
     }
 
     public static class Application
@@ -37,8 +32,6 @@ namespace UnityEngine
                 return !string.IsNullOrEmpty(setting) && Enum.TryParse(setting, true, out value) ? value : RuntimePlatform.LinuxPlayer;
             }
         }
-
-        public static bool isEditor { get { return false; } }
 
         /// <summary>UNITY_PERSISTENT_DATA_PATH, or a folder under the system temp folder; created when asked for.</summary>
         public static string persistentDataPath
@@ -83,21 +76,15 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool runInBackground { get; set; }
-
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
         public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
 
         public static void Quit() { EngineLoop.QuitRequested = true; }
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
         public static void LoadLevel(string name) { SceneManager.LoadScene(name, LoadSceneMode.Single); }
-
-        public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Additive); }
 

@@ -23,15 +23,9 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 
-        public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
-
         public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_go.GetComponentInChildren<T>(includeInactive); }
-
         public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 
         public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
     }

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static readonly List<ScriptableObject> s_scriptables = new List<ScriptableObject>();
         internal static readonly List<MonoBehaviour> s_startQueue = new List<MonoBehaviour>();
         private static readonly List<Object> s_destroyQueue = new List<Object>();
-        private static readonly List<KeyValuePair<Object, float>> s_delayedDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<GameObject> s_deferred = new List<GameObject>();
         private static int s_deferDepth;
         internal static int s_assetDepth;
@@ -33,7 +32,6 @@ namespace UnityEngine
             s_scriptables.Clear();
             s_startQueue.Clear();
             s_destroyQueue.Clear();
-            s_delayedDestroys.Clear();
             s_deferred.Clear();
             s_deferDepth = 0;
             s_assetDepth = 0;
@@ -306,26 +304,14 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void DestroyLater(Object obj, float delay)
+        internal static void DestroyLater(Object obj)
         {
-            if (!Object.IsAlive(obj))
-                return;
-            if (delay > 0f)
-                s_delayedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
-            else
+            if (Object.IsAlive(obj))
                 s_destroyQueue.Add(obj);
         }
 
         internal static void FlushDestroys()
         {
-            for (int i = s_delayedDestroys.Count - 1; i >= 0; i--)
-            {
-                if (Time.time >= s_delayedDestroys[i].Value)
-                {
-                    s_destroyQueue.Add(s_delayedDestroys[i].Key);
-                    s_delayedDestroys.RemoveAt(i);
-                }
-            }
             while (s_destroyQueue.Count > 0)
             {
                 var batch = s_destroyQueue.ToArray();

@@ -155,31 +155,20 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
+        // Self and active children only, as Unity does without includeInactive.
+        public T GetComponentInChildren<T>()
         {
             var found = new List<T>();
-            Collect(found, false);
-            return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            if (!includeInactive && !ActiveChain)
-                return default(T);
-            var found = new List<T>();
-            CollectInChildren(found, includeInactive, true);
+            if (ActiveChain)
+                CollectInChildren(found, true);
             return found.Count > 0 ? found[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            if (includeInactive || ActiveChain)
-                CollectInChildren(found, includeInactive, false);
+            if (ActiveChain)
+                CollectInChildren(found, false);
             return found.ToArray();
         }
 
@@ -210,16 +199,14 @@ namespace UnityEngine
             return false;
         }
 
-        private bool CollectInChildren<T>(List<T> found, bool includeInactive, bool firstOnly)
+        private bool CollectInChildren<T>(List<T> found, bool firstOnly)
         {
             if (Collect(found, firstOnly))
                 return true;
             foreach (var child in m_transform.m_children)
             {
                 var go = child.m_go;
-                if (!includeInactive && !go.m_activeSelf)
-                    continue;
-                if (go.CollectInChildren(found, includeInactive, firstOnly))
+                if (go.m_activeSelf && go.CollectInChildren(found, firstOnly))
                     return true;
             }
             return false;

@@ -59,15 +59,15 @@ namespace UnityEngine
             }
         }
 
-        // For StartCoroutine(string): the named method returning IEnumerator, with no or one argument.
-        internal static IEnumerator CallForRoutine(MonoBehaviour target, string name, object value)
+        // For StartCoroutine(string): the named method returning IEnumerator, taking no argument.
+        internal static IEnumerator CallForRoutine(MonoBehaviour target, string name)
         {
             MethodInfo method = null;
             for (var t = target.GetType(); method == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (var m in t.GetMethods(Flags))
                 {
-                    if (m.Name == name && typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && m.GetParameters().Length <= 1)
+                    if (m.Name == name && typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && m.GetParameters().Length == 0)
                     {
                         method = m;
                         break;
@@ -79,8 +79,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + name + "' couldn't be started!");
                 return null;
             }
-            var args = method.GetParameters().Length == 0 ? null : new[] { value };
-            return Call(target, method, args) as IEnumerator;
+            return Call(target, method, null) as IEnumerator;
         }
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() { return m_id; }
-
         internal static bool IsAlive(Object o)
         {
             return (object)o != null && !o.m_destroyed;
@@ -72,57 +70,26 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
-
-        public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
+        public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
 
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
-        public static void DestroyObject(Object obj) { Engine.DestroyLater(obj, 0f); }
-
-        public static void DestroyObject(Object obj, float t) { Engine.DestroyLater(obj, t); }
+        public static void DestroyObject(Object obj) { Engine.DestroyLater(obj); }
 
         public static void DontDestroyOnLoad(Object target) { SceneManagement.SceneManager.KeepOnLoad(target); }
 
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null); }
-
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null); }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
-        }
+        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Cloner.Instantiate(original, null, true, new Placement(position, rotation));
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, new Placement(position, rotation));
+            return Cloner.Instantiate(original, new Placement(position, rotation));
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -143,11 +110,6 @@ namespace UnityEngine
             foreach (var o in Engine.FindObjects(type, true))
                 return o;
             return null;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindObjects(type, false)).ToArray();
         }
 
         internal Object ShallowCopy()

@@ -10,10 +10,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_bytes;
 
-        public TextAsset() : this(new byte[0]) { }
-
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? string.Empty)) { }
-
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
         public string text

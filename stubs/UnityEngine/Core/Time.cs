@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
         public static float realtimeSinceStartup { get; private set; }
 
         public static float timeSinceLevelLoad { get { return time - s_levelLoadTime; } }
@@ -32,7 +30,6 @@ namespace UnityEngine
                 realDelta = 0f;
             frameCount++;
             unscaledDeltaTime = realDelta;
-            unscaledTime += realDelta;
             realtimeSinceStartup += realDelta;
             deltaTime = realDelta * s_timeScale;
             time += deltaTime;
@@ -45,7 +42,6 @@ namespace UnityEngine
             time = 0f;
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
-            unscaledTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
             s_levelLoadTime = 0f;

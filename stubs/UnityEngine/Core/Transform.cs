@@ -21,17 +21,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                var t = this;
-                while ((object)t.m_parent != null)
-                    t = t.m_parent;
-                return t;
-            }
-        }
-
         public int childCount { get { return m_children.Count; } }
 
         public Transform GetChild(int index)
@@ -89,7 +78,7 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -97,12 +86,6 @@ namespace UnityEngine
                 return (object)m_parent == null ? s : Vector3.Scale(m_parent.lossyScale, s);
             }
         }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -118,20 +101,11 @@ namespace UnityEngine
             return new Vector3(Divide(p.x, m_localScale.x), Divide(p.y, m_localScale.y), Divide(p.z, m_localScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
         private static float Divide(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public void Translate(Vector3 translation)
         {
             position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulerAngles)
-        {
-            m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
         }
 
         public void Rotate(Vector3 axis, float angle)
@@ -179,11 +153,6 @@ namespace UnityEngine
                 Engine.Activate(m_go);
         }
 
-        public int GetSiblingIndex()
-        {
-            return (object)m_parent == null ? 0 : Engine.IndexOfRef(m_parent.m_children, this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if ((object)m_parent == null)
@@ -216,22 +185,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; (object)t != null; t = t.m_parent)
-            {
-                if ((object)t == (object)parent)
-                    return true;
-            }
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var child in m_children.ToArray())
-                child.SetParent(null, true);
         }
 
         internal void CopyPlacementFrom(Transform source)

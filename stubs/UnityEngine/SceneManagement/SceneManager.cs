@@ -25,28 +25,11 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(SceneData data) { m_data = data; }
 
-        internal SceneData Data { get { return m_data; } }
-
         public string name { get { return m_data == null ? null : m_data.name; } }
 
         public int buildIndex { get { return m_data == null ? -1 : m_data.buildIndex; } }
 
         public bool isLoaded { get { return m_data != null && m_data.isLoaded; } }
-
-        public int handle { get { return m_data == null ? 0 : m_data.handle; } }
-
-        public bool IsValid() { return m_data != null; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var roots = new List<GameObject>();
-            foreach (var go in Engine.LiveGameObjects())
-            {
-                if (go.m_scene == m_data && (object)go.m_transform.m_parent == null)
-                    roots.Add(go);
-            }
-            return roots.ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_data == b.m_data; }
 
@@ -54,7 +37,7 @@ namespace UnityEngine.SceneManagement
 
         public override bool Equals(object other) { return other is Scene && this == (Scene)other; }
 
-        public override int GetHashCode() { return handle; }
+        public override int GetHashCode() { return m_data == null ? 0 : m_data.handle; }
     }
 
     public static class SceneManager
@@ -79,8 +62,6 @@ namespace UnityEngine.SceneManagement
         public static readonly Dictionary<string, Action<Scene>> SceneBuilders = new Dictionary<string, Action<Scene>>();
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         static SceneManager() { Reset(); }
 
@@ -93,8 +74,6 @@ namespace UnityEngine.SceneManagement
             BuildScenes.Clear();
             SceneBuilders.Clear();
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
             s_building = null;
             s_keep = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
             s_active = new SceneData { name = string.Empty, buildIndex = -1, isLoaded = true };
@@ -103,32 +82,7 @@ namespace UnityEngine.SceneManagement
 
         internal static SceneData SceneForNewObjects { get { return s_building ?? s_active; } }
 
-        public static int sceneCount { get { return s_loaded.Count; } }
-
         public static Scene GetActiveScene() { return new Scene(s_active); }
-
-        public static Scene GetSceneAt(int index) { return new Scene(s_loaded[index]); }
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var s in s_loaded)
-            {
-                if (s.name == name)
-                    return new Scene(s);
-            }
-            return new Scene(null);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-                return false;
-            var previous = s_active;
-            s_active = scene.Data;
-            if (previous != s_active && activeSceneChanged != null)
-                activeSceneChanged(new Scene(previous), scene);
-            return true;
-        }
 
         // Loads at the start of the next frame, as Unity does.
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -137,8 +91,6 @@ namespace UnityEngine.SceneManagement
         {
             s_requests.Insert(CountImmediate(), new LoadRequest { name = sceneName, mode = mode });
         }
-
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
@@ -222,7 +174,6 @@ namespace UnityEngine.SceneManagement
         private static void LoadNow(string name, LoadSceneMode mode)
         {
             var scene = new SceneData { name = name, buildIndex = BuildIndexOf(name) };
-            var previous = s_active;
             if (mode == LoadSceneMode.Single)
             {
                 foreach (var go in new List<GameObject>(Engine.LiveGameObjects()))
@@ -230,14 +181,9 @@ namespace UnityEngine.SceneManagement
                     if (go.m_scene != s_keep && (object)go.m_transform.m_parent == null)
                         Engine.DestroyNow(go);
                 }
-                var unloaded = s_loaded.ToArray();
-                s_loaded.Clear();
-                foreach (var old in unloaded)
-                {
+                foreach (var old in s_loaded)
                     old.isLoaded = false;
-                    if (sceneUnloaded != null)
-                        sceneUnloaded(new Scene(old));
-                }
+                s_loaded.Clear();
                 s_active = scene;
                 Time.LevelLoaded();
             }
@@ -263,8 +209,6 @@ namespace UnityEngine.SceneManagement
                 Engine.EndDefer();
             }
 
-            if (mode == LoadSceneMode.Single && activeSceneChanged != null)
-                activeSceneChanged(new Scene(previous), new Scene(scene));
             if (sceneLoaded != null)
                 sceneLoaded(new Scene(scene), mode);
             Engine.Broadcast("OnLevelWasLoaded", typeof(int), scene.buildIndex);
