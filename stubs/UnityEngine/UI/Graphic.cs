@@ -13,7 +13,15 @@ namespace UnityEngine.UI
             set { _color = value; }
         }
 
-        public virtual Material material { get; set; }
+        private static Material s_defaultMaterial;
+        private Material _material;
+
+        // Without a material of its own a graphic uses the shared default one, never null.
+        public virtual Material material
+        {
+            get { return _material ?? (s_defaultMaterial ?? (s_defaultMaterial = new Material(Shader.Find("UI/Default")))); }
+            set { _material = value; }
+        }
 
         public RectTransform rectTransform
         {
