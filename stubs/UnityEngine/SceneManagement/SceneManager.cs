@@ -210,7 +210,19 @@ namespace UnityEngine.SceneManagement
             }
 
             if (sceneLoaded != null)
-                sceneLoaded(new Scene(scene), mode);
+            {
+                foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+                {
+                    try
+                    {
+                        handler(new Scene(scene), mode);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
             Engine.Broadcast("OnLevelWasLoaded", typeof(int), scene.buildIndex);
         }
     }
