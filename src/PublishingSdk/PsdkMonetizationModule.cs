@@ -7,8 +7,8 @@ namespace TabTale.PublishingSdk
 {
 	/// <summary>
 	/// Connects the publishing SDK's rewarded ads to the game: as a module it registers itself with
-	/// StrangeRoot, and as a context plugin it answers QueryRewardedAdSignal and
-	/// ShowRewardedAdSignal with the SDK's commands.
+	/// StrangeRoot, and as a context plugin it answers the rewarded ad and ad location signals with
+	/// the SDK's commands.
 	/// </summary>
 	public class PsdkMonetizationModule : Module, IMonetizationModule, IContextPlugin
 	{
@@ -31,12 +31,24 @@ namespace TabTale.PublishingSdk
 			gameContext.injectionBinder.Bind<IMonetizationModule>().ToValue(this);
 			gameContext.commandBinder.Bind<QueryRewardedAdSignal>().To<QueryRewardedAdCommand>();
 			gameContext.commandBinder.Bind<ShowRewardedAdSignal>().To<ShowRewardedAdCommandImpl>();
+			gameContext.commandBinder.Bind<QueryLocationSignal>().To<QueryLocationCommand>();
+			gameContext.commandBinder.Bind<ShowLocationSignal>().To<ShowLocationCommand>();
 			return true;
 		}
 
 		public LocationStatus QueryRewardedAdStatus()
 		{
 			return PSDKMgr.Instance.GetRewardedAdsService().IsAdReady() ? LocationStatus.Loaded : LocationStatus.Failed;
+		}
+
+		public LocationStatus QueryLocationStatus(string location)
+		{
+			return PSDKMgr.Instance.GetLocationManagerService().IsLocationReady(location) ? LocationStatus.Loaded : LocationStatus.Failed;
+		}
+
+		public void ShowLocation(string location)
+		{
+			PSDKMgr.Instance.GetLocationManagerService().Show(location);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stands in for the publishing SDK (PSDK), for the services the game calls: rewarded ads (an ad
 // is always ready; showing it announces it, plays it through at once and closes it as watched,
-// rewarded) and AppsFlyer attribution (a reported purchase is only logged).
+// rewarded), ad locations such as interstitials and "more apps" (always ready; showing one opens
+// and closes it at once) and AppsFlyer attribution (a reported purchase is only logged).
 using System;
 using System.Globalization;
 
@@ -13,11 +14,19 @@ namespace TabTale.Plugins.PSDK
         void ShowAd();
     }
 
+    public interface IPsdkLocationManager
+    {
+        bool IsLocationReady(string location);
+
+        void Show(string location);
+    }
+
     public class PSDKMgr
     {
         static readonly PSDKMgr instance = new PSDKMgr();
         readonly RewardedAds rewardedAds = new RewardedAds();
         readonly AppsFlyer appsFlyer = new AppsFlyer();
+        readonly LocationManager locationManager = new LocationManager();
 
         public static PSDKMgr Instance { get { return instance; } }
 
@@ -26,9 +35,27 @@ namespace TabTale.Plugins.PSDK
             return rewardedAds;
         }
 
+        public IPsdkLocationManager GetLocationManagerService()
+        {
+            return locationManager;
+        }
+
         public IPsdkAppsFlyer GetAppsFlyerService()
         {
             return appsFlyer;
+        }
+
+        class LocationManager : IPsdkLocationManager
+        {
+            public bool IsLocationReady(string location)
+            {
+                return true;
+            }
+
+            public void Show(string location)
+            {
+                Logger.Log("[PSDK] location shown and closed: " + location);
+            }
         }
 
         class AppsFlyer : IPsdkAppsFlyer
