@@ -136,6 +136,8 @@ public class LTDescr
             if (finished || time <= 0f) return;
             passed -= time;
             if (pingPong) reversed = !reversed;
+            // A leg that ended exactly on this frame already shows its end value.
+            if (passed <= 0f) return;
         }
         Apply(passed / time);
     }

@@ -40,7 +40,7 @@ namespace RSG
 
         public void Done(Action<T> onResolved)
         {
-            Done(onResolved, ex => Console.Error.WriteLine("Unhandled promise rejection: " + ex));
+            Done(onResolved, ex => UnityEngine.Debug.LogError("Unhandled promise rejection: " + ex));
         }
 
         public void Done(Action<T> onResolved, Action<Exception> onRejected)
