@@ -1,8 +1,6 @@
-using TabTale.DataProviders;
 
 using UnityEngine;
 using UnityEngine.UI;
-using TabTale.Analytics_New;
 
 namespace TabTale.CityGirl
 {

@@ -1,5 +1,4 @@
 using strange.extensions.command.impl;
-using TabTale.DataProviders;
 using System;
 using TabTale.Monetization;
 using strange.extensions.injector.api;
@@ -19,7 +18,6 @@ using Object = System.Object;
 using UnityEngine;
 using System.Linq;
 using System;
-using TabTale.Analytics_New;
 
 //// Generator '_File_Footer.cs'
 

@@ -1,5 +1,4 @@
 using strange.extensions.command.impl;
-using TabTale.DataProviders;
 using System;
 using TabTale.Monetization;
 using strange.extensions.injector.api;
@@ -17,7 +16,6 @@ using Object = System.Object;
 //// Generator '_File_Header.cs'
 using UnityEngine;
 using System;
-using TabTale.Analytics_New;
 
 //// Generator '_File_Footer.cs'
 

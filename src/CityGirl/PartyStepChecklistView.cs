@@ -1,5 +1,4 @@
 using strange.extensions.command.impl;
-using TabTale.DataProviders;
 using System;
 using TabTale.Monetization;
 using strange.extensions.injector.api;
@@ -21,7 +20,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using TabTale.Analytics_New;
 using System.Text;
 
 //// Generator '_File_Footer.cs'
