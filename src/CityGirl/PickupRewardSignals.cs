@@ -13,17 +13,6 @@ namespace TabTale.CityGirl
 	}
 
 	/// <summary>
-	/// Carries the position where a flying reward landed.
-	/// </summary>
-	public class RewardLandSignal : Signal<Vector3>
-	{
-	}
-
-	public class RewardStartCollectAnimSignal : Signal
-	{
-	}
-
-	/// <summary>
 	/// Rewards that fly from a world position to the HUD (or to target, when set).
 	/// </summary>
 	public class PickupRewardData
