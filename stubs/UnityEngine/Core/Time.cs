@@ -3,18 +3,13 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_levelLoadTime;
         private static float s_timeScale = 1f;
 
         public static float time { get; private set; }
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static float realtimeSinceStartup { get; private set; }
-
-        public static float timeSinceLevelLoad { get { return time - s_levelLoadTime; } }
 
         public static int frameCount { get; private set; }
 
@@ -29,22 +24,17 @@ namespace UnityEngine
             if (realDelta < 0f)
                 realDelta = 0f;
             frameCount++;
-            unscaledDeltaTime = realDelta;
             realtimeSinceStartup += realDelta;
             deltaTime = realDelta * s_timeScale;
             time += deltaTime;
         }
 
-        internal static void LevelLoaded() { s_levelLoadTime = time; }
-
         internal static void Reset()
         {
             time = 0f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
-            s_levelLoadTime = 0f;
             s_timeScale = 1f;
         }
     }

@@ -185,7 +185,6 @@ namespace UnityEngine.SceneManagement
                     old.isLoaded = false;
                 s_loaded.Clear();
                 s_active = scene;
-                Time.LevelLoaded();
             }
             scene.isLoaded = true;
             s_loaded.Add(scene);
