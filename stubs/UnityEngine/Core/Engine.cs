@@ -62,14 +62,11 @@ namespace UnityEngine
             Messages.Send(so, "OnEnable");
         }
 
-        internal static IEnumerable<GameObject> LiveGameObjects()
+        // The live GameObjects in creation order, for a scan that changes nothing (copy it to destroy while going through).
+        internal static List<GameObject> LiveGameObjects()
         {
             Compact();
-            foreach (var go in s_gameObjects.ToArray())
-            {
-                if (!go.m_destroyed)
-                    yield return go;
-            }
+            return s_gameObjects;
         }
 
         private static void Compact()
@@ -82,45 +79,47 @@ namespace UnityEngine
             s_scriptables.RemoveAll(s => s.m_destroyed);
         }
 
-        // Live objects of a type: components of active GameObjects, active GameObjects, ScriptableObjects.
-        internal static IEnumerable<Object> FindObjects(Type type, bool firstOnly)
+        // Live objects of a type: ScriptableObjects, active GameObjects and the components on them.
+        internal static List<Object> FindObjects(Type type, bool firstOnly)
         {
+            var found = new List<Object>();
+            Compact();
             if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
             {
-                Compact();
-                foreach (var so in s_scriptables.ToArray())
+                foreach (var so in s_scriptables)
                 {
                     if (!so.m_destroyed && type.IsInstanceOfType(so))
                     {
-                        yield return so;
+                        found.Add(so);
                         if (firstOnly)
-                            yield break;
+                            return found;
                     }
                 }
                 if (type != typeof(Object))
-                    yield break;
+                    return found;
             }
             bool wantsGameObject = type.IsAssignableFrom(typeof(GameObject));
-            foreach (var go in LiveGameObjects())
+            foreach (var go in s_gameObjects)
             {
-                if (!go.activeInHierarchy)
+                if (go.m_destroyed || !go.activeInHierarchy)
                     continue;
                 if (wantsGameObject)
                 {
-                    yield return go;
+                    found.Add(go);
                     if (firstOnly)
-                        yield break;
+                        return found;
                 }
-                foreach (var c in go.m_components.ToArray())
+                foreach (var c in go.m_components)
                 {
                     if (!c.m_destroyed && type.IsInstanceOfType(c))
                     {
-                        yield return c;
+                        found.Add(c);
                         if (firstOnly)
-                            yield break;
+                            return found;
                     }
                 }
             }
+            return found;
         }
 
         internal static Component CreateComponent(Type type)

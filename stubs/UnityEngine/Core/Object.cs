@@ -99,17 +99,17 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var found = new List<T>();
-            foreach (var o in Engine.FindObjects(typeof(T), false))
-                found.Add((T)o);
-            return found.ToArray();
+            var found = Engine.FindObjects(typeof(T), false);
+            var result = new T[found.Count];
+            for (int i = 0; i < result.Length; i++)
+                result[i] = (T)found[i];
+            return result;
         }
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (var o in Engine.FindObjects(type, true))
-                return o;
-            return null;
+            var found = Engine.FindObjects(type, true);
+            return found.Count > 0 ? found[0] : null;
         }
 
         internal Object ShallowCopy()
