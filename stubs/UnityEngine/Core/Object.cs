@@ -122,7 +122,7 @@ namespace UnityEngine
         }
     }
 
-    public class UnityException : Exception
+    internal class UnityException : Exception
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
