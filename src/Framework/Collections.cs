@@ -30,6 +30,30 @@ namespace TabTale
 		}
 	}
 
+	public static class DefaultingDictionaryExtensions
+	{
+		/// <summary>
+		/// The items by key; a later item with a key already seen replaces the earlier one.
+		/// </summary>
+		public static DefaultingDictionary<TKey, TItem> ToDefaultingDictionary<TItem, TKey>(this IEnumerable<TItem> items, Func<TItem, TKey> key)
+		{
+			return items.ToDefaultingDictionary(key, item => item, default(TItem));
+		}
+
+		public static DefaultingDictionary<TKey, TValue> ToDefaultingDictionary<TItem, TKey, TValue>(this IEnumerable<TItem> items, Func<TItem, TKey> key, Func<TItem, TValue> value)
+		{
+			return items.ToDefaultingDictionary(key, value, default(TValue));
+		}
+
+		public static DefaultingDictionary<TKey, TValue> ToDefaultingDictionary<TItem, TKey, TValue>(this IEnumerable<TItem> items, Func<TItem, TKey> key, Func<TItem, TValue> value, TValue defaultValue)
+		{
+			var result = new DefaultingDictionary<TKey, TValue>(defaultValue);
+			foreach (TItem item in items)
+				result[key(item)] = value(item);
+			return result;
+		}
+	}
+
 	/// <summary>
 	/// A sorted dictionary whose indexer gives the default value for a missing key.
 	/// </summary>

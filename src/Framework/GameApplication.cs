@@ -247,8 +247,9 @@ namespace TabTale
 		/// <summary>
 		/// Brings the application up, in three Blocking phases: "InitServices" (each service's
 		/// initializer task, one after another), "InitModules" (each module's initializer, one after
-		/// another), "StartModules". The walker sees the phase object on every step of its phase,
-		/// and a last null after the last phase. With autoMode false each task runs on the frame
+		/// another), "StartModules". Each phase is yielded before its work starts and on every step
+		/// of it, and a last null follows the last phase (a walker that holds on a phase until the
+		/// sequence moves past it would otherwise hold forever). With autoMode false each task runs on the frame
 		/// loop and Init yields the phase every frame until it ends (so a walker that drops
 		/// everything but phases still waits); with autoMode true each runs at once, in the step.
 		/// A task that fails is logged and the next one runs.
@@ -264,6 +265,7 @@ namespace TabTale
 			CollectParts();
 
 			var servicesPhase = new SequencePhase(1, "InitServices", BackgroundActivityLevel.Blocking);
+			yield return servicesPhase;
 			foreach (IService service in ServicesToInitialise())
 			{
 				string name = service.GetType().Name;
@@ -273,9 +275,9 @@ namespace TabTale
 				while (run.MoveNext())
 					yield return run.Current;
 			}
-			yield return servicesPhase;
 
 			var modulesPhase = new SequencePhase(2, "InitModules", BackgroundActivityLevel.Blocking);
+			yield return modulesPhase;
 			foreach (Module module in _moduleContainer.Modules)
 			{
 				string name = module.GetType().Name;
@@ -286,9 +288,9 @@ namespace TabTale
 				while (run.MoveNext())
 					yield return run.Current;
 			}
-			yield return modulesPhase;
 
 			var startPhase = new SequencePhase(3, "StartModules", BackgroundActivityLevel.Blocking);
+			yield return startPhase;
 			foreach (Module module in _moduleContainer.Modules)
 			{
 				string name = module.GetType().Name;
@@ -303,7 +305,6 @@ namespace TabTale
 				}
 				yield return startPhase;
 			}
-			yield return startPhase;
 
 			DebugLoadingView.SetText("GameApplication initialised");
 			yield return null;
@@ -334,7 +335,6 @@ namespace TabTale
 			}
 			if (ending != TaskEnding.Done)
 				Logger.LogError(LoggerModules.GameApplication, string.Format("{0} ended with {1}", what, ending));
-			yield return phase;
 		}
 
 		/// <summary>
