@@ -12,12 +12,6 @@ namespace UnityEngine
         private static Dictionary<string, object> s_values;
         private static string s_file;
 
-        // As Unity writes them when the application ends.
-        static PlayerPrefs()
-        {
-            System.AppDomain.CurrentDomain.ProcessExit += (sender, args) => Save();
-        }
-
         private static Dictionary<string, object> Values
         {
             get
