@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public static ILogger logger { get { return s_logger; } }
 
-        public static ILogger unityLogger { get { return s_logger; } }
-
         public static void Log(object message) { Write(LogType.Log, message); }
 
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
