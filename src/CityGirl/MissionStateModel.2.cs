@@ -6,7 +6,6 @@ using TabTale;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Mono.Data.Sqlite;
 using UnityEngine;
 using TabTale.CityGirl.AvatarSystem;
 

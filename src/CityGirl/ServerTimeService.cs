@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
 using TabTale.CityGirl;
-using TabTale.PackageServices;
-using strange.extensions.signal.impl;
 
 
 namespace TabTale.CityGirl

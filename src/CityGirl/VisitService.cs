@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TabTale.Promotions;
 using UnityEngine;
 
 namespace TabTale.CityGirl
