@@ -36,12 +36,22 @@ namespace TabTale
 		private static readonly List<string> s_names = new List<string> { DefaultModuleName };
 		private static readonly List<int> s_levels = new List<int> { DefaultLevel };
 
-		private static ILoggerProvider s_provider = new UnityLoggerProvider();
+		private static ILoggerProvider s_provider = DefaultProvider();
 
+		/// <summary>
+		/// Where the lines go: the engine's console, and in a debug build also a log server once
+		/// the debug panel connects one (ServerLoggerProvider). Set to null for the default again.
+		/// </summary>
 		public static ILoggerProvider Provider
 		{
 			get { return s_provider; }
-			set { s_provider = value ?? new UnityLoggerProvider(); }
+			set { s_provider = value ?? DefaultProvider(); }
+		}
+
+		private static ILoggerProvider DefaultProvider()
+		{
+			ILoggerProvider console = new UnityLoggerProvider();
+			return UnityEngine.Debug.isDebugBuild ? new ServerLoggerProvider(console) : console;
 		}
 
 		/// <summary>
