@@ -270,7 +270,16 @@ namespace TabTale
 			{
 				string name = service.GetType().Name;
 				DebugLoadingView.SetText("initialising service " + name);
-				ITask task = service.GetInitializer(_serviceResolver);
+				ITask task;
+				try
+				{
+					task = service.GetInitializer(_serviceResolver);
+				}
+				catch (Exception e)
+				{
+					Logger.LogError(LoggerModules.GameApplication, string.Format("service {0} has no initializer: {1}", name, e));
+					continue;
+				}
 				IEnumerator run = RunTask(task, "service " + name, autoMode, servicesPhase);
 				while (run.MoveNext())
 					yield return run.Current;

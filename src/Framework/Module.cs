@@ -21,7 +21,7 @@ namespace TabTale
 		/// <summary>
 		/// Gives the module its container and returns its initializer, to be run as a coroutine.
 		/// </summary>
-		public IEnumerator Initialize(ModuleContainer container)
+		internal IEnumerator Initialize(ModuleContainer container)
 		{
 			_moduleContainer = container;
 			_serviceResolver = container.ServiceResolver;
@@ -57,7 +57,7 @@ namespace TabTale
 			get { return _serviceResolver; }
 		}
 
-		public IList<Module> Modules
+		internal IList<Module> Modules
 		{
 			get { return _modules; }
 		}

@@ -35,7 +35,7 @@ namespace TabTale
 			_taskFactory = taskFactory;
 		}
 
-		public void Add(object service)
+		internal void Add(object service)
 		{
 			_services.Add(service);
 		}
