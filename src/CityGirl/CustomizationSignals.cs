@@ -15,22 +15,4 @@ namespace TabTale.CityGirl
 	public class PreviewCustomizationItemSignal : Signal<MakeupItemConfigData>
 	{
 	}
-
-	/// <summary>
-	/// True when previews were made, so the avatar goes back to the saved makeup.
-	/// </summary>
-	public class CustomizationPanelResetSignal : Signal<bool>
-	{
-	}
-
-	/// <summary>
-	/// True shows the avatar rotate control, false hides it.
-	/// </summary>
-	public class ShowAvatarRotateSignal : Signal<bool>
-	{
-	}
-
-	public class PlayerAvatarShownSignal : Signal
-	{
-	}
 }
