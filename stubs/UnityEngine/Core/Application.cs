@@ -53,10 +53,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The folder that holds Resources (src/ of the checkout: Unity's Assets folder).</summary>
+        /// <summary>UNITY_DATA_PATH, or a folder under the system temp folder (never the checkout: editor tools write there).</summary>
         public static string dataPath
         {
-            get { return Path.GetDirectoryName(Resources.RootPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)); }
+            get
+            {
+                var path = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+                return string.IsNullOrEmpty(path) ? Path.Combine(Path.GetTempPath(), "unity-game", "data") : Path.GetFullPath(path);
+            }
         }
 
         /// <summary>UNITY_APP_VERSION, or 1.0.</summary>
