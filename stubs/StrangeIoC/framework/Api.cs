@@ -1,4 +1,4 @@
-// Stand-in for StrangeIoC's framework interfaces, written from the api files in src/strange that name them.
+// Stand-in for the StrangeIoC interfaces that the api files in src/strange name (framework, pool, event dispatcher), written from those files and from the callers.
 using System;
 
 namespace strange.framework.api
