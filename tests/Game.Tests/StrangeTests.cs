@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoundSignalRunsNewCommandWithPayload()
+        public void BoundSignalRunsItsCommandWithThePayload()
         {
             _context.commandBinder.Bind<StartSceneSignal>().To<RecordCommand>();
             _context.injectionBinder.GetInstance<StartSceneSignal>().Dispatch("Home");
