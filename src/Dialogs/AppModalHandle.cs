@@ -215,7 +215,7 @@ namespace TabTale
             {
                 return;
             }
-            foreach (var receiver in instance.GetComponentsInChildren<IModalDataReciver<T>>(true))
+            foreach (var receiver in instance.GetComponentsInChildren<IModalDataReciver<T>>())
             {
                 receiver.SetData(_data);
             }

@@ -27,6 +27,11 @@ namespace TabTale
     /// </summary>
     public class BackButtonService : MonoService, IBackButtonService
     {
+        /// <summary>
+        /// The engine's key code of Escape, which is the device's back button.
+        /// </summary>
+        private const KeyCode BackKey = (KeyCode)27;
+
         private readonly List<IBackButtonListener> _listeners = new List<IBackButtonListener>();
 
         public void AddListener(IBackButtonListener listener)
@@ -42,7 +47,7 @@ namespace TabTale
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(BackKey))
             {
                 HandleBackButton();
             }

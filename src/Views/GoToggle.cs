@@ -59,7 +59,7 @@ namespace TabTale
     {
         protected override void WatchToggle(GameObject itemGo, Action<bool> onChange)
         {
-            var toggle = itemGo != null ? itemGo.GetComponentInChildren<GoToggle>(true) : null;
+            var toggle = itemGo != null ? itemGo.GetComponentInChildren<GoToggle>() : null;
             if (toggle != null)
             {
                 toggle.ToggleEvent += t => onChange(t.IsOn);
@@ -72,7 +72,7 @@ namespace TabTale
 
         protected override void SetToggle(GameObject itemGo, bool on)
         {
-            var toggle = itemGo != null ? itemGo.GetComponentInChildren<GoToggle>(true) : null;
+            var toggle = itemGo != null ? itemGo.GetComponentInChildren<GoToggle>() : null;
             if (toggle != null)
             {
                 toggle.IsOn = on;

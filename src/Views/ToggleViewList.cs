@@ -71,7 +71,7 @@ namespace TabTale
         /// </summary>
         protected virtual void WatchToggle(GameObject itemGo, Action<bool> onChange)
         {
-            var toggle = itemGo != null ? itemGo.GetComponentInChildren<Toggle>(true) : null;
+            var toggle = itemGo != null ? itemGo.GetComponentInChildren<Toggle>() : null;
             if (toggle != null)
             {
                 toggle.onValueChanged.AddListener(on => onChange(on));
@@ -80,7 +80,7 @@ namespace TabTale
 
         protected virtual void UnwatchToggle(GameObject itemGo)
         {
-            var toggle = itemGo != null ? itemGo.GetComponentInChildren<Toggle>(true) : null;
+            var toggle = itemGo != null ? itemGo.GetComponentInChildren<Toggle>() : null;
             if (toggle != null)
             {
                 toggle.onValueChanged.RemoveAllListeners();
@@ -89,7 +89,7 @@ namespace TabTale
 
         protected virtual void SetToggle(GameObject itemGo, bool on)
         {
-            var toggle = itemGo != null ? itemGo.GetComponentInChildren<Toggle>(true) : null;
+            var toggle = itemGo != null ? itemGo.GetComponentInChildren<Toggle>() : null;
             if (toggle != null)
             {
                 toggle.isOn = on;
