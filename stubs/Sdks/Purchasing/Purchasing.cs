@@ -12,16 +12,13 @@ namespace UnityEngine.Purchasing
 {
     public enum FakeStoreUIMode
     {
-        Default,
-        StandardUser,
-        DeveloperUser
+        StandardUser
     }
 
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult

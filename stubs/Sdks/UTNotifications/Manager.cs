@@ -12,14 +12,12 @@ namespace UTNotifications
 
         public static Manager Instance { get { return instance; } }
 
-        public bool Initialized { get; private set; }
-
         /// <summary>The notifications scheduled and not cancelled, in the order they were scheduled.</summary>
         public IList<ScheduledNotification> Scheduled { get { return scheduled.AsReadOnly(); } }
 
+        /// <summary>Sets up notifications; a tapped notification only opens the app when the argument is false.</summary>
         public bool Initialize(bool willHandleReceivedNotifications)
         {
-            Initialized = true;
             return true;
         }
 
