@@ -23,7 +23,7 @@ namespace UnityEngine
 
     public sealed class WWW : CustomYieldInstruction, IDisposable
     {
-        private static readonly HttpClient s_client = new HttpClient();
+        private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private readonly Task m_task;
         private byte[] m_bytes = new byte[0];
         private string m_error;
