@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -5,8 +6,8 @@ namespace TabTale
 {
     /// <summary>
     /// The modality manager service, a component of the application object. Open modals form a
-    /// stack (the last opened on top); waiting ones open in the order they came, when the stack
-    /// is empty. A modal whose view goes with its scene counts as closed.
+    /// stack (the last opened on top); waiting ones open in the order they came, the frame after
+    /// the stack empties. A modal whose view goes with its scene counts as closed.
     /// </summary>
     public class ModalityManager : MonoService, IModalityManager
     {
@@ -79,11 +80,25 @@ namespace TabTale
             }
             if (_open.Count == 0 && _waiting.Count > 0)
             {
-                var next = _waiting[0];
-                _waiting.RemoveAt(0);
-                _open.Add(next);
-                next.Open(this);
+                StartCoroutine(OpenNextWaiting());
             }
+        }
+
+        /// <summary>
+        /// The next waiting modal opens a frame later, so that one whose view went with its scene
+        /// is followed in the scene that comes next.
+        /// </summary>
+        private IEnumerator OpenNextWaiting()
+        {
+            yield return null;
+            if (_open.Count > 0 || _waiting.Count == 0)
+            {
+                yield break;
+            }
+            var next = _waiting[0];
+            _waiting.RemoveAt(0);
+            _open.Add(next);
+            next.Open(this);
         }
     }
 }
