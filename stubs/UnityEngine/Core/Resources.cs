@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -33,8 +34,8 @@ namespace UnityEngine
         private static string s_root;
 
         /// <summary>
-        /// UNITY_RESOURCES_PATH, else src/Resources of the checkout (found by walking up from the program's folder to
-        /// one holding src/Resources or Game.sln).
+        /// UNITY_RESOURCES_PATH, else src/Resources of the checkout: the first folder holding src/Resources or Game.sln
+        /// walking up from the program's folder, then from the working folder, else the checkout this was built from.
         /// </summary>
         public static string RootPath
         {
@@ -44,18 +45,28 @@ namespace UnityEngine
                 if (!string.IsNullOrEmpty(setting))
                     return Path.GetFullPath(setting);
                 if (s_root == null)
-                    s_root = FindRoot();
+                    s_root = FindRoot(AppContext.BaseDirectory) ?? FindRoot(Environment.CurrentDirectory) ?? BuiltFrom();
                 return s_root;
             }
         }
 
-        private static string FindRoot()
+        private static string FindRoot(string start)
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
             {
                 var candidate = Path.Combine(dir.FullName, "src", "Resources");
                 if (Directory.Exists(candidate) || File.Exists(Path.Combine(dir.FullName, "Game.sln")))
                     return candidate;
+            }
+            return null;
+        }
+
+        private static string BuiltFrom()
+        {
+            foreach (AssemblyMetadataAttribute meta in typeof(Resources).Assembly.GetCustomAttributes(typeof(AssemblyMetadataAttribute), false))
+            {
+                if (meta.Key == "UnitySourceRoot")
+                    return Path.Combine(meta.Value, "src", "Resources");
             }
             return Path.Combine(AppContext.BaseDirectory, "Resources");
         }
