@@ -22,6 +22,8 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
             {
                 found = t.GetMethod(name, Flags, null, args, null);
+                if (found != null && found.IsGenericMethodDefinition)
+                    found = null;
                 if (found != null)
                     break;
             }
@@ -55,6 +57,11 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
+                return null;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
                 return null;
             }
         }
