@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TabTale.AssetManagement;
-using TabTale.Data;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
