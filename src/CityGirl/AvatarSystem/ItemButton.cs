@@ -2,7 +2,6 @@ using TabTale.CityGirl.AvatarSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Debug = TabTale.Debug;
 
 namespace TabTale.CityGirl.AvatarSystem
 {
