@@ -356,6 +356,18 @@ namespace UnityEngine
             }
         }
 
+        internal static void DestroyAll()
+        {
+            foreach (var go in LiveGameObjects().ToArray())
+            {
+                if ((object)go.m_transform.m_parent == null)
+                    DestroyNow(go);
+            }
+            foreach (var so in s_scriptables.ToArray())
+                DestroyNow(so);
+            Compact();
+        }
+
         private static void DestroyComponentMessages(Component component)
         {
             var mb = component as MonoBehaviour;

@@ -28,7 +28,10 @@ namespace UnityEngine
             Engine.FlushDestroys();
         }
 
-        /// <summary>Runs frames in real time (Application.targetFrameRate, else 60 a second) until Application.Quit.</summary>
+        /// <summary>
+        /// Runs frames in real time (Application.targetFrameRate, else 60 a second) until Application.Quit; then, as the
+        /// player quits: OnApplicationQuit, every object destroyed (OnDisable/OnDestroy), PlayerPrefs written.
+        /// </summary>
         public static void Run()
         {
             var clock = Stopwatch.StartNew();
@@ -43,7 +46,9 @@ namespace UnityEngine
                 if (wait > 0)
                     Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
-            SendApplicationQuit();
+            Engine.Broadcast("OnApplicationQuit", false);
+            Engine.DestroyAll();
+            PlayerPrefs.Save();
         }
 
         public static void SendApplicationPause(bool paused)
