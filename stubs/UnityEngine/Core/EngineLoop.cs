@@ -63,7 +63,7 @@ namespace UnityEngine
             Engine.Broadcast("OnApplicationFocus", typeof(bool), focused);
         }
 
-        /// <summary>OnApplicationQuit to every script, then PlayerPrefs are written (Run does this when it ends).</summary>
+        /// <summary>OnApplicationQuit to every script, then PlayerPrefs are written (objects stay; Run also destroys them).</summary>
         public static void SendApplicationQuit()
         {
             Engine.Broadcast("OnApplicationQuit", false);
