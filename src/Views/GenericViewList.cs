@@ -212,12 +212,16 @@ namespace TabTale
             return index != -1 ? _itemList[index] : null;
         }
 
-        public void RemoveItemById(TDataId id, bool showAnimation = false)
+        /// <summary>
+        /// Removes the item view of the id from the list; its object is destroyed too unless
+        /// removeGo is false (then it is the caller's).
+        /// </summary>
+        public void RemoveItemById(TDataId id, bool removeGo = true)
         {
-            RemoveItemAt(GetItemIndexById(id), showAnimation);
+            RemoveItemAt(GetItemIndexById(id), removeGo);
         }
 
-        public void RemoveItemAt(int index, bool showAnimation = false)
+        public void RemoveItemAt(int index, bool removeGo = true)
         {
             if (index >= _itemList.Count || index < 0)
             {
@@ -228,7 +232,7 @@ namespace TabTale
             OnItemRemoved(itemView, itemGo);
             _itemList.RemoveAt(index);
             gameObjectList.RemoveAt(index);
-            if (itemGo != null)
+            if (removeGo && itemGo != null)
             {
                 Destroy(itemGo);
             }

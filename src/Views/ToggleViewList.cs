@@ -17,6 +17,11 @@ namespace TabTale
         public event Action<TItemView> ToggleSelectedEvent = v => { };
         public event Action<TItemView> ToggleUnSelectedEvent = v => { };
 
+        /// <summary>
+        /// AddItems (or SetItems) has added its entries.
+        /// </summary>
+        public event Action FinishedAddingItemsEvent = () => { };
+
         public int SelectedIndex
         {
             get { return _selectedIndex; }
@@ -36,7 +41,47 @@ namespace TabTale
             {
                 return;
             }
-            Select(index);
+            Select(index, true);
+        }
+
+        /// <summary>
+        /// Selects the item of the id, raising the selection events only if notify is true.
+        /// </summary>
+        public void SelectItemById(TDataId id, bool notify)
+        {
+            int index = GetItemIndexById(id);
+            if (index != -1)
+            {
+                Select(index, notify);
+            }
+        }
+
+        /// <summary>
+        /// Unselects the selected item, with no events.
+        /// </summary>
+        public void ResetSelected()
+        {
+            if (_selectedIndex < 0)
+            {
+                return;
+            }
+            int previous = _selectedIndex;
+            _selectedIndex = -1;
+            _setting = true;
+            try
+            {
+                SetToggle(gameObjectList[previous], false);
+            }
+            finally
+            {
+                _setting = false;
+            }
+        }
+
+        protected override void OnFinishedAddingItems()
+        {
+            base.OnFinishedAddingItems();
+            FinishedAddingItemsEvent();
         }
 
         protected override void OnItemAdded(TItemView itemView, GameObject itemGo)
@@ -105,7 +150,7 @@ namespace TabTale
             int index = _itemList.IndexOf(itemView);
             if (on)
             {
-                Select(index);
+                Select(index, true);
             }
             else if (index == _selectedIndex)
             {
@@ -114,7 +159,7 @@ namespace TabTale
             }
         }
 
-        private void Select(int index)
+        private void Select(int index, bool notify)
         {
             if (index == _selectedIndex)
             {
@@ -134,6 +179,10 @@ namespace TabTale
             finally
             {
                 _setting = false;
+            }
+            if (!notify)
+            {
+                return;
             }
             if (previous >= 0 && previous < _itemList.Count)
             {
