@@ -12,7 +12,7 @@ namespace TabTale.CityGirl
     {
         public GoToggleViewList topTabs;
         public CustomizationCategoryListView categoriesList;
-        private IInventoryIdentity _inventoryIdentity;
+        private AvatarSystem.IInventoryIdentity _inventoryIdentity;
         public GameObject closePanelButton;
         public GameObject saveForPartyButton;
         public InventoryButtons bottomButtons;

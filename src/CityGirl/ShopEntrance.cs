@@ -1,7 +1,6 @@
 using System;
 using strange.extensions.mediation.impl;
 using TabTale.SceneManager;
-using TabTale.Internals.Providers;
 using UnityEngine;
 
 namespace TabTale.CityGirl 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Interfaces.State.Inventory;
-using Common.Interfaces.State.Player;
-using TabTale.CityGirl.Services;
 
 namespace TabTale.CityGirl
 {

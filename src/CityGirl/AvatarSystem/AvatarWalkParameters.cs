@@ -1,7 +1,6 @@
 namespace TabTale.CityGirl.AvatarSystem
 {
     using System;
-    using TabTale.Animation;
     using UnityEngine;
     using Object = UnityEngine.Object;
 

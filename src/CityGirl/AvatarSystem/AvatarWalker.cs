@@ -4,7 +4,6 @@ namespace TabTale.CityGirl.AvatarSystem
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using TabTale.Animation;
     using TabTale.SceneManager;
     using UnityEngine;
 

@@ -1,4 +1,4 @@
-namespace TabTale.Animation
+namespace TabTale
 {
 	/// <summary>
 	/// A value that changes over time, read at a given time.
