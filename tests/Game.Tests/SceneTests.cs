@@ -190,6 +190,31 @@ namespace Game.Tests
             Assert.NotNull(bottom.View);
         }
 
+        public class Receiver : MonoBehaviour, IModalDataReciver<string>
+        {
+            public string data;
+            public void SetData(string value) { data = value; }
+        }
+
+        [Fact]
+        public void Modal_DataReachesTheDialogsReceivers()
+        {
+            using (EngineLoop.BuildingAssets())
+            {
+                var prefab = new GameObject("WithData", typeof(Receiver));
+                Resources.Register("Dialogs/WithData", prefab);
+            }
+            var modals = NewModalityManager();
+            var handle = new AppModalHandle<string>("Dialogs/WithData", "first");
+
+            modals.Add(handle, true);
+            var receiver = handle.View.GetComponent<Receiver>();
+            Assert.Equal("first", receiver.data);
+
+            handle.SetData("second");
+            Assert.Equal("second", receiver.data);
+        }
+
         [Fact]
         public void ObjectPool_ReusesReleasedInstances()
         {
