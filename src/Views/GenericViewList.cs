@@ -7,14 +7,6 @@ using Object = UnityEngine.Object;
 namespace TabTale
 {
     /// <summary>
-    /// A view that takes the data of one entry of a list.
-    /// </summary>
-    public interface IGenericListData<T>
-    {
-        void SetData(T data);
-    }
-
-    /// <summary>
     /// A list view with one item view per data entry, each made from the item prefab (the first one
     /// from prefabDataFirst, when it has a prefab) under this object. Item views that are
     /// IGenericListData&lt;TItemData&gt; get their entry's data; views that are
