@@ -31,8 +31,30 @@ namespace UnityEngine
         /// <summary>
         /// Runs frames in real time (Application.targetFrameRate, else 60 a second) until Application.Quit; then, as the
         /// player quits: OnApplicationQuit, every object destroyed (OnDisable/OnDestroy), PlayerPrefs written.
+        /// Ctrl+C asks for the same quit.
         /// </summary>
         public static void Run()
+        {
+            ConsoleCancelEventHandler interrupt = (sender, args) =>
+            {
+                args.Cancel = true;
+                QuitRequested = true;
+            };
+            Console.CancelKeyPress += interrupt;
+            try
+            {
+                RunFrames();
+            }
+            finally
+            {
+                Console.CancelKeyPress -= interrupt;
+            }
+            Engine.Broadcast("OnApplicationQuit", false);
+            Engine.DestroyAll();
+            PlayerPrefs.Save();
+        }
+
+        private static void RunFrames()
         {
             var clock = Stopwatch.StartNew();
             double last = 0;
@@ -46,9 +68,6 @@ namespace UnityEngine
                 if (wait > 0)
                     Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
-            Engine.Broadcast("OnApplicationQuit", false);
-            Engine.DestroyAll();
-            PlayerPrefs.Save();
         }
 
         public static void SendApplicationPause(bool paused)
