@@ -42,7 +42,8 @@ namespace strange.extensions.injector.impl
 
 		public T GetInstance<T>()
 		{
-			return (T)GetInstance(typeof(T));
+			var instance = GetInstance(typeof(T));
+			return instance == null ? default(T) : (T)instance;
 		}
 
 		/// <summary>Null, with a warning, when nothing is bound to the key.</summary>
