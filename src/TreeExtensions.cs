@@ -7,16 +7,97 @@ namespace TabTale
 	public static class TransformExtensions
 	{
 		/// <summary>
-		/// The direct children, in sibling order.
+		/// The direct children, in sibling order; a copy, so the caller may reparent them.
 		/// </summary>
 		public static IEnumerable<Transform> GetChildren(this Transform transform)
 		{
 			return transform.Cast<Transform>().ToList();
 		}
 
-		public static RectTransform GetRectTransform(Transform transform)
+		/// <summary>
+		/// The transform as a RectTransform; null when it is a plain transform.
+		/// </summary>
+		public static RectTransform GetRectTransform(this Transform transform)
 		{
 			return transform as RectTransform;
+		}
+
+		/// <summary>
+		/// Destroys every child object.
+		/// </summary>
+		public static void RemoveAllChildren(this Transform transform)
+		{
+			foreach (var child in transform.GetChildren())
+				Object.Destroy(child.gameObject);
+		}
+	}
+
+	public static class RectTransformExtensions
+	{
+		public static Vector2 GetSize(this RectTransform rectTransform)
+		{
+			return rectTransform.rect.size;
+		}
+
+		public static float GetWidth(this RectTransform rectTransform)
+		{
+			return rectTransform.rect.width;
+		}
+
+		public static float GetHeight(this RectTransform rectTransform)
+		{
+			return rectTransform.rect.height;
+		}
+
+		public static void SetSize(this RectTransform rectTransform, Vector2 size)
+		{
+			rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.x);
+			rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.y);
+		}
+
+		public static void SetHeight(this RectTransform rectTransform, float height)
+		{
+			rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+		}
+
+		public static void SetPivotX(this RectTransform rectTransform, float x)
+		{
+			rectTransform.pivot = new Vector2(x, rectTransform.pivot.y);
+		}
+
+		/// <summary>
+		/// Sets x and y of the local position; z stays.
+		/// </summary>
+		public static void SetLocalPosition(this RectTransform rectTransform, Vector2 position)
+		{
+			rectTransform.localPosition = new Vector3(position.x, position.y, rectTransform.localPosition.z);
+		}
+	}
+
+	public static class VectorExtensions
+	{
+		public static float DistanceTo(this Vector3 from, Vector3 to)
+		{
+			return Vector3.Distance(from, to);
+		}
+
+		/// <summary>
+		/// A copy with x replaced.
+		/// </summary>
+		public static Vector3 SetX(this Vector3 vector, float x)
+		{
+			return new Vector3(x, vector.y, vector.z);
+		}
+	}
+
+	public static class UIExtensions
+	{
+		/// <summary>
+		/// Acts as a tap on the button: its click listeners run.
+		/// </summary>
+		public static void Click(this UnityEngine.UI.Button button)
+		{
+			button.onClick.Invoke();
 		}
 	}
 
@@ -56,6 +137,42 @@ namespace TabTale
 			foreach (var renderer in renderers.Skip(1))
 				bounds.Encapsulate(renderer.bounds);
 			return bounds;
+		}
+
+		/// <summary>
+		/// SetActive that tolerates a missing (null or destroyed) object: false then, true once the
+		/// object is in the asked state.
+		/// </summary>
+		public static bool SetActiveSafe(this GameObject gameObject, bool active)
+		{
+			if (gameObject == null)
+				return false;
+			if (gameObject.activeSelf != active)
+				gameObject.SetActive(active);
+			return true;
+		}
+
+		/// <summary>
+		/// The first component on the object that is a T, where T may be a component class or an
+		/// interface a component implements.
+		/// </summary>
+		public static T GetComponentOrInterface<T>(this GameObject gameObject)
+		{
+			return gameObject.GetComponent<T>();
+		}
+
+		/// <summary>
+		/// The first T on a direct child (not on the object itself, nor deeper).
+		/// </summary>
+		public static T GetComponentInImmediateChildren<T>(this GameObject gameObject) where T : class
+		{
+			foreach (var child in gameObject.transform.GetChildren())
+			{
+				var component = child.GetComponent<T>();
+				if (component != null)
+					return component;
+			}
+			return null;
 		}
 	}
 }

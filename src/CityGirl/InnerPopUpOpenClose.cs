@@ -22,9 +22,15 @@ namespace TabTale.CityGirl
 		public event Action OnCloseStartEvent = () => { };
 		public event Action<bool> OnToggleAnimCompleteEvent = open => { };
 
-		public void OpenPanel()
+		private bool _hidHud;
+
+		/// <summary>
+		/// With hideHud false the HUD stays shown while this panel is open.
+		/// </summary>
+		public void OpenPanel(bool hideHud = true)
 		{
 			OnOpenStartEvent();
+			_hidHud = hideHud && hideHudElements;
 			Toggle(true);
 		}
 
@@ -32,14 +38,18 @@ namespace TabTale.CityGirl
 		{
 			OnCloseStartEvent();
 			Toggle(false);
+			_hidHud = false;
 		}
 
+		/// <summary>
+		/// The HUD is shown again on close only if this panel hid it on open.
+		/// </summary>
 		private void Toggle(bool open)
 		{
 			gameObject.SetActive(open);
 			if (maskGameObject != null)
 				maskGameObject.SetActive(open);
-			if (hideHudElements && innerPopUpHideHudElementsSignal != null)
+			if (_hidHud && innerPopUpHideHudElementsSignal != null)
 				innerPopUpHideHudElementsSignal.Dispatch(open, gameObject.name);
 			OnToggleAnimCompleteEvent(open);
 		}

@@ -93,7 +93,7 @@ namespace TabTale.CityGirl
                 {
                     //friend's data (friend cloned inventory)
 
-                    bool expired = serverTimeService.IsTimeExpired(cellData.itemData.expiry);
+                    bool expired = serverTimeService.IsTimeExpired(cellData.itemData.expiry, 0);
                     if (expired)
                     {
                         SetExpired();

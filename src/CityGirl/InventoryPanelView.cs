@@ -56,7 +56,7 @@ namespace TabTale.CityGirl
         protected override void OnRegister()
         {
             base.OnRegister();
-            _inventoryIdentity = gameObject.GetComponentOrInterface<IInventoryIdentity>();
+            _inventoryIdentity = gameObject.GetComponentOrInterface<AvatarSystem.IInventoryIdentity>();
         }
 
         protected override void AddListeners()

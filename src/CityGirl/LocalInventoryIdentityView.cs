@@ -201,7 +201,7 @@ namespace TabTale.CityGirl
                 // only items the player has.
                 if (partyCreateService.IsWaitingForOutfit)
                 {
-                    outfitStateModel.RemoveBorrowedItems();
+                    outfitStateModel.RemoveBorrowedItems(true);
                 }
             }
             else

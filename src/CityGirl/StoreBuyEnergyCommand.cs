@@ -41,7 +41,7 @@ namespace TabTale.CityGirl
 			// This carries the same energyDelta as the grant above, for the pickup dispatched from
 			// origin on targetCanvas.
 			RewardItemData rewardItem = new RewardItemData();
-			rewardItem.type = RewardTypes.Energy;
+			rewardItem.type = RewardType.Energy;
 			rewardItem.value = energyDelta;
 			
 			givePickupRewardsSignal.Dispatch(new PickupRewardData(new List<RewardItemData>{rewardItem}, origin, true, targetCanvas) );

@@ -134,7 +134,7 @@ namespace TabTale.CityGirl.AvatarSystem
 
 			var pose = AvatarPose.Get(startingPose);
 
-			return AvatarShowParameters.Create(transform, pose, string.Empty);
+			return AvatarShowParameters.Create(transform, pose, string.Empty, 0);
 		}
 
 		private void OnAvatarRandomize(IRequest<AvatarData, PlayerAvatar> sender, PlayerAvatar playerAvatar)

@@ -12,7 +12,7 @@ namespace TabTale.CityGirl.AvatarSystem
         {
             switch (_this)
             {
-                case AvatarWalker.WalkStage.InDestination: return true;
+                case AvatarWalker.WalkStage.Standing: return true;
             }
             return false;
         }
@@ -24,7 +24,7 @@ namespace TabTale.CityGirl.AvatarSystem
         {
             switch (_this)
             {
-                case AvatarWalker.WalkStage.InDestination: return false;
+                case AvatarWalker.WalkStage.Standing: return false;
             }
             return true;
         }
