@@ -1,5 +1,4 @@
 using System;
-using Common.Managers;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using TabTale.CityGirl.AvatarSystem;
