@@ -7,8 +7,6 @@ using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
 using TabTale;
-using TabTale.AssetBundles;
-using TabTale.ObscuredTypes;
 
 namespace TabTale.CityGirl {
     /// <summary>
