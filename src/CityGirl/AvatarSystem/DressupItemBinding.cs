@@ -105,9 +105,17 @@ namespace TabTale.CityGirl.AvatarSystem
 			foreach (var part in _parts)
 			{
 				if (on)
+				{
 					part.Attach();
+					// The hung copy renders with the doll, whatever layer the item itself is on.
+					var hung = part.ConnectionPoint.Find(part.Name);
+					if (hung != null)
+						hung.gameObject.MoveToLayer(_avatar.gameObject.layer);
+				}
 				else
+				{
 					part.Detach();
+				}
 			}
 			_partsOn = on;
 		}
