@@ -8,8 +8,8 @@ namespace TabTale.SceneManager
 {
     /// <summary>
     /// The scene manager service, a component of the application object. A switch goes through
-    /// the phases of SceneLoadingPhases: it waits for a switch under way, leaves the scene (its
-    /// exits, then the fade-out), loads the mapped engine scene in the background, activates it,
+    /// the phases of SceneLoadingPhases: it waits for a switch under way, leaves the scene (the
+    /// fade-out, then the scene's exits), loads the mapped engine scene in the background, activates it,
     /// waits for the new scene's controller to load, then starts the scene and fades in. A scene
     /// loaded by others (the opening scene) is taken over when its controller has loaded.
     /// </summary>
@@ -209,6 +209,14 @@ namespace TabTale.SceneManager
 
             SetPhase(SceneLoadingPhases.FadeOut, sceneName);
             TransitionOutStarted(leftScene);
+            if (fadeOutTime > 0f)
+            {
+                yield return new WaitForSeconds(fadeOutTime);
+            }
+            TransitionOutEnded(leftScene);
+
+            // The scene's exits run behind the finished fade-out (an avatar zone waits for it).
+            SetPhase(SceneLoadingPhases.HandleRemovals, sceneName);
             if (leftController != null)
             {
                 var exits = leftController.RunExits();
@@ -217,11 +225,6 @@ namespace TabTale.SceneManager
                     yield return exits.Current;
                 }
             }
-            if (fadeOutTime > 0f)
-            {
-                yield return new WaitForSeconds(fadeOutTime);
-            }
-            TransitionOutEnded(leftScene);
 
             PreviousScene = leftScene;
             CurrentScene = sceneName;

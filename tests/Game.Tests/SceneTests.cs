@@ -40,9 +40,11 @@ namespace Game.Tests
             public Func<IEnumerator> ExitSequence { get { return Run; } }
             void Start() { SceneController.Current.AddExit(this); }
 
+            // Like an avatar zone, it waits for the fade-out to end.
             IEnumerator Run()
             {
-                yield return null;
+                while (!Log.Contains("out ended " + gameObject.scene.name))
+                    yield return null;
                 Log.Add("exit " + gameObject.scene.name);
             }
         }
@@ -101,7 +103,7 @@ namespace Game.Tests
 
             Assert.Equal(new[]
             {
-                "out started Home", "exit Home", "out ended Home", "load started Map",
+                "out started Home", "out ended Home", "exit Home", "load started Map",
                 "action done", "loaded Map", "started Map", "in started Map", "in ended Map"
             }, Log);
             Assert.Equal("Map", manager.CurrentScene);
