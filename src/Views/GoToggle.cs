@@ -29,6 +29,11 @@ namespace TabTale
             }
         }
 
+        private void OnEnable()
+        {
+            Show();
+        }
+
         public void OnPointerClick(PointerEventData eventData)
         {
             if (!interactable)
