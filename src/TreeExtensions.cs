@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace TabTale
 {
-	public static class TransformExtensions
+	public static class TransformTreeExtensions
 	{
 		/// <summary>
 		/// The direct children, in sibling order; a copy, so the caller may reparent them.
@@ -112,7 +112,7 @@ namespace TabTale
 		}
 	}
 
-	public static class GameObjectExtensions
+	public static class GameObjectTreeExtensions
 	{
 		/// <summary>
 		/// Puts the object and everything below it on the layer.
@@ -137,19 +137,6 @@ namespace TabTale
 			foreach (var renderer in renderers.Skip(1))
 				bounds.Encapsulate(renderer.bounds);
 			return bounds;
-		}
-
-		/// <summary>
-		/// SetActive that tolerates a missing (null or destroyed) object: false then, true once the
-		/// object is in the asked state.
-		/// </summary>
-		public static bool SetActiveSafe(this GameObject gameObject, bool active)
-		{
-			if (gameObject == null)
-				return false;
-			if (gameObject.activeSelf != active)
-				gameObject.SetActive(active);
-			return true;
 		}
 
 		/// <summary>
