@@ -20,7 +20,7 @@ namespace TabTale.CityGirl
         public void Show()
         {
             // With showOnce set, the hint is skipped once Hide has stored the flag.
-            bool showHint = PlayerPrefs.GetValue(prefKey, false);            
+            bool showHint = TabTale.PlayerPrefs.GetValue(prefKey, false);            
             if (showOnce)
             {
                 if (showHint)
@@ -49,7 +49,7 @@ namespace TabTale.CityGirl
         {
             // The hint is marked as shown whether it finished blinking or was hidden early, for
             // example by a drag.
-            PlayerPrefs.SetValue(prefKey, true);
+            TabTale.PlayerPrefs.SetValue(prefKey, true);
             StopAllCoroutines();
             gameObject.SetActive(false);
         }

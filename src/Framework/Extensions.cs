@@ -41,6 +41,19 @@ namespace TabTale
 		}
 
 		/// <summary>
+		/// The first item of each key, in order.
+		/// </summary>
+		public static IEnumerable<T> SelectDistinct<T, TKey>(this IEnumerable<T> items, Func<T, TKey> key)
+		{
+			var seen = new HashSet<TKey>();
+			foreach (T item in items)
+			{
+				if (seen.Add(key(item)))
+					yield return item;
+			}
+		}
+
+		/// <summary>
 		/// The items in a random order, as a new list.
 		/// </summary>
 		public static IList<T> Shuffle<T>(this IEnumerable<T> items)
@@ -83,6 +96,17 @@ namespace TabTale
 		}
 
 		/// <summary>
+		/// Whether two colour texts name the same colour ("#FFFFFF", "ffffff" and "ffffffff" do);
+		/// two empty or null texts are equal, an empty and a colour are not.
+		/// </summary>
+		public static bool Compare(string first, string second)
+		{
+			if (string.IsNullOrEmpty(first) || string.IsNullOrEmpty(second))
+				return string.IsNullOrEmpty(first) == string.IsNullOrEmpty(second);
+			return first.HexToColor() == second.HexToColor();
+		}
+
+		/// <summary>
 		/// "rrggbbaa", lower case.
 		/// </summary>
 		public static string ToHex(this Color color)
@@ -93,6 +117,48 @@ namespace TabTale
 		private static int ToByte(float channel)
 		{
 			return Mathf.Clamp(Mathf.RoundToInt(channel * 255f), 0, 255);
+		}
+	}
+
+	public static class TransformExtensions
+	{
+		/// <summary>
+		/// The transform of the outermost Canvas above (or on) this one; null outside any canvas.
+		/// </summary>
+		public static Transform GetRootCanvasTransform(this Transform transform)
+		{
+			Transform root = null;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				if (t.GetComponent<Canvas>() != null)
+					root = t;
+			}
+			return root;
+		}
+
+		/// <summary>
+		/// Whether an ancestor (not the transform itself) carries the tag.
+		/// </summary>
+		public static bool IsDescendantOf(this Transform transform, string tag)
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+			{
+				if (t.CompareTag(tag))
+					return true;
+			}
+			return false;
+		}
+	}
+
+	public static class GameObjectExtensions
+	{
+		/// <summary>
+		/// SetActive on an object that may be missing or destroyed (then nothing happens).
+		/// </summary>
+		public static void SetActiveSafe(this GameObject gameObject, bool active)
+		{
+			if (gameObject != null)
+				gameObject.SetActive(active);
 		}
 	}
 

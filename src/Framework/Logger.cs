@@ -121,6 +121,11 @@ namespace TabTale
 			Write(module, Error, exception.ToString());
 		}
 
+		public static void Log(string category, Exception exception)
+		{
+			Write(0, Error, "[" + category + "] " + exception);
+		}
+
 		/// <summary>
 		/// The general entry, for the levels without their own method (GameApplication.PostLogDebug).
 		/// </summary>
