@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using BlackBelt.MVCS.Managers;
 using UnityEngine;
 
 namespace TabTale.CityGirl

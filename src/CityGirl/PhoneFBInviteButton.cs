@@ -1,4 +1,3 @@
-using TabTale.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using BlackBelt.MVCS.ModalSupport;
-using BlackBelt.MVCS.Utils;
 using strange.extensions.signal.impl;
 using TabTale;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BlackBelt.MVCS.Localization;
 using TabTale;
 using UnityEngine;
 

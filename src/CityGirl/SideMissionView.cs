@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using TabTale.CityGirl.Model;
 using TabTale.SceneManager;
 
 

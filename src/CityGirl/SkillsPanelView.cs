@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Util.Signal.Impl;
 using System.Collections.Generic;
 using strange.extensions.mediation.impl;
 

@@ -1,4 +1,3 @@
-using TabTale.CityGirl.Interfaces;
 
 namespace TabTale.CityGirl {
 	/// <summary>
