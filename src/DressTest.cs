@@ -7,7 +7,7 @@ namespace TabTale
     /// Test view that toggles one dress on the local avatar, taken from a prefab or, when there is
     /// none, from a named resource.
     /// </summary>
-    public class DressTest : GameView
+    public class DressTest : CityGirl.GameView
     {
         public GameObject dressPrefab;
         public string resourceName = string.Empty;

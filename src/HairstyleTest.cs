@@ -7,7 +7,7 @@ namespace TabTale
     /// Test view that toggles one hairstyle on the local player avatar, taken from a prefab or from
     /// a named resource.
     /// </summary>
-    public class HairstyleTest : GameView
+    public class HairstyleTest : CityGirl.GameView
     {
         public GameObject hairPrefab;
         public string resourceName = string.Empty;
