@@ -13,8 +13,9 @@ namespace TabTale.CityGirl
         /// </summary>
         protected static class ScreenId
         {
-            public const int PartyPlanner = (int)PhoneModalView.Screens.UpcomingParties;
-            public const int MyEvent = (int)PhoneModalView.Screens.PartyWizard;
+            // PhoneModalView.Screens.UpcomingParties and PartyWizard.
+            public const int PartyPlanner = 5;
+            public const int MyEvent = 3;
         }
 
         public PhoneScreensManager screenManager;
