@@ -52,11 +52,6 @@ namespace TabTale.SceneManager
             get { return _loaded; }
         }
 
-        internal bool IsStarted
-        {
-            get { return _started; }
-        }
-
         /// <summary>
         /// The mean progress of the load actions; 1 once the scene is loaded.
         /// </summary>
