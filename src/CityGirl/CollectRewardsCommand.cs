@@ -1,3 +1,4 @@
+using RewardTypes = TabTale.CityGirl.RewardType;
 using System.Collections.Generic;
 using strange.extensions.command.impl;
 using UnityEngine;

@@ -54,7 +54,7 @@ namespace TabTale.CityGirl
 			}
 
 
-			IList<MakeupItemConfigData> newMakeupItems = makeupItemConfigModel.GetNewLevelUnlockedItems(playerData.level);
+			IEnumerable<MakeupItemConfigData> newMakeupItems = makeupItemConfigModel.GetNewLevelUnlockedItems(playerData.level);
 
 			foreach (MakeupItemConfigData makeupItem in newMakeupItems)
 			{
@@ -64,7 +64,7 @@ namespace TabTale.CityGirl
 				RecordEvent(eventBuilder);
 			}
 
-			IList<OutfitItemConfigData> newOutfitItems = outfitItemConfigModel.GetNewLevelUnlockedItems(playerData.level);
+			IEnumerable<OutfitItemConfigData> newOutfitItems = outfitItemConfigModel.GetNewLevelUnlockedItems(playerData.level);
 
 			foreach (OutfitItemConfigData outfitItem in newOutfitItems)
 			{

@@ -150,7 +150,7 @@ namespace TabTale.CityGirl {
             IList<RewardItemData> rewards = new List<RewardItemData>();
             // Star one comes from the job model; stars two and three come from the level's reward
             // ids. Only the first item of each reward is shown and given.
-            var rewardItem = jobStateModel.GetStar1Reward(curLevelConfig).rewardItems;
+            IList<RewardItemData> rewardItem = jobStateModel.GetStar1Reward(curLevelConfig).rewardItems;
             rewards.Add(rewardItem[0]);
             rewardItem = rewardConfigModel.GetReward(curLevelConfig.jobStar2RewardId);
             rewards.Add(rewardItem[0]);

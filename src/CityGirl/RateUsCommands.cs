@@ -2,6 +2,7 @@ namespace TabTale.CityGirl
 {
     using strange.extensions.command.impl;
     using UnityEngine;
+    using PlayerPrefs = TabTale.PlayerPrefs;
     using System;
 
     /// <summary>

@@ -124,7 +124,7 @@ namespace TabTale.CityGirl
             {
                 if (_expandedItemView != view)
                 {
-                    _expandedItemView.Collapse(animated:false);
+                    _expandedItemView.Collapse(animate:false);
                 }
                 else if (!_expandedItemView.IsCollapsed())
                 {
@@ -176,7 +176,7 @@ namespace TabTale.CityGirl
         {
             _itemList.ForEach(item =>
             {
-                item.Collapse(animated: false);
+                item.Collapse(animate: false);
             });
             
             _expandedItemView = null;

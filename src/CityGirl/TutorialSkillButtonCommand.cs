@@ -93,7 +93,7 @@ namespace TabTale.CityGirl {
             _actionButton.OnOpenedEvent += HandleActionButtonOpen;
 
             // Cost is read again here so the button shows the free price when it was just changed.
-            _skillControllerView.skillSceneView.OpenActionButtonView(targetId, _action.GetCost(), _action.GetText());
+            _skillControllerView.skillSceneView.OpenActionButtonView(targetId, _action.GetCost(), _action.GetText(), null, null, _action.progress);
 		}
 
 		void HandleActionButtonOpen (ActionButtonView obj)

@@ -870,7 +870,7 @@ namespace TabTale.CityGirl
 
         private void OnRewardedAdStatusUpdate(LocationStatus adStatus)
         {
-            if (adStatus == LocationStatus.Available)
+            if (adStatus == LocationStatus.Loaded)
             {
                 _hasRewardedAdAvailable = true;
             }
