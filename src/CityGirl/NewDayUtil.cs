@@ -1,5 +1,4 @@
 namespace TabTale.CityGirl {
-	using UnityEngine;
 
 	public class NewDayUtil {
 		const string newDayStartKey = "lastStoredDayStart";
