@@ -1,4 +1,5 @@
 using RewardTypes = TabTale.CityGirl.RewardType;
+using JobTypes = TabTale.CityGirl.CareerType;
 using System.Collections.Generic;
 using strange.extensions.command.impl;
 using UnityEngine;
