@@ -1,4 +1,3 @@
-using TabTale.Services.Native;
 using strange.extensions.signal.impl;
 using TabTale;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using TabTale.Plugins;
-using TabTale.Services;
 using TabTale;
 
 namespace TabTale.CityGirl {

@@ -1,6 +1,4 @@
 using TabTale;
-using TabTale.TTPLocalNotifications;
-using TabTale.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using TabTale.CityGirl;
 using TabTale;
-using Services.Social;
-using ModularFramework.Core;
 
 namespace TabTale.CityGirl
 {

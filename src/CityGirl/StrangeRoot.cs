@@ -1,8 +1,6 @@
-using Analytics;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Analytics.Strange.Events;
 using strange.extensions.signal.impl;
 using strange.extensions.mediation.impl;
 using strange.extensions.mediation.api;

@@ -2,7 +2,6 @@ using System.Linq;
 
 using UnityEngine;
 using TabTale;
-using TabTale.Commands;
 
 namespace TabTale.CityGirl
 {

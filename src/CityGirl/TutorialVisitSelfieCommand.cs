@@ -2,7 +2,6 @@ using System;
 using strange.extensions.command.impl;
 using UnityEngine;
 using TabTale;
-using TabTale.Services;
 using UnityEngine.UI;
 
 namespace TabTale.CityGirl

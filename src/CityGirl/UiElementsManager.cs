@@ -1,5 +1,4 @@
 namespace TabTale.CityGirl {
-    using TabTale.CityGirl.Troubleshooter;
     using UnityEngine;
     using System.Linq;
     using System;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TabTale.CityGirl;
-using TabTale.AssetTracking;
 
 namespace TabTale.CityGirl
 {
