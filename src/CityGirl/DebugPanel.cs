@@ -4,6 +4,7 @@ namespace TabTale.CityGirl {
 	using strange.extensions.command.api;
 	using strange.extensions.mediation.impl;
 	using TabTale;
+	using PlayerPrefs = TabTale.PlayerPrefs;
 	using UnityEngine;
 	using UnityEngine.Events;
 	using UnityEngine.UI;
@@ -634,7 +635,7 @@ namespace TabTale.CityGirl {
 		{
 			int playerLevel = playerStateModel.GetState().level;
 			int playerRank = playerStateModel.GetState().rank;
-			List<CategoryConfigData> categories = categoryConfigModel.GetMakeupConfigs();
+			var categories = categoryConfigModel.GetMakeupConfigs();
 
 			foreach (CategoryConfigData categoryConfig in categories)
 			{
@@ -644,13 +645,13 @@ namespace TabTale.CityGirl {
 				if (categoryConfig.id == "Hair") {
 					continue;
 				} 
-				makeupStateModel.SelectMakeUp(makeupItemConfig, dispatchFlowSignal: true);
+				makeupStateModel.SelectMakeUp(makeupItemConfig, true);
 			}
 
 			// Override hair to make sure we get correct color
 			MakeupItemConfigData selectedHair = makeupStateModel.GetState().items.FirstOrDefault(item => item.IsOfTarget("Hair")).GetConfig();
 			selectedHair.itemProperty.color = categoryConfigModel.GetRandomColorOfCategory("Hair");
-			makeupStateModel.SelectMakeUp(selectedHair, dispatchFlowSignal: true);
+			makeupStateModel.SelectMakeUp(selectedHair, true);
 
 			// Next(1, 10) yields 1..9, so a dress is chosen on 8 or 9, a 2 in 9 chance. A dress
 			// fills Body instead of Legs and Torso.
@@ -849,7 +850,7 @@ namespace TabTale.CityGirl {
 			// The dress's costs are charged before it is added and worn. The 1000 diamonds and
 			// 1000 cash are granted afterwards.
 			currencyStateModel.DecreaseCosts(config.costs);
-			inventoryStateModel.AddItemToInventory(config, nameToSave: string.Empty, externalCallbackTagOverride: string.Empty);
+			inventoryStateModel.AddItemToInventory(config, string.Empty, string.Empty);
 			outfitStateModel.SelectOutfitItem(config.id);
 
 			missionStateModel.DebugCancelTutorialMissions();

@@ -153,12 +153,15 @@ namespace TabTale
 	public static class GameObjectExtensions
 	{
 		/// <summary>
-		/// SetActive on an object that may be missing or destroyed (then nothing happens).
+		/// SetActive on an object that may be missing or destroyed (then nothing happens and the
+		/// answer is false).
 		/// </summary>
-		public static void SetActiveSafe(this GameObject gameObject, bool active)
+		public static bool SetActiveSafe(this GameObject gameObject, bool active)
 		{
-			if (gameObject != null)
-				gameObject.SetActive(active);
+			if (gameObject == null)
+				return false;
+			gameObject.SetActive(active);
+			return true;
 		}
 	}
 
