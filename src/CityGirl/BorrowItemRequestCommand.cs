@@ -1,8 +1,6 @@
 using UnityEngine;
-using TabTale.Services.Extensions;
 using System;
 using TabTale;
-using TabTale.Services.Utils;
 using strange.extensions.command.impl;
 
 namespace TabTale.CityGirl

@@ -31,11 +31,11 @@ namespace TabTale.CityGirl
 		    // New carries playerId "0" rather than the incoming id; SwitchUserSignalCommand passes
 		    // playerId straight to SwitchUser.
 		    ConflictData conflictData = new ConflictData("0", newPlayerData.socialType, ConflictData.AnswerTypes.New);
-		    dialogData.buttons.Add(new SignalDialogButtonData("New game", switchUserSignal, conflictData));
+		    dialogData.buttons.Add(new SignalDialogButtonData("New game", switchUserSignal, new[]{conflictData}));
 		    // Cancel carries the incoming id; for a Facebook conflict
 		    // KeepPlayingWithSameNetworkCommand logs out.
 		    conflictData = new ConflictData(newPlayerData.id, newPlayerData.socialType, ConflictData.AnswerTypes.Cancel);
-				dialogData.buttons.Add(new SignalDialogButtonData("Saved game", keepPlayingWithSameNetworkSignal, conflictData));
+				dialogData.buttons.Add(new SignalDialogButtonData("Saved game", keepPlayingWithSameNetworkSignal, new[]{conflictData}));
 		    generalDialog.Show(dialogData);
 	    }
 

@@ -31,9 +31,9 @@ namespace TabTale.CityGirl
 			      	" account.\n", "use your saved game, or your current game?");
 				// Both answers carry the incoming id; only the dispatched signal differs.
 				ConflictData conflictData = new ConflictData(newPlayerData.id, newPlayerData.socialType, ConflictData.AnswerTypes.Load);
-				dialogData.buttons.Add(new SignalDialogButtonData("Load saved game", switchUserSignal, conflictData));
+				dialogData.buttons.Add(new SignalDialogButtonData("Load saved game", switchUserSignal, new[]{conflictData}));
 				conflictData = new ConflictData(newPlayerData.id, newPlayerData.socialType, ConflictData.AnswerTypes.Cancel);
-				dialogData.buttons.Add(new SignalDialogButtonData("Use this game", keepPlayingWithSameNetworkSignal, conflictData));		    generalDialog.Show(dialogData);
+				dialogData.buttons.Add(new SignalDialogButtonData("Use this game", keepPlayingWithSameNetworkSignal, new[]{conflictData}));		    generalDialog.Show(dialogData);
 	    }
 
 	    private void RemoveLoadingDialog()

@@ -1,4 +1,3 @@
-using TabTale.PackageServices;
 using strange.extensions.signal.impl;
 
 

@@ -1,6 +1,5 @@
 using Facebook.Unity;
 using System;
-using TabTale.Promotions;
 using UnityEngine;
 using UnityEngine.UI;
 using FB = Facebook.Unity.FB;

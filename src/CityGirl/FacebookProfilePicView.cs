@@ -1,5 +1,4 @@
 using Facebook.Unity;
-using TabTale.Promotions;
 using UnityEngine;
 using UnityEngine.UI;
 using FB = Facebook.Unity.FB;

@@ -192,7 +192,7 @@ namespace TabTale.CityGirl
 
 	    private void OnItemExpired(string expiredItemId, ExpiryResult result)
 	    {
-	        if (result == ExpiryResult.Remove)
+	        if (result == ExpiryResult.Expired)
 	        {
                 bool IsWearing = _data.items.Any(c => c.id == expiredItemId);
 	            if (IsWearing)

@@ -1,5 +1,4 @@
 using TabTale.CityGirl;
-using TabTale.PackageServices;
 using strange.extensions.signal.impl;
 
 

@@ -1,7 +1,6 @@
 namespace TabTale.CityGirl
 {
     using UnityEngine;
-    using Com.TabTale.CityGirl;
     using System;
     using TabTale.CityGirl.AvatarSystem;
     using UnityEngine.UI;

@@ -4,7 +4,6 @@ namespace TabTale.CityGirl
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Com.TabTale.CityGirl;
     using strange.extensions.context.api;
     using TabTale.CityGirl.AvatarSystem;
     using UnityEngine;

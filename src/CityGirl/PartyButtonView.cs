@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using TabTale;
 using TabTale.Monetization;
-using TabTale.Social;
 
 namespace TabTale.CityGirl
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using TabTale.Services;
 using System;
 using strange.extensions.signal.impl;
 

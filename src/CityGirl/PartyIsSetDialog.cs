@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TabTale;
-using TabTale.ResourcesMgr;
 
 namespace TabTale.CityGirl {
     /// <summary>

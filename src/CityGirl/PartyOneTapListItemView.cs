@@ -2,7 +2,6 @@ using TabTale;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TabTale.CityGirl.Guid;
 using TabTale.Monetization;
 
 namespace TabTale.CityGirl

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TabTale;
 using TabTale.Plugins;
 using TabTale.Analytics;
-using TabTale.CityGirl.Guid;
 
 namespace TabTale.CityGirl
 {

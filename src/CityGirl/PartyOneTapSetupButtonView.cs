@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using TabTale;
-using TabTale.CityGirl.Guid;
 using TabTale.Plugins;
 using TabTale.Analytics;
 using TabTale.Monetization;

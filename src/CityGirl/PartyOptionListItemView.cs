@@ -3,7 +3,6 @@ using TabTale;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TabTale.CityGirl.Guid;
 using TabTale.Monetization;
 
 namespace TabTale.CityGirl

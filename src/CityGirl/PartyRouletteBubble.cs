@@ -1,8 +1,5 @@
 using System;
 using TabTale;
-using TabTale.UI;
-using TabTale.ResourcesMgr;
-using TabTale.AssetBundles;
 using Random = UnityEngine.Random;
 
 using UnityEngine;

@@ -1,4 +1,3 @@
-using TabTale.UIElements;
 using UnityEngine;
 using UnityEngine.UI;
 
