@@ -19,10 +19,17 @@ namespace TabTale.CityGirl
 		public void SetPosition(float threshold, float width)
 		{
 			_threshold = threshold;
-			var rect = (RectTransform)transform;
-			var pos = rect.anchoredPosition;
-			pos.x = threshold * width;
-			rect.anchoredPosition = pos;
+			var rect = transform as RectTransform;
+			if (rect != null)
+			{
+				var pos = rect.anchoredPosition;
+				pos.x = threshold * width;
+				rect.anchoredPosition = pos;
+				return;
+			}
+			var local = transform.localPosition;
+			local.x = threshold * width;
+			transform.localPosition = local;
 		}
 
 		/// <summary>
