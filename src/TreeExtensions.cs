@@ -90,17 +90,6 @@ namespace TabTale
 		}
 	}
 
-	public static class UIExtensions
-	{
-		/// <summary>
-		/// Acts as a tap on the button: its click listeners run.
-		/// </summary>
-		public static void Click(this UnityEngine.UI.Button button)
-		{
-			button.onClick.Invoke();
-		}
-	}
-
 	public static class ComponentExtensions
 	{
 		/// <summary>
