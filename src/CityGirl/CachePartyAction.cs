@@ -94,7 +94,7 @@ namespace TabTale.CityGirl
                 {
                     AvatarData avatarData = new AvatarData();
                     avatarData.SetData(guest.guestId, guest.makeupItems, guest.outfitItems);
-                    _avatarAssetsLoader.Add(this.avatarEngine.ShowAvatar(avatarData, AvatarSystem.AvatarShowParameters.Create(transform, AvatarSystem.AvatarPose.MainIdle)));
+                    _avatarAssetsLoader.Add(this.avatarEngine.ShowAvatar(avatarData, AvatarSystem.AvatarShowParameters.Create(transform, AvatarSystem.AvatarPose.MainIdle, null, 0)));
                 }
                 else
                 {

@@ -335,7 +335,7 @@ namespace TabTale.CityGirl
         void appRequestCallback(IAppRequestResult result)
         {
             //This one removes the tint and the "processing" dialog
-            toggleLoadingDialogSignal.Dispatch(new ToggleDialogData(false));
+            toggleLoadingDialogSignal.Dispatch(new ToggleDialogData(false, false));
 
             Debug.Log("appRequestCallback");
 
@@ -366,7 +366,7 @@ namespace TabTale.CityGirl
         private void AppInviteCallback(IAppInviteResult result)
         {
             //This one removes the tint and the "processing" dialog
-            toggleLoadingDialogSignal.Dispatch(new ToggleDialogData(false));
+            toggleLoadingDialogSignal.Dispatch(new ToggleDialogData(false, false));
 
             Debug.Log("AppInviteCallback");
 

@@ -212,7 +212,7 @@ namespace TabTale.CityGirl
 
         private AvatarShowParameters GetShowParams(PartyAvatar partyAvatar)
         {
-            return AvatarShowParameters.Create(partyAvatar.placeHolder, AvatarPose.Party);
+            return AvatarShowParameters.Create(partyAvatar.placeHolder, AvatarPose.Party, null, 0);
         }
 
         private void AddPlayerAvatar(PartyGuestData guest, PartyAvatar partyAvatar)

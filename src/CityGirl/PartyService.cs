@@ -736,7 +736,7 @@ namespace TabTale.CityGirl
                 {
 					// If this throws, the guest still gets a score of 0 below instead of dropping
 					// out of the party.
-					styleMeterService.CalculateStyleOnEnterParty(guest, _partyData.dressCode, out score, out marginalContributionScore);
+					styleMeterService.CalculateStyleOnEnterParty(guest, _partyData.dressCode, ref score, ref marginalContributionScore);
 				}
 				catch(Exception e)
 				{

@@ -44,7 +44,7 @@ namespace TabTale.CityGirl
 			// Retained because the result comes back later through avatarDataReceivedSignal.
 			Retain ();
 
-			ToggleDialogData loadingDialogData = new ToggleDialogData (true, blockInput: true);
+			ToggleDialogData loadingDialogData = new ToggleDialogData (true, false);
 			toggleLoadingDialogSignal.Dispatch (loadingDialogData);
 			// A null or empty id asks for a random player instead of a given friend.
 			if (!playerId.IsNullOrEmpty ()) 
@@ -76,7 +76,7 @@ namespace TabTale.CityGirl
 		/// </summary>
 		public override void Release ()
 		{
-			ToggleDialogData loadingDialogData = new ToggleDialogData (false, blockInput: true);
+			ToggleDialogData loadingDialogData = new ToggleDialogData (false, false);
 			toggleLoadingDialogSignal.Dispatch (loadingDialogData);
 
 			base.Release ();
@@ -122,7 +122,7 @@ namespace TabTale.CityGirl
 			gdd.title = title;
 			gdd.message = message;
 			gdd.buttons.Add (new BasicDialogButtonData ("OK"));
-			IGeneralDialogService.Show (gdd, allowClickOutside: true);
+			IGeneralDialogService.Show (gdd, isCloseOnOutSideTap: true);
 		}
 	}
 }

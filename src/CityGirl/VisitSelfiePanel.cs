@@ -275,7 +275,7 @@ namespace TabTale.CityGirl
         /// </summary>
         private void SetRewards()
         {
-            RewardConfigItemList rewardList = rewardConfigModel.GetReward(visitParameterConfigModel.GetRewardId(_isPendingVisit));
+            var rewardList = rewardConfigModel.GetReward(visitParameterConfigModel.GetRewardId(_isPendingVisit));
             _rewards = rewardList as List<RewardItemData>;
             // The same _rewards list is what CollectRewards later hands out, so what is shown here
             // is what is given.
