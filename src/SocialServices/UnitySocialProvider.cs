@@ -62,6 +62,14 @@ namespace TabTale.SocialServices
             }
         }
 
+        public string SocialId
+        {
+            get
+            {
+                return UnityEngine.Social.localUser.id;
+            }
+        }
+
         public void ResetAllAchievements()
         {
         }
