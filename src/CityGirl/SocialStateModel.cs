@@ -14,6 +14,12 @@ namespace TabTale.CityGirl
 			set { PlayerPrefs.SetValue(WaitingForSocialLoginKey, value); }
 		}
 
+		public void SetFacebookId(string id)
+		{
+			_data.facebookId = id;
+			Save();
+		}
+
 		public void SetFacebookName(string name)
 		{
 			_data.facebookName = name;
