@@ -83,7 +83,7 @@ namespace TabTale.CityGirl
 			LastConnectWasFirst = data.firstTimeConnect;
 			if (data.network == SocialStateData.Network.Facebook)
 			{
-				socialStateModel.GetState().facebookId = data.userId;
+				socialStateModel.SetFacebookId(data.userId);
 			}
 			verificationCompleteSignal.Dispatch(data.network, true);
 		}
@@ -102,7 +102,7 @@ namespace TabTale.CityGirl
 		{
 			if (network == SocialStateData.Network.Facebook)
 			{
-				socialStateModel.GetState().facebookId = string.Empty;
+				socialStateModel.SetFacebookId(string.Empty);
 			}
 		}
 
