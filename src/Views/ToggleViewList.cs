@@ -22,6 +22,12 @@ namespace TabTale
         /// </summary>
         public event Action FinishedAddingItemsEvent = () => { };
 
+        /// <summary>
+        /// Whether a tap on the selected item's toggle may switch it off; when false, it stays
+        /// selected until another item is picked.
+        /// </summary>
+        public bool AllowSwitchOff { get; set; } = true;
+
         public int SelectedIndex
         {
             get { return _selectedIndex; }
@@ -151,6 +157,18 @@ namespace TabTale
             if (on)
             {
                 Select(index, true);
+            }
+            else if (index == _selectedIndex && !AllowSwitchOff)
+            {
+                _setting = true;
+                try
+                {
+                    SetToggle(gameObjectList[index], true);
+                }
+                finally
+                {
+                    _setting = false;
+                }
             }
             else if (index == _selectedIndex)
             {
