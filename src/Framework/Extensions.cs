@@ -21,6 +21,22 @@ namespace TabTale
 		{
 			return Encoding.UTF8.GetBytes(value);
 		}
+
+		/// <summary>
+		/// The items joined by ", " (empty for no items).
+		/// </summary>
+		public static string ToCommaSeparateList(this IEnumerable<string> items)
+		{
+			return items == null ? string.Empty : string.Join(", ", items);
+		}
+
+		/// <summary>
+		/// The value's text, or "null" for none.
+		/// </summary>
+		public static string ToStringNullOk(this object value)
+		{
+			return value == null ? "null" : value.ToString();
+		}
 	}
 
 	public static class EnumerableExtensions
