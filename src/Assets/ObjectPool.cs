@@ -13,6 +13,9 @@ namespace TabTale
     {
         private readonly Dictionary<string, List<GameObject>> _free = new Dictionary<string, List<GameObject>>();
         private readonly Dictionary<GameObject, string> _pathOf = new Dictionary<GameObject, string>();
+        private readonly Dictionary<GameObject, string> _prefabKeys = new Dictionary<GameObject, string>();
+        private readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
+        private int _prefabCount;
 
         /// <summary>
         /// Makes count more free instances of the prefab at the path.
@@ -26,6 +29,14 @@ namespace TabTale
                 Park(instance);
                 free.Add(instance);
             }
+        }
+
+        /// <summary>
+        /// The same, for a prefab the caller holds (pooled under a key of its own).
+        /// </summary>
+        public void AddToPool(GameObject prefab, int count)
+        {
+            AddToPool(PrefabKey(prefab), count);
         }
 
         public bool IsInPool(string path)
@@ -52,6 +63,11 @@ namespace TabTale
             instance.transform.SetParent(null, false);
             instance.SetActive(true);
             return instance;
+        }
+
+        public GameObject Allocate(GameObject prefab)
+        {
+            return Allocate(PrefabKey(prefab));
         }
 
         /// <summary>
@@ -107,12 +123,21 @@ namespace TabTale
         }
 
         /// <summary>
-        /// Destroys one instance the pool made, free or handed out.
+        /// Destroys one instance the pool made, free or handed out; given a prefab pooled by
+        /// AddToPool/Allocate(GameObject), forgets that prefab as RemoveFromPool(path) does.
         /// </summary>
         public void RemoveFromPool(GameObject instance)
         {
             if (instance == null)
             {
+                return;
+            }
+            string key;
+            if (_prefabKeys.TryGetValue(instance, out key))
+            {
+                RemoveFromPool(key);
+                _prefabKeys.Remove(instance);
+                _prefabs.Remove(key);
                 return;
             }
             string path;
@@ -139,11 +164,27 @@ namespace TabTale
             return free;
         }
 
+        private string PrefabKey(GameObject prefab)
+        {
+            string key;
+            if (!_prefabKeys.TryGetValue(prefab, out key))
+            {
+                key = "prefab:" + (++_prefabCount) + ":" + prefab.name;
+                _prefabKeys[prefab] = key;
+                _prefabs[key] = prefab;
+            }
+            return key;
+        }
+
         private GameObject Create(string path)
         {
             GameObject prefab = null;
             var application = GameApplication.Instance;
-            if (application != null && application.AssetManager != null)
+            if (_prefabs.ContainsKey(path))
+            {
+                prefab = _prefabs[path];
+            }
+            else if (application != null && application.AssetManager != null)
             {
                 prefab = application.AssetManager.GetResource<GameObject>(path);
             }
