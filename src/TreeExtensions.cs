@@ -15,14 +15,6 @@ namespace TabTale
 		}
 
 		/// <summary>
-		/// The transform as a RectTransform; null when it is a plain transform.
-		/// </summary>
-		public static RectTransform GetRectTransform(this Transform transform)
-		{
-			return transform as RectTransform;
-		}
-
-		/// <summary>
 		/// Destroys every child object.
 		/// </summary>
 		public static void RemoveAllChildren(this Transform transform)

@@ -139,6 +139,14 @@ namespace TabTale
 	public static class TransformExtensions
 	{
 		/// <summary>
+		/// The transform as a RectTransform; null when it is a plain transform.
+		/// </summary>
+		public static RectTransform GetRectTransform(this Transform transform)
+		{
+			return transform as RectTransform;
+		}
+
+		/// <summary>
 		/// The transform of the outermost Canvas above (or on) this one; null outside any canvas.
 		/// </summary>
 		public static Transform GetRootCanvasTransform(this Transform transform)
