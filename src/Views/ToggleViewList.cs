@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -60,6 +61,16 @@ namespace TabTale
             {
                 Select(index, notify);
             }
+        }
+
+        /// <summary>
+        /// Replaces the items, then selects the one of the id, raising the selection events only if
+        /// notify is true.
+        /// </summary>
+        public void SetItems(List<TItemData> dataList, TDataId selectedId, bool notify)
+        {
+            SetItems(dataList);
+            SelectItemById(selectedId, notify);
         }
 
         /// <summary>
