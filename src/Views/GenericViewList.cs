@@ -156,6 +156,32 @@ namespace TabTale
             AddItems(dataList);
         }
 
+        /// <summary>
+        /// Shows the entries, giving the item views there are new data, adding views for the rest
+        /// and removing views left over; false, with nothing changed, for no data.
+        /// </summary>
+        public bool SetItemsData(List<TItemData> dataList)
+        {
+            if (dataList == null)
+            {
+                return false;
+            }
+            for (int i = 0; i < dataList.Count && i < _itemList.Count; ++i)
+            {
+                SetItemData(dataList[i], _itemList[i]);
+            }
+            for (int i = _itemList.Count; i < dataList.Count; ++i)
+            {
+                AddItem(dataList[i]);
+            }
+            while (_itemList.Count > dataList.Count)
+            {
+                RemoveItemAt(_itemList.Count - 1);
+            }
+            OnFinishedAddingItems();
+            return true;
+        }
+
         protected virtual void OnItemAdded(TItemView itemView, GameObject itemGo)
         {
             ItemAddedAction(itemView);
