@@ -6,7 +6,6 @@ namespace TabTale.AssetManagement
     /// </summary>
     public enum Availability
     {
-        None = -1,
         Remote,
         LocalArchived,
         Local,

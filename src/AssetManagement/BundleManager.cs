@@ -584,7 +584,7 @@ namespace TabTale.AssetManagement
         {
             // Fetching stops early when the target level is already met, or when the store is
             // loading this key itself, so it does not compete with a real load.
-            if (requestedAvailability <= Availability.None)
+            if (requestedAvailability <= Availability.Remote)
             {
                 yield break;
             }
@@ -606,9 +606,9 @@ namespace TabTale.AssetManagement
 
             var localFilename = GetLocalFilename(key);
 
-            // Only a None level triggers a download here; Remote and LocalArchived go straight to
+            // Only a Remote level triggers a download here; LocalArchived goes straight to
             // loading the file into the Unity cache.
-            if (currentAvailability == Availability.None)
+            if (currentAvailability == Availability.Remote)
             {
                 int countSources = 0;
                 var success = false;
