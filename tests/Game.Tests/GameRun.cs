@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using strange.extensions.injector.api;
+using TabTale;
+using TabTale.CityGirl;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game started as stubs/Player starts it, into Home, against the game server stand-in on a free
+    /// loopback port, with a fresh device folder. Dispose stops the server and clears the engine.
+    /// </summary>
+    public class GameRun : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
+        public GameServer.Server Server;
+
+        public static string RepoRoot([CallerFilePath] string file = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+        }
+
+        static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public GameRun()
+        {
+            int port = FreePort();
+            Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(RepoRoot(), "src", "Resources"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Folder, "device"));
+            EngineLoop.Reset();
+            var settings = new GameServer.Settings { Port = port, DataDir = Path.Combine(RepoRoot(), "src", "GameData"), StoreDir = Path.Combine(Folder, "server") };
+            Server = new GameServer.Server(settings);
+            Server.Start();
+            Player.Program.Start();
+            RunUntil(() => GameApplication.GameInitializer != null && GameApplication.GameInitializer.Done && GameApplication.Instance.SceneManager.IsCurrentSceneReady);
+        }
+
+        /// <summary>Runs frames (0.05 s each) until the condition holds, at most 300 s of game time.</summary>
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 6000)
+        {
+            for (int i = 0; i < maxFrames && !condition(); ++i)
+            {
+                EngineLoop.Frame(0.05f);
+                System.Threading.Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        public IInjectionBinder Binder
+        {
+            get { return ((GameContext)GameContext.context).injectionBinder; }
+        }
+
+        public T Get<T>()
+        {
+            return Binder.GetInstance<T>();
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            EngineLoop.Reset();
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
+    }
+}
