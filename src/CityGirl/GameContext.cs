@@ -354,7 +354,7 @@ namespace TabTale.CityGirl
 			injectionBinder.Bind<SfxChannel> ().ToSingleton ();
 			// The resource is loaded once here and the same object is injected everywhere; a
 			// missing asset at this path is bound as whatever GetResource returned.
-			GlobalSounds globalSounds = _container.AssetManager.GetResource<GlobalSounds>("Sounds/GlobalSounds");
+			GlobalSounds globalSounds = _container.AssetManager.GetResource<GlobalSounds>("Sounds/GlobalSounds") ?? ScriptableObject.CreateInstance<GlobalSounds>();
 			injectionBinder.Bind<GlobalSounds> ().ToValue (globalSounds);
 
 			BgMusicChannel bgMusicChannel = ComponentUtils.GetSingleton<BgMusicChannel>();

@@ -43,6 +43,7 @@ namespace Game.Tests
             var settings = new GameServer.Settings { Port = port, DataDir = Path.Combine(RepoRoot(), "src", "GameData"), StoreDir = Path.Combine(Folder, "server") };
             Server = new GameServer.Server(settings);
             Server.Start();
+            GameApplication.GameInitializer = null;
             Player.Program.Start();
             RunUntil(() => GameApplication.GameInitializer != null && GameApplication.GameInitializer.Done && GameApplication.Instance.SceneManager.IsCurrentSceneReady);
         }
