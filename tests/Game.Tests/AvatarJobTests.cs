@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using TabTale.CityGirl;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -45,6 +47,42 @@ namespace Game.Tests
                 run.Get<OutfitItemBuySignal>().Dispatch("CanvasShoes");
 
                 Assert.Equal(cash - 100, currency.GetQuantity("Cash"));
+            }
+        }
+        [Fact]
+        public void U5_WithTooLittleCashNothingIsChargedAndTheStoreIsAsked()
+        {
+            using (var run = new GameRun())
+            {
+                var currency = run.Get<CurrencyStateModel>();
+                currency.DecreaseCash(currency.GetQuantity("Cash") - 50);
+                OpenStoreData asked = null;
+                run.Get<OpenStoreSignal>().AddListener(d => asked = d);
+
+                run.Get<OutfitItemBuySignal>().Dispatch("CanvasShoes");
+
+                Assert.Equal(50, currency.GetQuantity("Cash"));
+                Assert.False(run.Get<InventoryStateModel>().HasOwnedItem("CanvasShoes"));
+                Assert.Equal("Cash", asked.costType);
+            }
+        }
+
+        [Fact]
+        public void U7_DiamondsBuyEnergyOnce()
+        {
+            using (var run = new GameRun())
+            {
+                var currency = run.Get<CurrencyStateModel>();
+                var player = run.Get<PlayerStateModel>();
+                player.UseEnergy(10);
+                int diamonds = currency.GetQuantity("Diamonds");
+                int energy = player.GetState().energy;
+
+                run.Get<StoreBuyEnergySignal>().Dispatch(new List<CostData> { new CostData("Diamonds", 2) }, 5, Vector3.zero, null);
+                GameRun.RunUntil(() => false, 100);
+
+                Assert.Equal(diamonds - 2, currency.GetQuantity("Diamonds"));
+                Assert.Equal(energy + 5, player.GetState().energy);
             }
         }
     }

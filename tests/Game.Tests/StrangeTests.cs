@@ -11,6 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>StrangeIoC replacement, driven through the game's own BaseContext.</summary>
+    [Collection("Engine")]
     public class StrangeTests : IDisposable
     {
         public class Log
