@@ -73,6 +73,7 @@ namespace Game.Tests
         {
             Server.Dispose();
             EngineLoop.Reset();
+            strange.extensions.context.impl.Context.firstContext = null;
             if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         }
     }
