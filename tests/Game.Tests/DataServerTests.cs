@@ -27,19 +27,7 @@ namespace Game.Tests
             if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
         }
 
-        static string RepoRoot([CallerFilePath] string file = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-        }
 
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         static void RunFrames(Func<bool> until, int max = 3000)
         {
@@ -54,12 +42,12 @@ namespace Game.Tests
         [Fact]
         public void LoginAndGetDataLoadTheShippedDataAndASavedStateReachesTheServerAtTheNextSync()
         {
-            int port = FreePort();
+            int port = GameRun.FreePort();
             Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
-            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(RepoRoot(), "src", "Resources"));
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(GameRun.RepoRoot(), "src", "Resources"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(_folder, "device"));
             EngineLoop.Reset();
-            var settings = new GameServer.Settings { Port = port, DataDir = Path.Combine(RepoRoot(), "src", "GameData"), StoreDir = Path.Combine(_folder, "server") };
+            var settings = new GameServer.Settings { Port = port, DataDir = Path.Combine(GameRun.RepoRoot(), "src", "GameData"), StoreDir = Path.Combine(_folder, "server") };
             using (var server = new GameServer.Server(settings))
             {
                 server.Start();

@@ -16,16 +16,12 @@ namespace Game.Tests
 
         public FrameworkTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(RepoRoot(), "src", "Resources"));
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(GameRun.RepoRoot(), "src", "Resources"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "framework-tests-" + Guid.NewGuid().ToString("N")));
             EngineLoop.Reset();
             s_steps.Clear();
         }
 
-        static string RepoRoot([CallerFilePath] string file = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-        }
 
         class RecordingService : MonoService
         {
