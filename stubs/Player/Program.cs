@@ -52,6 +52,7 @@ namespace Player
         /// <summary>Loads the boot scene (built before its objects wake) and gives each later scene its per-scene objects.</summary>
         public static void Start()
         {
+            Prefabs.RegisterAll();
             UnityEngine.SceneManagement.SceneManager.SceneBuilders[FirstScene] = scene => BuildFirstScene();
             EngineLoop.SceneCreated += scene =>
             {
