@@ -235,6 +235,8 @@ namespace GameServer
                 {
                     foreach (JsonNode row in table.Value.AsArray())
                     {
+                        if (table.Key == "relation_shared")
+                            MirrorRelation(player, row.AsObject(), stamp);
                         player.PutShared(table.Key, row.AsObject(), stamp);
                         sentIds.Add(table.Key + "/" + row["id"]);
                     }
@@ -250,6 +252,38 @@ namespace GameServer
                 ["lastSharedUpdate"] = player.LastSharedUpdate
             };
             return Ok(reply);
+        }
+
+        /// <summary>
+        /// The other side of a relation the sender changed: an Invite is a PendingInvite of the
+        /// invited player, an accept makes the inviter's row Friend, a decline PendingRejected and a
+        /// delete Deleted. Only a status the server did not already hold for the sender is passed on.
+        /// </summary>
+        void MirrorRelation(Player sender, JsonObject row, string stamp)
+        {
+            long otherId;
+            string id = row["id"].ToString();
+            Player other = long.TryParse(id, out otherId) ? _store.Get(otherId) : null;
+            if (other == null || other.Id == sender.Id || row["status"] == null) return;
+            int status = (int)row["status"];
+            // the game's RelationStatus: Invite 2, PendingInvite 3, Friend 4, Declined 5, PendingRejected 6, Deleted 8
+            int mirrored = status == 2 ? 3 : status == 4 ? 4 : status == 5 ? 6 : status == 8 ? 8 : 0;
+            JsonArray own = sender.Shared["relation_shared"] as JsonArray;
+            JsonNode held = own == null ? null : own.FirstOrDefault(r => r["row"]["id"].ToString() == id);
+            if (mirrored == 0 || (held != null && held["row"]["status"] != null && (int)held["row"]["status"] == status)) return;
+
+            string senderId = sender.Id.ToString(CultureInfo.InvariantCulture);
+            JsonArray theirs = other.Shared["relation_shared"] as JsonArray;
+            JsonNode old = theirs == null ? null : theirs.FirstOrDefault(r => r["row"]["id"].ToString() == senderId);
+            JsonObject mirror = old == null ? new JsonObject { ["id"] = senderId, ["isRewarded"] = false, ["isAbused"] = false } : old["row"].DeepClone().AsObject();
+            JsonObject state = sender.State("playerState") ?? new JsonObject();
+            foreach (string field in new[] { "name", "level", "rank", "followers", "xp" })
+                mirror[field] = state[field] == null ? null : state[field].DeepClone();
+            mirror["status"] = mirrored;
+            mirror["isDisplayed"] = false;
+            mirror["lastUpdate"] = stamp;
+            other.PutShared("relation_shared", mirror, stamp);
+            _store.Save(other);
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using TabTale.CityGirl;
 using Xunit;
 
@@ -86,44 +87,55 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void AFriendRequestAcceptDeclineAndDeleteChangeTheRelationAndReachTheServer()
+        public void AFriendRequestAcceptDeclineAndDeleteChangeTheRelationAndTheOtherPlayerSeesIt()
         {
             using (var run = new GameRun())
+            using (var http = new System.Net.Http.HttpClient { BaseAddress = new System.Uri(run.Server.BaseUrl) })
             {
                 var relations = run.Get<RelationSharedModel>();
-                var server = run.Server.Store.Players.Single();
                 var sync = run.Get<ModelSyncService>();
-                System.Func<string, int?> serverStatusOf = id =>
+                // Three other players log in to the server stand-in and sync as the game does.
+                System.Func<string, string, JsonObject, JsonObject> call = (url, token, body) =>
                 {
-                    var rows = server.Shared["relation_shared"] as System.Text.Json.Nodes.JsonArray;
-                    var row = rows == null ? null : rows.LastOrDefault(r => (string)r["row"]["id"] == id);
-                    return row == null ? (int?)null : (int)row["row"]["status"];
+                    var request = new System.Net.Http.HttpRequestMessage(body == null ? System.Net.Http.HttpMethod.Get : System.Net.Http.HttpMethod.Post, url);
+                    if (body != null) request.Content = new System.Net.Http.StringContent(body.ToJsonString());
+                    request.Headers.Add("token", token);
+                    return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result).AsObject();
                 };
+                var others = Enumerable.Range(0, 3).Select(i => call("players?playerId=0", "", new JsonObject())["playerId"].ToString()).ToArray();
+                System.Func<string, string> tokenOf = id => run.Server.Store.Get(long.Parse(id)).Token;
+                System.Func<string, string, int?> statusSeenBy = (playerId, friendId) =>
+                {
+                    var rows = call("players/" + playerId, tokenOf(playerId), null)["listStateData"]["relation_shared"].AsArray();
+                    var row = rows.LastOrDefault(r => (string)r["id"] == friendId);
+                    return row == null ? (int?)null : (int)row["status"];
+                };
+                System.Action<string, string> invite = (from, to) => call("players/" + from, tokenOf(from), new JsonObject { ["listStateData"] = new JsonObject { ["relation_shared"] = new JsonArray(new JsonObject { ["id"] = to, ["status"] = (int)RelationStatus.Invite }) } });
+                string me = run.Server.Store.Players.Min(p => p.Id).ToString();
 
                 // Two other players' requests reach this player through the server.
-                string stamp = GameServer.Stamps.Format(System.DateTime.UtcNow.AddSeconds(1));
-                foreach (var id in new[] { "friend-2", "friend-3" })
-                    server.PutShared("relation_shared", new System.Text.Json.Nodes.JsonObject { ["id"] = id, ["name"] = id, ["level"] = 1, ["status"] = (int)RelationStatus.PendingInvite, ["lastUpdate"] = stamp }, stamp);
+                invite(others[0], me);
+                invite(others[1], me);
                 sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => relations.GetRelation("friend-3") != null, 400));
-                Assert.Equal(RelationStatus.PendingInvite, relations.GetRelation("friend-2").status);
+                Assert.True(GameRun.RunUntil(() => relations.GetRelation(others[1]) != null, 400));
+                Assert.Equal(RelationStatus.PendingInvite, relations.GetRelation(others[0]).status);
 
-                run.Get<RelationInviteReplySignal>().Dispatch("friend-2", true);
-                run.Get<RelationInviteReplySignal>().Dispatch("friend-3", false);
-                Assert.Equal(RelationStatus.Friend, relations.GetRelation("friend-2").status);
-                Assert.Equal(RelationStatus.Declined, relations.GetRelation("friend-3").status);
+                run.Get<RelationInviteReplySignal>().Dispatch(others[0], true);
+                run.Get<RelationInviteReplySignal>().Dispatch(others[1], false);
+                Assert.Equal(RelationStatus.Friend, relations.GetRelation(others[0]).status);
+                Assert.Equal(RelationStatus.Declined, relations.GetRelation(others[1]).status);
                 sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => serverStatusOf("friend-2") == (int)RelationStatus.Friend && serverStatusOf("friend-3") == (int)RelationStatus.Declined, 400));
+                Assert.True(GameRun.RunUntil(() => statusSeenBy(others[0], me) == (int)RelationStatus.Friend, 400));
+                Assert.Equal((int)RelationStatus.PendingRejected, statusSeenBy(others[1], me));
+                Assert.Equal((int)RelationStatus.Friend, statusSeenBy(me, others[0]));
 
-                run.Get<RelationInviteRequestSignal>().Dispatch("friend-1", false, new PlayerStateData { name = "Bea", level = 2 });
-                Assert.Equal(RelationStatus.Invite, relations.GetRelation("friend-1").status);
+                run.Get<RelationInviteRequestSignal>().Dispatch(others[2], false, new PlayerStateData { name = "Bea", level = 2 });
+                Assert.Equal(RelationStatus.Invite, relations.GetRelation(others[2]).status);
+                run.Get<RelationDeleteRequestSignal>().Dispatch(others[0]);
+                Assert.Equal(RelationStatus.Deleted, relations.GetRelation(others[0]).status);
                 sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => serverStatusOf("friend-1") == (int)RelationStatus.Invite, 400));
-
-                run.Get<RelationDeleteRequestSignal>().Dispatch("friend-1");
-                Assert.Equal(RelationStatus.Deleted, relations.GetRelation("friend-1").status);
-                sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => serverStatusOf("friend-1") == (int)RelationStatus.Deleted, 400));
+                Assert.True(GameRun.RunUntil(() => statusSeenBy(others[2], me) == (int)RelationStatus.PendingInvite, 400));
+                Assert.Equal((int)RelationStatus.Deleted, statusSeenBy(others[0], me));
             }
         }
     }
