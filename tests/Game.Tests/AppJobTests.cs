@@ -1,5 +1,6 @@
 using TabTale;
 using TabTale.CityGirl;
+using UnityEngine;
 using Xunit;
 using PlayerPrefs = TabTale.PlayerPrefs;
 
@@ -9,14 +10,8 @@ namespace Game.Tests
     /// App jobs (issue 16) run from the start into Home.
     /// </summary>
     [Collection("Engine")]
-    public class AppJobTests : System.IDisposable
+    public class AppJobTests
     {
-        /// <summary>The game's context stays the first context after its run; later plain-context tests need none left.</summary>
-        public void Dispose()
-        {
-            strange.extensions.context.impl.Context.firstContext = null;
-        }
-
         [Fact]
         public void U34_RatePanelIsAskedForOnceThePointsAddUpThenTheCountStartsOver()
         {
@@ -32,6 +27,32 @@ namespace Game.Tests
                 Assert.NotNull(modals.GetById("RateUs/RateUsPanel"));
                 Assert.Equal(0, PlayerPrefs.GetValue(RateUs.Points, 0));
                 Assert.Equal("JobDone", PlayerPrefs.GetValue("RateUsTrigger", string.Empty));
+            }
+        }
+
+        [Fact]
+        public void U37_BackOpensTheQuitDialogCancelClosesItAndQuitEndsTheFrameLoop()
+        {
+            using (var run = new GameRun())
+            {
+                var back = new GameObject("back").AddComponent<SceneBackButtonHandler>();
+                GameRun.RunUntil(() => true, 1);
+                Assert.True(back.HandleBackButtonPress());
+                var dialog = Object.FindObjectOfType<QuitDialogView>();
+                Assert.NotNull(dialog);
+                GameRun.RunUntil(() => false, 1);
+                Assert.Equal("Leaving?", dialog.uiTitle.text);
+
+                dialog.HandleBackButtonPress();
+                GameRun.RunUntil(() => false, 1);
+                Assert.Null(Object.FindObjectOfType<QuitDialogView>());
+                Assert.False(EngineLoop.QuitRequested);
+
+                back.HandleBackButtonPress();
+                Object.FindObjectOfType<QuitDialogView>().OnQuitPressed();
+                Assert.True(EngineLoop.QuitRequested);
+                EngineLoop.Run();
+                Assert.Null(Object.FindObjectOfType<QuitDialogView>());
             }
         }
     }
