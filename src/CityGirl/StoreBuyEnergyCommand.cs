@@ -33,13 +33,10 @@ namespace TabTale.CityGirl
 			// spend
 			currencyStateModel.DecreaseCosts(costs);
 
-			// earn
-			playerStateModel.GiveEnergy(energyDelta, false);
-
 			PlayPurchaseSound(true);
 
-			// This carries the same energyDelta as the grant above, for the pickup dispatched from
-			// origin on targetCanvas.
+			// earn: the energy is granted once, as the pickup dispatched from origin on
+			// targetCanvas (credited when collected, as StoreBuyCashCommand's cash).
 			RewardItemData rewardItem = new RewardItemData();
 			rewardItem.type = RewardType.Energy;
 			rewardItem.value = energyDelta;

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using TabTale;
 using TabTale.CityGirl;
+using TabTale.SceneManager;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +29,33 @@ namespace Game.Tests
                 run.Get<UndressAllSignal>().Dispatch();
 
                 Assert.True(outfit.IsNaked());
+            }
+        }
+
+        [Fact]
+        public void U4_LeaveHomeShowsTheDialogWhenUndressedAndLoadsTheNextSceneWhenDressed()
+        {
+            using (var run = new GameRun())
+            {
+                var scenes = run.Get<ISceneManager>();
+                var modals = run.Get<IModalityManager>();
+                var button = new GameObject("LeaveHomeBtn").AddComponent<LeaveHomeBtn>();
+                button.goToScene = "Map";
+                run.Get<UndressAllSignal>().Dispatch();
+
+                button.OnClick();
+                GameRun.RunUntil(() => false, 40);
+
+                Assert.NotNull(modals.GetById("GeneralDialog"));
+                Assert.Equal("Home", scenes.CurrentScene);
+
+                modals.GetById("GeneralDialog").Close();
+                foreach (var item in new[] { "BasicSneakers", "BasicJeans", "BasicTee" })
+                    run.Get<InventoryItemSelectedSignal>().Dispatch(item, false);
+                button.OnClick();
+
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Map" && scenes.IsCurrentSceneReady, 400));
+                Assert.False(modals.IsOpen);
             }
         }
 
@@ -68,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U7_DiamondsBuyEnergyOnce()
+        public void U7_DiamondsBuyEnergyAndCashOnce()
         {
             using (var run = new GameRun())
             {
@@ -77,12 +107,22 @@ namespace Game.Tests
                 player.UseEnergy(10);
                 int diamonds = currency.GetQuantity("Diamonds");
                 int energy = player.GetState().energy;
+                int cash = currency.GetQuantity("Cash");
 
                 run.Get<StoreBuyEnergySignal>().Dispatch(new List<CostData> { new CostData("Diamonds", 2) }, 5, Vector3.zero, null);
+                run.Get<StoreBuyCashSignal>().Dispatch("CashPack1", Vector3.zero, null);
                 GameRun.RunUntil(() => false, 100);
+                // The pickups land on the HUD: each pending reward is collected (twice here: credited once).
+                var pending = run.Get<PendingRewardsStateModel>().GetState().items.ToList();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending);
 
-                Assert.Equal(diamonds - 2, currency.GetQuantity("Diamonds"));
+                Assert.Equal(diamonds - 2 - 5, currency.GetQuantity("Diamonds"));
                 Assert.Equal(energy + 5, player.GetState().energy);
+                Assert.Equal(cash + 500, currency.GetQuantity("Cash"));
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => (int)server.State("currencyState")["cash"] == cash + 500 && (int)server.State("playerState")["energy"] == energy + 5, 400));
             }
         }
     }
