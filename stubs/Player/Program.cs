@@ -80,6 +80,8 @@ namespace Player
             application.AddComponent<GameDbInitializer>();
             application.AddComponent<BundleFetcher>().fetches = new List<BundleFetcher.FetchStep>();
             application.AddComponent<AvatarEngine>().underwear = new AvatarEngine.UndergarmentDefintion[0];
+            application.AddComponent<CityGirlDeltaDNAProvider>();
+            application.AddComponent<TabTale.PublishingSdk.PsdkMonetizationModule>();
             application.AddComponent<StrangeRoot>();
 
             var tips = new GameObject("Tips");

@@ -1,8 +1,10 @@
 // Stands in for the publishing SDK (PSDK), for the services the game calls: rewarded ads (an ad
 // is always ready; showing it announces it, plays it through at once and closes it as watched,
 // rewarded), ad locations such as interstitials and "more apps" (always ready; showing one opens
-// and closes it at once) and AppsFlyer attribution (a reported purchase is only logged).
+// and closes it at once) and AppsFlyer attribution (a reported purchase is only logged). It keeps
+// the locations shown and the count of rewarded ads played, for tests to see.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace TabTale.Plugins.PSDK
@@ -30,6 +32,12 @@ namespace TabTale.Plugins.PSDK
 
         public static PSDKMgr Instance { get { return instance; } }
 
+        /// <summary>The ad locations shown, in order.</summary>
+        public readonly List<string> ShownLocations = new List<string>();
+
+        /// <summary>How many rewarded ads were played.</summary>
+        public int RewardedAdsShown { get; private set; }
+
         public IPsdkRewardedAds GetRewardedAdsService()
         {
             return rewardedAds;
@@ -54,6 +62,7 @@ namespace TabTale.Plugins.PSDK
 
             public void Show(string location)
             {
+                instance.ShownLocations.Add(location);
                 Logger.Log("[PSDK] location shown and closed: " + location);
             }
         }
@@ -84,6 +93,7 @@ namespace TabTale.Plugins.PSDK
 
             public void ShowAd()
             {
+                instance.RewardedAdsShown++;
                 var events = PsdkSingleton<PsdkEventSystem>.Instance;
                 events.RaiseRewardedAdWillShow();
                 events.RaiseRewardedAdDidClosedWithResult(true);

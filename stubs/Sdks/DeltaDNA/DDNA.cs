@@ -1,5 +1,5 @@
-// Stands in for the DeltaDNA analytics SDK's client: recorded events are written to the log
-// (nothing is sent), and an engagement request answers with no parameters.
+// Stands in for the DeltaDNA analytics SDK's client: recorded events are written to the log and
+// kept in Recorded (nothing is sent), and an engagement request answers with no parameters.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,8 +27,12 @@ namespace DeltaDNA
 
     public class DDNA
     {
+        /// <summary>The events recorded so far, in order.</summary>
+        public readonly List<GameEvent> Recorded = new List<GameEvent>();
+
         public void RecordEvent(GameEvent gameEvent)
         {
+            Recorded.Add(gameEvent);
             Debug.Log("[DeltaDNA] " + gameEvent);
         }
 

@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using DeltaDNA;
+using TabTale;
+using TabTale.CityGirl;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Purchase, ad, notification and analytics jobs (issue 16) run from the start into Home.
+    /// </summary>
+    [Collection("Engine")]
+    public class ServiceJobTests : System.IDisposable
+    {
+        public void Dispose()
+        {
+            strange.extensions.context.impl.Context.firstContext = null;
+        }
+
+        static List<GameEvent> Events(string name)
+        {
+            return Singleton<DDNA>.Instance.Recorded.Where(e => e.Name == name).ToList();
+        }
+
+        [Fact]
+        public void U8_AnUnpaidPurchaseCreditsNothingAndAPaidOneStillNeedsItsReceiptVerified()
+        {
+            using (var run = new GameRun())
+            {
+                var currency = run.Get<CurrencyStateModel>();
+                int diamonds = currency.GetQuantity(RewardType.Diamonds);
+                var results = new List<PurchaseIAPResult>();
+                run.Get<PurchaseIAPSignal>().AddListener(results.Add);
+                Singleton<DDNA>.Instance.Recorded.Clear();
+
+                run.Get<IAPPurchaseRequestSignal>().Dispatch("com.example.citygirl.pack1");
+                GameRun.RunUntil(() => false, 25);
+                Assert.Equal(PurchaseIAPResultCode.Failed, results.Single().result);
+                Assert.Equal(BillerErrors.PAYMENT_DECLINED, results.Single().error);
+
+                // The store pays: the receipt goes to the receipt validation server, which doesn't verify it here.
+                UnityPurchasing.DeliverPaidPurchaseForTest("com.example.citygirl.pack1", "receipt-1", "transaction-1");
+                Assert.True(GameRun.RunUntil(() => results.Count == 2));
+                Assert.Equal(BillerErrors.REMOTE_VALIDATION_FAILED, results[1].error);
+                Assert.Equal(diamonds, currency.GetQuantity(RewardType.Diamonds));
+                Assert.False(run.Get<PlayerStateModel>().IsPayingUser());
+                Assert.Empty(Events("transaction"));
+            }
+        }
+
+        [Fact]
+        public void U33_PausingSchedulesTheComputedRemindersAndResumingCancelsThem()
+        {
+            using (var run = new GameRun())
+            {
+                var player = run.Get<PlayerStateModel>();
+                var jobs = run.Get<JobStateModel>();
+                player.UseEnergy(3);
+                jobs.AddJobToActiveJobs("PhotoShootJob");
+                jobs.EnterJob("PhotoShootJob");
+                jobs.StartJob();
+                string item = run.Get<OutfitItemConfigModel>().GetAllConfigs().First().id;
+                run.Get<InventoryStateModel>().BorrowItem(item, "friend-1", 5, 0, 2);
+                // The player said yes in the notifications modal.
+                CityGirlNotificationService.IsEnabled = true;
+                var scheduled = UTNotifications.Manager.Instance.Scheduled;
+
+                EngineLoop.SendApplicationPause(true);
+                Assert.Equal(3, scheduled.Count);
+                Assert.Equal("Your energy is full!", scheduled[0].Text);
+                Assert.Equal(player.GetFullEnergyDate(), scheduled[0].TriggerDateTime, System.TimeSpan.FromSeconds(2));
+                Assert.Equal("Your job is about to end!", scheduled[1].Text);
+                Assert.Equal(System.DateTime.Now.AddMinutes(30), scheduled[1].TriggerDateTime, System.TimeSpan.FromMinutes(1));
+                // The borrowed item's reminder: 30 minutes before its expiry (2 hours from now, to the hour).
+                Assert.Equal("A borrowed item went back to its owner.", scheduled[2].Text);
+                Assert.InRange(scheduled[2].TriggerDateTime, System.DateTime.Now.AddMinutes(29), System.DateTime.Now.AddMinutes(91));
+
+                EngineLoop.SendApplicationPause(false);
+                Assert.Empty(scheduled);
+            }
+        }
+
+        [Fact]
+        public void U35_AMicroEventOfferIsPaidOnceCreditedAndHidden()
+        {
+            using (var run = new GameRun())
+            {
+                var player = run.Get<PlayerStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                var offer = run.Get<MicroEventConfigDataModel>().GetAllConfigs().First(e => e.id == "SpilledCoffee");
+                int energy = player.GetState().energy, cash = currency.GetQuantity(RewardType.Cash);
+                Singleton<DDNA>.Instance.Recorded.Clear();
+
+                var go = new GameObject("MicroEvent");
+                go.SetActive(false);
+                var view = go.AddComponent<MicroEventView>();
+                view.titleTxt = go.AddComponent<Text>();
+                view.bodyTxt = new GameObject("body").AddComponent<Text>();
+                view.actionButton = new GameObject("button").AddComponent<CostActionButtonView>();
+                view.actionButton.transform.SetParent(go.transform, false);
+                view.layout = go.AddComponent<MicroEventLayout>();
+                view.layout.open = new GameObject("open");
+                view.layout.open.AddComponent<LayoutElement>();
+                view.layout.closed = new GameObject("closed");
+                go.SetActive(true);
+                view.SetData(offer);
+                view.Show();
+
+                view.actionButton.OnClick();
+                view.actionButton.OnClick();
+                var rewards = run.Get<PendingRewardsStateModel>().GetState().items.ToList();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(rewards);
+                GameRun.RunUntil(() => false, 5);
+
+                Assert.Equal(energy - offer.cost.value, player.GetState().energy);
+                Assert.Equal(cash + 50, currency.GetQuantity(RewardType.Cash));
+                Assert.False(go.activeSelf);
+                var transaction = Events("transaction").Single();
+                Assert.Contains("\"transactionName\":\"MicroEvent\"", transaction.ToString());
+            }
+        }
+
+        [Fact]
+        public void U39_MoreAppsShowsOnceItsLocationIsLoadedAndATapShowsIt()
+        {
+            using (var run = new GameRun())
+            {
+                var shown = PSDKMgr.Instance.ShownLocations;
+                shown.Clear();
+                var button = new GameObject("MoreApps").AddComponent<MoreAppsButton>();
+                GameRun.RunUntil(() => false, 2);
+                Assert.True(button.gameObject.activeSelf);
+
+                button.OnClick();
+                new GameObject("transition").AddComponent<ShowLocation>();
+                GameRun.RunUntil(() => shown.Count == 2, 100);
+                Assert.Equal(new[] { "moreApps", "sceneTransitions" }, shown);
+                Assert.Contains("\"location\":\"sceneTransitions\"", Events("interstitial").Single().ToString());
+            }
+        }
+
+        [Fact]
+        public void Analytics_EachActionSendsItsEventOnceWithItsParameters()
+        {
+            using (var run = new GameRun())
+            {
+                Assert.Single(Events("gameLoaded"));
+                Assert.Contains("\"sceneName\":\"Home\"", Events("sceneEntered").Single().ToString());
+                Singleton<DDNA>.Instance.Recorded.Clear();
+
+                run.Get<OpenStoreSignal>().Dispatch(new OpenStoreData("Diamonds", "OutfitItem", "dress_1", "Dress"));
+                run.Get<OptionSoundToggleSignal>().Dispatch(SoundToggle.Types.Sfx, true);
+                var player = run.Get<PlayerStateModel>();
+                int need = run.Get<LevelConfigModel>().GetLevelConfig(player.GetState().level).xpToNext - player.GetState().xp;
+                run.Get<CollectRewardsSignal>().Dispatch(new List<RewardItemData> { new RewardItemData { type = RewardType.XP, value = need } });
+                GameRun.RunUntil(() => false, 5);
+
+                Assert.Contains("\"shopType\":\"Diamonds\",\"shopName\":\"Diamonds\",\"shopID\":\"Diamonds\",\"itemID\":\"dress_1\",\"shopSourceItem\":\"Dress\",\"shopSourceType\":\"OutfitItem\",\"sceneLocation\":\"Home\"", Events("shopEntered").Single().ToString());
+                Assert.Contains("\"option\":\"Sfx\",\"action\":\"False\"", Events("options").Single().ToString());
+                Assert.Contains("\"levelUpName\":\"level" + player.GetState().level + "\"", Events("levelUp").Single().ToString());
+            }
+        }
+    }
+}
