@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,80 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U10_ExtendingAJobsTimerChargesItsPriceAndMovesTheTimeoutOnce()
+        {
+            using (var run = new GameRun())
+            {
+                var jobs = run.Get<JobStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                Assert.True(jobs.AddJobToActiveJobs("PhotoShootJob"));
+                jobs.EnterJob("PhotoShootJob");
+                jobs.StartJob();
+                var config = jobs.currentJob.GetConfig();
+                int diamonds = currency.GetQuantity(RewardType.Diamonds);
+
+                // Time is up: the chat's paid answer, then the view's request once it is bought; the timer collects the pickup.
+                run.Get<PurchaseRequestSignal>().Dispatch(new List<CostData> { new CostData("Diamonds", config.extentionPrice) }, "ConversationAnswer");
+                run.Get<ExtendJobRequestSignal>().Dispatch(config.id, Vector3.zero, null);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(run.Get<PendingRewardsStateModel>().GetState().items.ToList());
+                GameRun.RunUntil(() => false, 5);
+
+                Assert.Equal(diamonds - config.extentionPrice, currency.GetQuantity(RewardType.Diamonds));
+                var timeout = ServerTimeService.ToLocal(jobs.currentJob.timeout);
+                Assert.InRange((timeout - run.Get<ServerTimeService>().GetLocalTime()).TotalMinutes, config.extention - 1, config.extention);
+                Assert.True(jobs.currentJob.extended);
+                Assert.False(jobs.CanExtend());
+
+                // A second extension moves nothing.
+                string once = jobs.currentJob.timeout;
+                run.Get<ExtendJobRequestSignal>().Dispatch(config.id, Vector3.zero, null);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(run.Get<PendingRewardsStateModel>().GetState().items.ToList());
+                Assert.Equal(once, jobs.currentJob.timeout);
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("jobState") != null && (string)server.State("jobState")["activeJobs"][0]["timeout"] == once
+                    && (int)server.State("currencyState")["diamonds"] == diamonds - config.extentionPrice, 400));
+            }
+        }
+
+        [Fact]
+        public void U13_LearningASkillFromTheListPaysAndRaisesItSkippingWithTooLittleMoneyPaysNothingAndSaysSo()
+        {
+            using (var run = new GameRun())
+            {
+                var skills = run.Get<SkillStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                var config = run.Get<SkillConfigModel>().GetConfig("Fitness");
+                run.Get<OpenSkillsDialogSignal>().Dispatch();
+                var panel = Object.FindObjectOfType<SkillsPanelView>();
+                // The list shows the skills GetBuyableSkills gives (none in this code); the row is added as it would be.
+                int level = skills.GetLevelOfSkill("Fitness"), cash = currency.GetQuantity(RewardType.Cash);
+
+                panel.skillsItemListView.AddItem(config).OnLearnPressed();
+
+                Assert.Equal(level + 1, skills.GetLevelOfSkill("Fitness"));
+                Assert.Equal(cash - config.costs[0].value, currency.GetQuantity(RewardType.Cash));
+
+                currency.DecreaseCosts(new List<CostData> { new CostData(RewardType.Diamonds, currency.GetQuantity(RewardType.Diamonds) - 1) });
+                var general = (GeneralDialogService)run.Get<IGeneralDialogService>();
+                general.prefab = new GameObject("GeneralDialog", typeof(ShownDialog));
+                panel.skillsItemListView.AddItem(config).OnSkipPressed();
+
+                Assert.Equal(level + 1, skills.GetLevelOfSkill("Fitness"));
+                Assert.Equal(1, currency.GetQuantity(RewardType.Diamonds));
+                var shown = ((AppModalHandle)run.Get<IModalityManager>().GetById("GeneralDialog")).View.GetComponent<ShownDialog>();
+                Assert.Equal("Not enough diamonds to skip", shown.data.message);
+            }
+        }
+
+        private class ShownDialog : MonoBehaviour, IGeneralDialog
+        {
+            public GeneralDialogData data;
+            public void SetData(GeneralDialogData data) { this.data = data; }
+        }
+
+        [Fact]
         public void U14_XpPastTheLevelsNeedRaisesTheLevelOnceAndRefillsEnergy()
         {
             using (var run = new GameRun())
@@ -50,6 +125,20 @@ namespace Game.Tests
                 var after = player.GetState();
                 Assert.Equal(level + 1, after.level);
                 Assert.Equal(levels.GetLevelConfig(after.level).maxEnergy, after.energy);
+
+                // The level-up modal opened; its Collect sends the rewards on the pickup path, the HUD collects them.
+                var rewards = after.pendingDialogReward.ToList();
+                var currency = run.Get<CurrencyStateModel>();
+                int cash = currency.GetQuantity(RewardType.Cash);
+                Object.FindObjectOfType<LevelUpPanelView>().OnCollectClick();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(rewards);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(rewards);
+                GameRun.RunUntil(() => false, 5);
+
+                Assert.Equal(cash + rewards.Where(r => r.type == RewardType.Cash).Sum(r => r.value), currency.GetQuantity(RewardType.Cash));
+                Assert.Contains(rewards, r => r.type == RewardType.Cash);
+                Assert.Empty(player.GetState().pendingDialogReward ?? new List<RewardItemData>());
+                Assert.Empty(run.Get<PendingRewardsStateModel>().GetState().items);
             }
         }
     
