@@ -13,7 +13,7 @@ namespace Game.Tests
     public class AvatarJobTests
     {
         [Fact]
-        public void U3_SelectingAnItemReplacesItsTargetAndUndressAllTakesAllOff()
+        public void U3_SelectingAnItemReplacesItsTargetIsThereAfterARestartAndUndressAllTakesAllOff()
         {
             using (var run = new GameRun())
             {
@@ -25,6 +25,12 @@ namespace Game.Tests
                 Assert.True(outfit.IsWearingItem("CanvasShoes"));
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
                 Assert.True(outfit.IsWearingItem("BasicJeans"));
+
+                run.Restart();
+
+                outfit = run.Get<OutfitStateModel>();
+                Assert.True(outfit.IsWearingItem("CanvasShoes"));
+                Assert.False(outfit.IsWearingItem("BasicSneakers"));
 
                 run.Get<UndressAllSignal>().Dispatch();
 
@@ -94,6 +100,27 @@ namespace Game.Tests
                 Assert.Equal(50, currency.GetQuantity("Cash"));
                 Assert.False(run.Get<InventoryStateModel>().HasOwnedItem("CanvasShoes"));
                 Assert.Equal("Cash", asked.costType);
+            }
+        }
+
+        [Fact]
+        public void U6_BuyingHairLowersCashByItsCostAndItIsWornAndSaved()
+        {
+            using (var run = new GameRun())
+            {
+                var currency = run.Get<CurrencyStateModel>();
+                var makeup = run.Get<MakeupStateModel>();
+                int cash = currency.GetQuantity("Cash");
+                var hair = run.Get<MakeupItemConfigModel>().GetConfig("HighPonytail", true);
+
+                // The salon's makeup panel (not in src) dispatches this when the player approves the purchase.
+                run.Get<ApprovePurchaseSignal>().Dispatch(hair);
+
+                Assert.Equal(cash - 80, currency.GetQuantity("Cash"));
+                Assert.Equal(new[] { "HighPonytail" }, makeup.GetState().items.Where(i => i.IsOfTarget("Hair")).Select(i => i.id));
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("makeupState").ToJsonString().Contains("HighPonytail") && (int)server.State("currencyState")["cash"] == cash - 80, 400));
             }
         }
 

@@ -35,6 +35,19 @@ namespace Game.Tests
 
         public GameRun()
         {
+            Start();
+        }
+
+        /// <summary>The player quits (OnApplicationQuit, PlayerPrefs written) and the server stops; both start again on the same device folder and server store, into Home.</summary>
+        public void Restart()
+        {
+            EngineLoop.SendApplicationQuit();
+            Stop();
+            Start();
+        }
+
+        private void Start()
+        {
             int port = FreePort();
             Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(RepoRoot(), "src", "Resources"));
@@ -69,11 +82,16 @@ namespace Game.Tests
             return Binder.GetInstance<T>();
         }
 
-        public void Dispose()
+        private void Stop()
         {
             Server.Dispose();
             EngineLoop.Reset();
             strange.extensions.context.impl.Context.firstContext = null;
+        }
+
+        public void Dispose()
+        {
+            Stop();
             if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         }
     }
