@@ -1,0 +1,114 @@
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using TabTale;
+using TabTale.CityGirl;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Visits and borrowing (issue 15), each from the game started into Home; the host is a second player who
+    /// logs in to the server stand-in and syncs her own outfit.
+    /// </summary>
+    [Collection("Engine")]
+    public class VisitJobTests
+    {
+        static readonly string[] HostOutfit = { "AnkleBoots", "DenimSkirt", "CropTop" };
+
+        /// <summary>A second player on the stand-in server, dressed in HostOutfit, which she owns; returns her id.</summary>
+        static string LogInHost(GameRun run)
+        {
+            using (var http = new HttpClient { BaseAddress = new System.Uri(run.Server.BaseUrl) })
+            {
+                var login = JsonNode.Parse(http.PostAsync("players?playerId=0", null).Result.Content.ReadAsStringAsync().Result);
+                string id = login["playerId"].ToString();
+                var host = run.Server.Store.Get(long.Parse(id));
+                var outfit = new JsonArray(HostOutfit.Select(i => (JsonNode)new JsonObject { ["id"] = i }).ToArray());
+                var inventory = host.State("inventoryState")["items"].AsArray();
+                foreach (var item in HostOutfit) inventory.Add(new JsonObject { ["id"] = item, ["owner"] = "", ["expiry"] = "", ["isDisplayed"] = true });
+                var states = new JsonObject
+                {
+                    ["outfitState"] = new JsonObject { ["items"] = outfit, ["defaultItems"] = host.State("outfitState")["defaultItems"].DeepClone() },
+                    ["inventoryState"] = host.State("inventoryState").DeepClone(),
+                    ["playerState"] = new JsonObject { ["name"] = "Hostess", ["level"] = 2 }
+                };
+                var sync = new HttpRequestMessage(HttpMethod.Post, "players/" + id) { Content = new StringContent(new JsonObject { ["playerData"] = states }.ToJsonString()) };
+                sync.Headers.Add("token", (string)login["token"]);
+                Assert.True(http.SendAsync(sync).Result.IsSuccessStatusCode);
+                return id;
+            }
+        }
+
+        [Fact]
+        public void U26_VisitingAPlayerBringsHerOutfitIntoTheVisitSceneAndTheGradeReachesHer()
+        {
+            using (var run = new GameRun())
+            {
+                string hostId = LogInHost(run);
+                var visits = run.Get<VisitService>();
+
+                run.Get<VisitSignal>().Dispatch(hostId);
+                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 600));
+
+                Assert.Equal(hostId, visits.VisitData.PlayerId);
+                Assert.Equal(HostOutfit, visits.VisitData.Outfit.items.Select(i => i.id));
+                Assert.Equal("Hostess", visits.VisitData.playerState.name);
+
+                visits.SendGradeToServer(hostId, VisitGrades.B);
+                var host = run.Server.Store.Get(long.Parse(hostId));
+                Assert.True(GameRun.RunUntil(() => host.Shared["rating_shared"].AsArray().Count == 1, 400));
+                Assert.Equal((int)System.Math.Round(VisitGrades.B), (int)host.Shared["rating_shared"][0]["row"]["score"]);
+            }
+        }
+
+        [Fact]
+        public void U27_ABorrowedItemIsWornWithItsLenderAndExpiryExtendingCostsTheSetPriceAndAtExpiryItGoesBack()
+        {
+            using (var run = new GameRun())
+            {
+                string hostId = LogInHost(run);
+                var inventory = run.Get<InventoryStateModel>();
+                var outfit = run.Get<OutfitStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                var time = run.Get<ServerTimeService>();
+                var answers = new System.Collections.Generic.List<bool>();
+                run.Get<BorrowItemResponseSignal>().AddListener((data, ok) => answers.Add(ok));
+                run.Get<VisitSignal>().Dispatch(hostId);
+                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit", 600));
+
+                run.Get<BorrowItemRequestSignal>().Dispatch(new BorrowData { ownerId = hostId, itemId = "CropTop" });
+                run.Get<BorrowItemRequestSignal>().Dispatch(new BorrowData { ownerId = hostId, itemId = "DenimSkirt" });
+
+                Assert.Equal(new[] { true, false }, answers);   // one item a day from a friend (BorrowMaxItemsFromUser)
+                var borrowed = inventory.GetItem("CropTop");
+                Assert.Equal(hostId, borrowed.owner);
+                Assert.Equal(48, (int)System.Math.Round(time.TimeLeft(borrowed.expiry).TotalHours));
+                Assert.True(outfit.IsWearingItem("CropTop"));
+                Assert.Null(inventory.GetItem("DenimSkirt"));
+
+                var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
+                Assert.True(GameRun.RunUntil(() => me.State("inventoryState")["items"].AsArray().Any(i => (string)i["id"] == "CropTop" && (string)i["owner"] == hostId), 400));
+
+                // The loan runs out: the modal offers to extend it by 24 hours for 2 diamonds (visit_param_config).
+                System.Func<BorrowExpiredModal> expire = () =>
+                {
+                    inventory.SetItemExpiry("CropTop", time.GetTimeFromNowAsString(-1, DateTimePrecision.Hour));
+                    run.Get<ItemExpiredSignal>().Dispatch("CropTop");
+                    Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<BorrowExpiredModal>() != null, 200));
+                    return UnityEngine.Object.FindObjectOfType<BorrowExpiredModal>();
+                };
+                int diamonds = currency.GetState().diamonds;
+                expire().extendButton.onClick.Invoke();
+                Assert.Equal(diamonds - 2, currency.GetState().diamonds);
+                Assert.Equal(24, (int)System.Math.Round(time.TimeLeft(inventory.GetItem("CropTop").expiry).TotalHours));
+                Assert.True(outfit.IsWearingItem("CropTop"));
+
+                expire().okButton.onClick.Invoke();
+                Assert.False(outfit.IsWearingItem("CropTop"));
+                Assert.Null(inventory.GetItem("CropTop"));
+                Assert.Equal(diamonds - 2, currency.GetState().diamonds);
+            }
+        }
+    }
+}
