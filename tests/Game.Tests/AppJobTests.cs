@@ -1,3 +1,4 @@
+using System.Linq;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
@@ -12,6 +13,69 @@ namespace Game.Tests
     [Collection("Engine")]
     public class AppJobTests
     {
+        [Fact]
+        public void U1_TheSkillsTutorialRunsStepByStepUnlocksTheCollegeAndOnceFinishedDoesNotStartAgain()
+        {
+            using (var run = new GameRun())
+            {
+                var state = run.Get<TutorialStateModel>().GetState();
+                var map = run.Get<MapStateModel>();
+                var scenes = GameApplication.Instance.SceneManager;
+                var jobComplete = new TutorialTriggerData("JobComplete", "TutorialJob");
+                Assert.True(map.IsBuildingLocked("College"));
+
+                // WorkControllerView dispatches this when the tutorial job is done.
+                run.Get<StartTutorialByTriggerSignal>().Dispatch(jobComplete);
+                Assert.Equal("Skills", state.activeTutorial);
+                Assert.Equal(1, state.tutorialStep);
+                Assert.False(map.IsBuildingLocked("College"));
+
+                scenes.SwitchScene("Map");
+                GameRun.RunUntil(() => scenes.CurrentScene == "Map" && scenes.IsCurrentSceneReady);
+                Assert.Contains("Skills", state.startedTutorials);
+
+                // Each step's command ends its step with this signal.
+                var stepEnded = run.Get<TutorialStepEndedSignal>();
+                stepEnded.Dispatch(1, 0f);
+                Assert.Equal(2, state.tutorialStep);
+                stepEnded.Dispatch(2, 0f);
+                Assert.Equal(string.Empty, state.activeTutorial);
+                Assert.Equal(new[] { "Skills" }, state.finishedTutorials);
+
+                run.Get<StartTutorialByTriggerSignal>().Dispatch(jobComplete);
+                Assert.Equal(string.Empty, state.activeTutorial);
+            }
+        }
+
+        [Fact]
+        public void U2_TheNameEnteredInTheChooseNameStepIsSavedAndSyncedAndAnEmptyOneIsRefused()
+        {
+            using (var run = new GameRun())
+            {
+                var player = run.Get<PlayerStateModel>();
+                // The ChooseName tutorial's first step opens the name dialog in Home.
+                run.Get<StartTutorialSignal>().Dispatch("ChooseName");
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<ChooseUserNameDialogView>() != null, 100));
+                var dialog = Object.FindObjectOfType<ChooseUserNameDialogView>();
+                GameRun.RunUntil(() => dialog.inputField.text == "Girl", 100);
+
+                dialog.inputField.text = string.Empty;
+                dialog.OnDoneButtonClicked();
+                GameRun.RunUntil(() => false, 20);
+                Assert.Equal(string.Empty, player.GetState().name);
+                Assert.NotNull(run.Get<IModalityManager>().GetById("GeneralDialog"));
+                Assert.NotNull(Object.FindObjectOfType<ChooseUserNameDialogView>());
+
+                dialog.inputField.text = "Anna";
+                dialog.OnDoneButtonClicked();
+                Assert.Equal("Anna", player.GetState().name);
+                Assert.Equal(2, run.Get<TutorialStateModel>().GetState().tutorialStep);
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => (string)server.State("playerState")["name"] == "Anna", 400));
+            }
+        }
+
         [Fact]
         public void U34_RatePanelIsAskedForOnceThePointsAddUpThenTheCountStartsOver()
         {
