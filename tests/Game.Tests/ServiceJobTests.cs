@@ -3,7 +3,9 @@ using System.Linq;
 using DeltaDNA;
 using TabTale;
 using TabTale.CityGirl;
+using TabTale.Monetization;
 using TabTale.Plugins.PSDK;
+using TabTale.SceneManager;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -53,11 +55,102 @@ namespace Game.Tests
             }
         }
 
+        static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>The work scene's views, as the scene holds them, with the job controller last.</summary>
+        static WorkControllerView WorkScene()
+        {
+            var root = new GameObject("Work");
+            root.SetActive(false);
+            var scene = root.AddComponent<WorkSceneView>();
+            scene.npc = Part<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>(root, "npc");
+            var bar = scene.progressBar = Part<JobProgressBarView>(root, "bar");
+            var barValue = bar.gameObject.AddComponent<UIAnimtedBar>();
+            barValue.slider = Part<Slider>(bar.gameObject, "slider");
+            bar.animValue = barValue;
+            bar.animator = bar.gameObject.AddComponent<Animator>();
+            bar.stars = Enumerable.Range(0, 3).Select(i => Part<ProgressBarStar>(bar.gameObject, "star")).ToList();
+            bar.stars.ForEach(star => { star.onGo = new GameObject("on"); star.offGo = new GameObject("off"); });
+            bar.timerPropertyView = Part<HudPropertyView>(bar.gameObject, "timer");
+            bar.timerPropertyView.animValue = bar.timerPropertyView.gameObject.AddComponent<UIAnimtedInt>();
+            bar.icon = new GameObject("icon");
+            var chat = root.AddComponent<ConversationController>();
+            chat.originalViews = new List<ConversationController.ConversationViewById>();
+            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            var work = root.AddComponent<WorkControllerView>();
+            work.actionNameOnProgressBar = root.AddComponent<Text>();
+            work.countDownView = Part<JobCountDownView>(root, "countdown");
+            work.countDownView.countDownText = work.countDownView.gameObject.AddComponent<Text>();
+            work.pickUpPrefab = new GameObject("pickup", typeof(RewardItemView));
+            work.rewardPickupsView = Part<RewardPickupsView>(root, "pickups");
+            root.SetActive(true);
+            return work;
+        }
+
         [Fact]
-        public void U33_PausingSchedulesTheComputedRemindersAndResumingCancelsThem()
+        public void U11_AWatchedVideoGivesTheJobBonusPointsOnceThenALongerJob()
         {
             using (var run = new GameRun())
             {
+                var jobs = run.Get<JobStateModel>();
+                var modals = run.Get<IModalityManager>();
+                var scenes = run.Get<ISceneManager>();
+                jobs.AddJobToActiveJobs("PhotoShootJob");
+                jobs.EnterJob("PhotoShootJob");
+                jobs.SetStage("StyleMeterDone");
+                scenes.SwitchScene("PhotoStudio");
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
+                int ads = PSDKMgr.Instance.RewardedAdsShown;
+                int bonus = jobs.GetStartJobBonusReward().Single().value;
+                var work = WorkScene();
+
+                // The start bonus offer opens; its Watch button asks for the video.
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoJobPanel") != null, 60));
+                run.Get<ShowRewardedAdSignal>().Dispatch();
+                modals.GetById("Ad/RewardedVideoJobPanel").Close();
+                GameRun.RunUntil(() => false, 30);
+                Assert.Equal(ads + 1, PSDKMgr.Instance.RewardedAdsShown);
+                Assert.Equal("Working", jobs.currentJob.stage);
+                Assert.Equal(bonus, jobs.currentJob.progress);
+
+                // The bonus filled the bar (1 point here). The job is done; the next one runs out of time.
+                Object.Destroy(work.gameObject);
+                jobs.EndJob();
+                jobs.AddJobToActiveJobs("PhotoShootJob");
+                jobs.EnterJob("PhotoShootJob");
+                jobs.StartJob();
+                var clock = run.Get<ServerTimeService>();
+                jobs.currentJob.timeout = clock.ToServerString(clock.GetLocalTime().AddMinutes(-1));
+                WorkScene();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoPanel") != null, 60));
+                run.Get<ShowRewardedAdSignal>().Dispatch();
+                modals.GetById("Ad/RewardedVideoPanel").Close();
+                var pending = run.Get<PendingRewardsStateModel>();
+                GameRun.RunUntil(() => pending.GetState().items.Count > 0, 30);
+                // The extra time flies to the timer, which collects it (twice here: credited once).
+                var time = pending.GetState().items.ToList();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(time);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(time);
+                Assert.Equal(ads + 2, PSDKMgr.Instance.RewardedAdsShown);
+                Assert.True(jobs.currentJob.extended);
+                Assert.InRange(clock.TimeLeft(jobs.currentJob.timeout).TotalMinutes, 14, 15);
+                Assert.Equal(0, jobs.currentJob.progress);
+            }
+        }
+
+        [Fact]
+        public void U33_PausingSchedulesTheComputedRemindersAndStartingOrResumingCancelsThem()
+        {
+            var scheduled = UTNotifications.Manager.Instance.Scheduled;
+            UTNotifications.Manager.Instance.ScheduleNotification(System.DateTime.Now.AddHours(1), "City Girl", "left from the last run", 99, "energy");
+            using (var run = new GameRun())
+            {
+                Assert.Empty(scheduled);
                 var player = run.Get<PlayerStateModel>();
                 var jobs = run.Get<JobStateModel>();
                 player.UseEnergy(3);
@@ -68,7 +161,6 @@ namespace Game.Tests
                 run.Get<InventoryStateModel>().BorrowItem(item, "friend-1", 5, 0, 2);
                 // The player said yes in the notifications modal.
                 CityGirlNotificationService.IsEnabled = true;
-                var scheduled = UTNotifications.Manager.Instance.Scheduled;
 
                 EngineLoop.SendApplicationPause(true);
                 Assert.Equal(3, scheduled.Count);
