@@ -268,7 +268,6 @@ namespace TabTale.CityGirl
                 _selectedOutfit.Clear();
             }
             isGuestSelectionStepDone = false;
-            extraEventPendingRewardId = 0;
             _isPartyWizardActive = false;
             didPayForExtraEvent = false;
             didBuySuggestedOutfit = false;
@@ -418,9 +417,6 @@ namespace TabTale.CityGirl
                 didBuySuggestedOutfit = false;
                 suggestedOutfitData = null;
             }
-            // Clears the previous list before replacing it; if that list is the state model's item
-            // list, its contents are emptied too.
-            _selectedOutfit.Clear();
             if(suggestion != null)
             {
                 _selectedOutfit = suggestion.itemsInfo.Select(item => new OutfitItemData(item)).ToList();

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.Json.Nodes;
 using TabTale.CityGirl;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -86,6 +88,159 @@ namespace Game.Tests
             }
         }
     
+        [Fact]
+        public void PlanningAPartyPaysItsCostsOnceTheServerGivesItAnIdAndItTakesASlot()
+        {
+            using (var run = new GameRun())
+            {
+                var currency = run.Get<CurrencyStateModel>();
+                var invitations = run.Get<PartyInvitationSharedModel>();
+                var checklist = SceneView<PartyStepChecklistView>();
+                SceneView<PartyPreviewView>();
+                new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
+                var closetPanel = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose));
+                SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
+                SceneView<MaskHolder>();
+                GameRun.RunUntil(() => false, 5);
+                int cash = currency.GetState().cash;
+
+                // The party button starts the setup; the step buttons end the theme, catering and dress code steps.
+                run.Get<StartPartySetupSignal>().Dispatch(false);
+                var stepEnded = run.Get<PartySetupStepEndedSignal>();
+                stepEnded.Dispatch(PartyStepType.Theme, "Garden", new CostData("Cash", 50));
+                stepEnded.Dispatch(PartyStepType.Catering, "Pizza", new CostData("Cash", 30));
+                stepEnded.Dispatch(PartyStepType.DressCode, "Casual", new CostData());
+                checklist.OnCreatePartyClicked();
+                Assert.Equal(cash, currency.GetState().cash);
+
+                // The guests screen's start button: an open house party with random guests.
+                var service = run.Get<PartyCreateService>();
+                service.PartyData.InviteRandomGuests();
+                service.isGuestSelectionStepDone = true;
+                stepEnded.Dispatch(PartyStepType.Guests, "ok", new CostData());
+                checklist.OnCreatePartyClicked();
+                Assert.Equal(cash - 80, currency.GetState().cash);
+
+                // The closet opens in party mode; closing it saves the worn outfit for the party.
+                var closet = closetPanel.GetComponent<InnerPopUpOpenClose>();
+                Assert.True(GameRun.RunUntil(() => closet.gameObject.activeSelf, 100));
+                closet.ClosePanel();
+                Assert.True(GameRun.RunUntil(() => invitations.GetOwnedUpcomingPartiesCount() == 1, 400));
+
+                var party = invitations.GetOwnedUpcomingParties().Single();
+                var stored = run.Server.Store.LoadParty(party.id);
+                Assert.Equal("Garden", (string)stored["theme"]);
+                Assert.Contains((string)stored["guests"][0]["outfitItems"][0]["id"], new[] { "BasicSneakers", "BasicJeans", "BasicTee" });
+                Assert.True(party.IsAccepted());
+                Assert.NotNull(Object.FindObjectOfType<PartyIsSetDialog>());
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.Shared["party_invitation_shared"] != null && (int)server.State("currencyState")["cash"] == cash - 80, 400));
+            }
+        }
+
+        [Fact]
+        public void CancellingTheSetupOfAnExtraPartyRefundsTheSlotOnce()
+        {
+            using (var run = new GameRun())
+            {
+                var currency = run.Get<CurrencyStateModel>();
+                SceneView<PartyStepChecklistView>();
+                SceneView<PartyPreviewView>();
+                var cancel = SceneView<PartySetupCancelButtonView>();
+                GameRun.RunUntil(() => false, 5);
+                var cost = run.Get<EventFeatureStateModel>().GetExtraEventCost();
+                int diamonds = currency.GetState().diamonds;
+
+                // The party button's "plan another party": the slot is bought, then the setup starts.
+                run.Get<PurchaseSlotRequestSignal>().Dispatch(cost.Take(1).ToList());
+                run.Get<StartPartySetupSignal>().Dispatch(true);
+                Assert.Equal(diamonds - cost[0].value, currency.GetState().diamonds);
+                cancel.OnCancelPartyBtnClick();
+                Assert.Equal(diamonds, currency.GetState().diamonds);
+
+                // The next scene start collects what is left pending.
+                run.Get<TabTale.StartSceneSignal>().Dispatch("Home");
+                Assert.Equal(diamonds, currency.GetState().diamonds);
+            }
+        }
+
+        [Fact]
+        public void AnInvitationIsAcceptedInTheChosenOutfitOrDeclinedAndSynced()
+        {
+            using (var run = new GameRun())
+            {
+                var invitations = run.Get<PartyInvitationSharedModel>();
+                var time = run.Get<ServerTimeService>();
+                string me = run.Server.Store.Players.Single().Id.ToString();
+                // Another player plans two parties and invites this one.
+                var host = Post(run, "players?playerId=0", null, new JsonObject());
+                foreach (int hours in new[] { 2, 3 })
+                    Post(run, "events/parties", (string)host["token"], new JsonObject { ["ownerName"] = "Bea", ["theme"] = "Neon", ["catering"] = "Pizza", ["dressCode"] = "Glam", ["dueDate"] = time.ToServerString(time.GetLocalTime().AddHours(hours)), ["guests"] = new JsonArray(new JsonObject { ["guestId"] = me, ["guestType"] = 1, ["invitationStatus"] = 1 }) });
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                Assert.True(GameRun.RunUntil(() => invitations.GetInvitedParties().Count() == 2, 400));
+                var parties = invitations.GetInvitedParties().ToList();
+
+                var panel = SceneView<PartyInvitationsPanelView>();
+                panel.invitationsListView.prefabData.itemPrefab = SceneView<PartyInvitationCellView>().gameObject;
+                new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
+                var closet = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose)).GetComponent<InnerPopUpOpenClose>();
+                SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
+                SceneView<MaskHolder>();
+                GameRun.RunUntil(() => false, 5);
+                panel.OpenPanel();
+                panel.invitationsListView.ItemList[0].OnClickAccept();
+
+                // The closet opens for the party outfit: she picks the canvas shoes and closes it.
+                Assert.True(GameRun.RunUntil(() => closet.gameObject.activeSelf, 100));
+                run.Get<InventoryItemSelectedForPartySignal>().Dispatch("CanvasShoes");
+                closet.ClosePanel();
+                var accepted = invitations.GetSharedItem(parties[0].id);
+                Assert.True(accepted.IsAccepted());
+                Assert.Contains(accepted.guestData.outfitItems, item => item.id == "CanvasShoes");
+                Assert.True(run.Get<OutfitStateModel>().IsWearingItem("BasicSneakers"));
+
+                panel.invitationsListView.ItemList.Single(cell => cell.GetId() == parties[1].id).OnClickDecline();
+                Assert.Equal(PartyGuestData.InvitationStatus.Declined, invitations.GetSharedItem(parties[1].id).guestData.invitationStatus);
+                var rows = run.Server.Store.Players.Single(p => p.Id.ToString() == me).Shared;
+                System.Func<string, JsonNode> row = id => rows["party_invitation_shared"].AsArray().Last(r => (string)r["row"]["id"] == id)["row"]["guestData"];
+                Assert.True(GameRun.RunUntil(() => (int)row(parties[0].id)["invitationStatus"] == 2 && (int)row(parties[1].id)["invitationStatus"] == 3, 400));
+                Assert.Contains(row(parties[0].id)["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
+            }
+        }
+
+        static JsonNode Post(GameRun run, string url, string token, JsonObject body)
+        {
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, run.Server.BaseUrl + url) { Content = new System.Net.Http.StringContent(body.ToJsonString()) };
+                request.Headers.Add("token", token ?? "");
+                return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        /// <summary>A view placed in the scene with a blank child for each of its object fields.</summary>
+        static T SceneView<T>(params System.Type[] others) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name, typeof(CanvasGroup));
+            go.SetActive(false);
+            foreach (var view in others.Prepend(typeof(T)).Select(go.AddComponent))
+            {
+                foreach (var field in view.GetType().GetFields().Where(f => f.GetValue(view) == null || f.GetValue(view).Equals(null)))
+                {
+                    if (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType))
+                    {
+                        var child = new GameObject(field.Name, typeof(Animator));
+                        child.transform.SetParent(go.transform);
+                        var part = field.FieldType == typeof(GameObject) ? (object)child : field.FieldType == typeof(Transform) ? child.transform : (object)child.AddComponent(field.FieldType);
+                        field.SetValue(view, part);
+                    }
+                }
+            }
+            go.SetActive(true);
+            return go.GetComponent<T>();
+        }
+
         [Fact]
         public void AFriendRequestAcceptDeclineAndDeleteChangeTheRelationAndTheOtherPlayerSeesIt()
         {
