@@ -1,5 +1,7 @@
-// Stand-in prefabs for the mission area (see Prefabs.cs): the phone call modal, with its caller and line texts and an
-// answers list whose items are blank answer buttons.
+// Stand-in prefabs for the mission and phone area (see Prefabs.cs): the phone call modal (caller and line texts, an
+// answers list of blank answer buttons), the phone modal (one blank panel per screen) and the options modal (the sound
+// and music toggles).
+using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +20,27 @@ namespace Player
             var answer = new GameObject("Answer", typeof(PhoneCallAnswer)).GetComponent<PhoneCallAnswer>();
             answer.contectTxt = Child<Text>(answer.gameObject, "Text");
             view.answersList.prefabData.itemPrefab = answer.gameObject;
+        }
+
+        private static void BuildPhone()
+        {
+            var p = Prefab("Phone/nPhoneModal", typeof(PhoneScreensManager), typeof(PhoneModalView));
+            p.GetComponent<PhoneModalView>().closeButton = Child<Button>(p, "Close");
+            var names = System.Enum.GetNames(typeof(PhoneModalView.Screens));
+            var screens = p.GetComponent<PhoneScreensManager>().screens = new GameObject[names.Length];
+            for (int i = 0; i < names.Length; ++i)
+                screens[i] = Child<PhonePanelView>(p, names[i]).gameObject;
+        }
+
+        private static void BuildOptions()
+        {
+            var p = Prefab("Options/OptionsModal");
+            foreach (var type in new[] { SoundToggle.Types.Sfx, SoundToggle.Types.BgMusic })
+            {
+                var sound = Child<SoundToggle>(p, type.ToString());
+                sound.type = type;
+                sound.toggle = sound.gameObject.AddComponent<GoToggle>();
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -130,6 +131,95 @@ namespace Game.Tests
                 Assert.Equal(cash, currency.GetQuantity(RewardType.Cash));
                 Assert.Empty(run.Get<PendingRewardsStateModel>().GetState().items);
                 Assert.Null(run.Get<MissionStateModel>().GetMissionById("Mission1"));
+            }
+        }
+
+        /// <summary>A task's row in the missions side panel, as the panel's list makes it.</summary>
+        private static SideMissionTaskView TaskRow(TaskData task)
+        {
+            var go = new GameObject("Task");
+            go.SetActive(false);
+            var row = go.AddComponent<SideMissionTaskView>();
+            row.uiTitle = go.AddComponent<Text>();
+            row.uiSuccessCheckBox = new GameObject("Success").AddComponent<Toggle>();
+            row.uiFailedCheckBox = new GameObject("Failed").AddComponent<Toggle>();
+            row.uiButtonPanel = new GameObject("Button");
+            row.buttonText = row.uiButtonPanel.AddComponent<Text>();
+            row.buttonCostBox = row.uiButtonPanel.AddComponent<CostBoxView>();
+            row.buttonCostBox.amountTxt = new GameObject("Amount").AddComponent<Text>();
+            row.uiTimer = new GameObject("Timer").AddComponent<CountDownView>();
+            go.SetActive(true);
+            row.SetData(task);
+            return row;
+        }
+
+        [Fact]
+        public void U18_SkippingATasksDelayChargesTheComputedCostAndTheTaskIsAvailableAtOnceWithTooLittleMoneyNothing()
+        {
+            using (var run = new GameRun())
+            {
+                var missions = run.Get<MissionStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                // A player past Mission2: Mission3 waits in the queue and starts with no call; its task waits 30 minutes.
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("FTUE");
+                missions.GetState().pendingMissionIds.Add("Mission3");
+                run.Get<TriggerMissionSignal>().Dispatch("SessionStart");
+                var task = missions.GetMissionById("Mission3").tasks.Single();
+                Assert.Equal("Delayed", task.status);
+                int cost = missions.CalculateDelaySkipCost(task.availabilityTimeout);
+                Assert.Equal(6, cost); // ceil(1.0 * 30 ^ 0.5)
+                var row = TaskRow(task);
+
+                currency.DecreaseDiamonds(currency.GetQuantity(RewardType.Diamonds) - (cost - 1));
+                row.OnButtonPressed();
+                Assert.Equal(cost - 1, currency.GetQuantity(RewardType.Diamonds));
+                Assert.Equal("Delayed", task.status);
+
+                currency.IncreaseDiamonds(1);
+                row.OnButtonPressed();
+                Assert.Equal(0, currency.GetQuantity(RewardType.Diamonds));
+                Assert.Equal("InProgress", task.status);
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => (string)server.State("missionState")?["activeMissions"]?.AsArray().FirstOrDefault()?["tasks"][0]["status"] == "InProgress"
+                    && (int)server.State("currencyState")["diamonds"] == 0, 400));
+            }
+        }
+
+        [Fact]
+        public void U36_ThePhoneOpensOnTheScreenAskedForAndTheSoundAndMusicTogglesFlipAndPersist()
+        {
+            using (var run = new GameRun())
+            {
+                var modals = run.Get<IModalityManager>();
+                run.Get<OpenPhoneSignal>().Dispatch(PhoneModalView.Screens.PartyInvitations);
+                var phone = ((AppModalHandle)modals.GetById("PhoneModal")).View.GetComponent<PhoneScreensManager>();
+                Assert.Equal(phone.GetScreen((int)PhoneModalView.Screens.PartyInvitations), phone.ActiveScreen);
+                run.Get<OpenPhoneSignal>().Dispatch(PhoneModalView.Screens.MyGirls);
+                Assert.Equal(phone.GetScreen((int)PhoneModalView.Screens.MyGirls), phone.ActiveScreen);
+                Assert.Single(phone.screens, s => s.activeSelf);
+
+                run.Get<OpenProfileDialogSignal>().Dispatch();
+                Assert.NotNull(modals.GetById("Profile/ProfilePanel"));
+
+                // The options modal's sound and music toggles.
+                new GameObject("Options").AddComponent<OpenOptionsBtn>().OnClick();
+                GameRun.RunUntil(() => false, 2);
+                var toggles = ((AppModalHandle)modals.GetById("Options/OptionsModal")).View.GetComponentsInChildren<SoundToggle>();
+                Assert.All(toggles, t => Assert.True(t.toggle.IsOn));
+                foreach (var t in toggles) t.toggle.OnPointerClick(null);
+
+                Assert.True(run.Get<SfxChannel>().Mute);
+                Assert.True(run.Get<BgMusicChannel>().Mute);
+                Assert.All(toggles, t => Assert.False(t.toggle.IsOn));
+                EngineLoop.SendApplicationPause(true);
+                var device = System.IO.File.ReadAllLines(System.IO.Path.Combine(run.Folder, "device", "PlayerPrefs.txt"));
+                Assert.Contains("i\tSfxMute\t1", device);
+                Assert.Contains("i\tMusicMute\t1", device);
+
+                toggles[0].toggle.OnPointerClick(null);
+                Assert.False(run.Get<SfxChannel>().Mute);
             }
         }
     }
