@@ -3,6 +3,7 @@ using System.Linq;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -71,6 +72,99 @@ namespace Game.Tests
                 Assert.True(GameRun.RunUntil(() => server.State("jobState") != null && (string)server.State("jobState")["activeJobs"][0]["timeout"] == once
                     && (int)server.State("currencyState")["diamonds"] == diamonds - config.extentionPrice, 400));
             }
+        }
+
+        [Fact]
+        public void U12_EachClickSpendsTheActionsCostAndAFullBarRaisesTheSkillAndItsMissionTask()
+        {
+            using (var run = new GameRun())
+            {
+                var skills = run.Get<SkillStateModel>();
+                var player = run.Get<PlayerStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                // A mission task on the skill, as a job's skill restriction adds it (MissionStateModel.GenerateSkillTask).
+                var missions = run.Get<MissionStateModel>();
+                missions.AddMissionToActiveMissions("Mission1");
+                var mission = missions.GetMissionById("Mission1");
+                var task = new TaskData { index = 99, status = "InProgress" };
+                task.SetConfig(new TaskConfigData { type = "Skill", target = "Fitness", value = 2, index = 99, step = mission.GetCurrentStep() });
+                task.SetMissionId(mission.id);
+                mission.tasks.Add(task);
+
+                player.GiveEnergy(100, true);
+                var controller = SkillScene(skills.GetSkill("Fitness").currentActions.Select(a => a.id));
+                GameRun.RunUntil(() => false, 2);
+                controller.StartSkill("Fitness"); // the Gym chat's answer
+                int clicks = 0;
+                while (skills.GetLevelOfSkill("Fitness") == 1 && clicks < 200)
+                {
+                    var button = Object.FindObjectsOfType<CostActionButtonView>().First();
+                    var cost = button.CostData;
+                    int energy = player.GetState().energy, money = cost.type == "Energy" ? 0 : currency.GetQuantity(cost.type);
+                    button.OnClick();
+                    clicks++;
+                    if (cost.type == "Energy") Assert.Equal(energy - 1, player.GetState().energy);
+                    else Assert.Equal(money - cost.value, currency.GetQuantity(cost.type));
+                    GameRun.RunUntil(() => false, 40);
+                }
+
+                Assert.Equal(2, skills.GetLevelOfSkill("Fitness"));
+                Assert.Equal(0, skills.GetSkill("Fitness").progress);
+                Assert.Equal("Success", task.status);
+                Assert.NotNull(run.Get<IModalityManager>().GetById("Skills/SkillLevelUpPanel"));
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("skillState") != null
+                    && server.State("skillState")["skills"].AsArray().Any(k => (string)k["id"] == "Fitness" && (int)k["level"] == 2), 400));
+            }
+        }
+
+        /// <summary>The Gym scene's parts: camera, action buttons, progress bar, pickups, chat and the skill controller.</summary>
+        private static SkillControllerView SkillScene(IEnumerable<string> actionIds)
+        {
+            var root = new GameObject("Gym");
+            root.SetActive(false);
+            var camera = Part<Camera>(root, "Camera");
+            var cameraData = Part<CameraMovementData>(root, "CameraData");
+            cameraData.contentCamera = camera;
+            cameraData.cameraTransform = camera.transform;
+            var bounds = Part<FixCameraToBoundaries>(root, "Bounds");
+            bounds.movementData = cameraData;
+            bounds.leftEdge = Part<Transform>(root, "Left");
+            bounds.rightEdge = Part<Transform>(root, "Right");
+            bounds.topEdge = Part<Transform>(root, "Top");
+            bounds.bottomEdge = Part<Transform>(root, "Bottom");
+            foreach (var id in actionIds) Part<CostActionButtonView>(root, id).id = id;
+            var bar = Part<SkillProgressBarView>(root, "Bar");
+            var animated = Part<UIAnimtedBar>(bar.gameObject, "Value");
+            animated.slider = animated.gameObject.AddComponent<Slider>();
+            animated.valueTxt = animated.gameObject.AddComponent<Text>();
+            bar.animValue = animated;
+            bar.animator = bar.gameObject.AddComponent<Animator>();
+            bar.icon = Part<Transform>(bar.gameObject, "Icon").gameObject;
+            bar.skillIcon = Part<Image>(bar.gameObject, "SkillIcon");
+            bar.uiSkillLevelText = Part<Text>(bar.gameObject, "Level");
+            bar.uiSkillNameText = Part<Text>(bar.gameObject, "Name");
+            var scene = Part<SkillSceneView>(root, "Scene");
+            scene.progressBar = bar;
+            scene.moveCameraToPoint = Part<MoveCameraToPoint>(root, "CameraMove");
+            scene.moveCameraToPoint.cameraMoveData = cameraData;
+            scene.centerPoint = Part<Transform>(root, "Center").gameObject;
+            scene.rewardPickupsView = Part<RewardPickupsView>(root, "Pickups");
+            scene.pickUpPrefab = new GameObject("Pickup", typeof(RewardItemView));
+            var controller = Part<SkillControllerView>(root, "Controller");
+            controller.skillSceneView = scene;
+            controller.conversationController = Part<ConversationController>(root, "Chat");
+            root.SetActive(true);
+            return controller;
+        }
+
+        private static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
         [Fact]
