@@ -104,23 +104,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U6_BuyingHairLowersCashByItsCostAndItIsWornAndSaved()
+        public void U6_BuyingMakeupAndHairLowersCashByTheirCostsAndTheyAreWornAndSaved()
         {
             using (var run = new GameRun())
             {
                 var currency = run.Get<CurrencyStateModel>();
                 var makeup = run.Get<MakeupStateModel>();
                 int cash = currency.GetQuantity("Cash");
-                var hair = run.Get<MakeupItemConfigModel>().GetConfig("HighPonytail", true);
+                var configs = run.Get<MakeupItemConfigModel>();
 
                 // The salon's makeup panel (not in src) dispatches this when the player approves the purchase.
-                run.Get<ApprovePurchaseSignal>().Dispatch(hair);
+                run.Get<ApprovePurchaseSignal>().Dispatch(configs.GetConfig("SoftGlow", true));
+                run.Get<ApprovePurchaseSignal>().Dispatch(configs.GetConfig("HighPonytail", true));
 
-                Assert.Equal(cash - 80, currency.GetQuantity("Cash"));
+                Assert.Equal(cash - 160, currency.GetQuantity("Cash"));
+                Assert.Equal(new[] { "SoftGlow" }, makeup.GetState().items.Where(i => i.IsOfTarget("EyeShade")).Select(i => i.id));
                 Assert.Equal(new[] { "HighPonytail" }, makeup.GetState().items.Where(i => i.IsOfTarget("Hair")).Select(i => i.id));
                 run.Get<ModelSyncService>().ForceImmediateSync();
                 var server = run.Server.Store.Players.Single();
-                Assert.True(GameRun.RunUntil(() => server.State("makeupState").ToJsonString().Contains("HighPonytail") && (int)server.State("currencyState")["cash"] == cash - 80, 400));
+                Assert.True(GameRun.RunUntil(() => server.State("makeupState").ToJsonString().Contains("HighPonytail") && server.State("makeupState").ToJsonString().Contains("SoftGlow") && (int)server.State("currencyState")["cash"] == cash - 160, 400));
             }
         }
 
