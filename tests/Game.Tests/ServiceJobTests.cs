@@ -92,6 +92,32 @@ namespace Game.Tests
             return work;
         }
 
+        static RewardedVideoPanelView Panel(IModalityManager modals, string id)
+        {
+            Assert.True(GameRun.RunUntil(() => modals.GetById(id) != null, 60));
+            return ((AppModalHandle)modals.GetById(id)).View.GetComponent<RewardedVideoPanelView>();
+        }
+
+        /// <summary>PhotoShootJob at the given stage, in its scene, with the job's screen up.</summary>
+        static WorkControllerView EnterJob(GameRun run, string stage)
+        {
+            var jobs = run.Get<JobStateModel>();
+            var scenes = run.Get<ISceneManager>();
+            jobs.AddJobToActiveJobs("PhotoShootJob");
+            jobs.EnterJob("PhotoShootJob");
+            jobs.SetStage(stage);
+            if (stage == "Working")
+            {
+                // Started earlier; its time ran out while the player was away.
+                jobs.StartJob();
+                var clock = run.Get<ServerTimeService>();
+                jobs.currentJob.timeout = clock.ToServerString(clock.GetLocalTime().AddMinutes(-1));
+            }
+            scenes.SwitchScene("PhotoStudio");
+            Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
+            return WorkScene();
+        }
+
         [Fact]
         public void U11_AWatchedVideoGivesTheJobBonusPointsOnceThenALongerJob()
         {
@@ -99,20 +125,12 @@ namespace Game.Tests
             {
                 var jobs = run.Get<JobStateModel>();
                 var modals = run.Get<IModalityManager>();
-                var scenes = run.Get<ISceneManager>();
-                jobs.AddJobToActiveJobs("PhotoShootJob");
-                jobs.EnterJob("PhotoShootJob");
-                jobs.SetStage("StyleMeterDone");
-                scenes.SwitchScene("PhotoStudio");
-                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
                 int ads = PSDKMgr.Instance.RewardedAdsShown;
+                var work = EnterJob(run, "StyleMeterDone");
                 int bonus = jobs.GetStartJobBonusReward().Single().value;
-                var work = WorkScene();
 
-                // The start bonus offer opens; its Watch button asks for the video.
-                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoJobPanel") != null, 60));
-                run.Get<ShowRewardedAdSignal>().Dispatch();
-                modals.GetById("Ad/RewardedVideoJobPanel").Close();
+                // The start bonus offer opens; the player watches.
+                Panel(modals, "Ad/RewardedVideoJobPanel").OnWatchClick();
                 GameRun.RunUntil(() => false, 30);
                 Assert.Equal(ads + 1, PSDKMgr.Instance.RewardedAdsShown);
                 Assert.Equal("Working", jobs.currentJob.stage);
@@ -121,15 +139,8 @@ namespace Game.Tests
                 // The bonus filled the bar (1 point here). The job is done; the next one runs out of time.
                 Object.Destroy(work.gameObject);
                 jobs.EndJob();
-                jobs.AddJobToActiveJobs("PhotoShootJob");
-                jobs.EnterJob("PhotoShootJob");
-                jobs.StartJob();
-                var clock = run.Get<ServerTimeService>();
-                jobs.currentJob.timeout = clock.ToServerString(clock.GetLocalTime().AddMinutes(-1));
-                WorkScene();
-                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoPanel") != null, 60));
-                run.Get<ShowRewardedAdSignal>().Dispatch();
-                modals.GetById("Ad/RewardedVideoPanel").Close();
+                EnterJob(run, "Working");
+                Panel(modals, "Ad/RewardedVideoPanel").OnWatchClick();
                 var pending = run.Get<PendingRewardsStateModel>();
                 GameRun.RunUntil(() => pending.GetState().items.Count > 0, 30);
                 // The extra time flies to the timer, which collects it (twice here: credited once).
@@ -138,8 +149,38 @@ namespace Game.Tests
                 run.Get<CollectPendingRewardsSignal>().Dispatch(time);
                 Assert.Equal(ads + 2, PSDKMgr.Instance.RewardedAdsShown);
                 Assert.True(jobs.currentJob.extended);
-                Assert.InRange(clock.TimeLeft(jobs.currentJob.timeout).TotalMinutes, 14, 15);
+                Assert.InRange(run.Get<ServerTimeService>().TimeLeft(jobs.currentJob.timeout).TotalMinutes, 14, 15);
                 Assert.Equal(0, jobs.currentJob.progress);
+            }
+        }
+
+        [Fact]
+        public void U11_ADeclinedVideoGivesNothingAndTheJobGoesOnWithoutIt()
+        {
+            using (var run = new GameRun())
+            {
+                var jobs = run.Get<JobStateModel>();
+                var modals = run.Get<IModalityManager>();
+                int ads = PSDKMgr.Instance.RewardedAdsShown;
+                var work = EnterJob(run, "StyleMeterDone");
+
+                Panel(modals, "Ad/RewardedVideoJobPanel").HandleBackButtonPress();
+                GameRun.RunUntil(() => false, 30);
+                Assert.Equal("Working", jobs.currentJob.stage);
+                Assert.Equal(0, jobs.currentJob.progress);
+
+                Object.Destroy(work.gameObject);
+                jobs.EndJob();
+                EnterJob(run, "Working");
+                Panel(modals, "Ad/RewardedVideoPanel").HandleBackButtonPress();
+                GameRun.RunUntil(() => false, 30);
+                // The time's-up chat offers the extra time for diamonds instead.
+                var extend = run.Get<ConversationConfigModel>().GetConfig("JobExtendFailed").lines.Last().buttons.Last();
+                Assert.Equal("extend", extend.result);
+                Assert.Equal(jobs.currentJob.GetConfig().extentionPrice, extend.cost.value);
+                Assert.False(jobs.currentJob.extended);
+                Assert.Empty(run.Get<PendingRewardsStateModel>().GetState().items);
+                Assert.Equal(ads, PSDKMgr.Instance.RewardedAdsShown);
             }
         }
 
