@@ -55,6 +55,7 @@ namespace TabTale.CityGirl
             // ignored.
             showRewardedAdSignal.RemoveListener(OnShowRewardedAdRequest);
             _waitingForAd = true;
+            deltaDNARvWatchSignal.Dispatch(offerData.location);
         }
          
 

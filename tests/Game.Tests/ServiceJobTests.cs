@@ -130,9 +130,11 @@ namespace Game.Tests
                 int bonus = jobs.GetStartJobBonusReward().Single().value;
 
                 // The start bonus offer opens; the player watches.
+                Singleton<DDNA>.Instance.Recorded.Clear();
                 Panel(modals, "Ad/RewardedVideoJobPanel").OnWatchClick();
                 GameRun.RunUntil(() => false, 30);
                 Assert.Equal(ads + 1, PSDKMgr.Instance.RewardedAdsShown);
+                Assert.Contains("\"rvType\":\"jobStartBonus\"", Events("rvWatch").Single().ToString());
                 Assert.Equal("Working", jobs.currentJob.stage);
                 Assert.Equal(bonus, jobs.currentJob.progress);
 
