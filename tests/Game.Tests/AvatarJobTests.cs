@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U5_BuyingAnItemLowersCashByItsCostAndOwnsIt()
+        public void U5_TryingOnOwnsNothingAndBuyingLowersCashByItsCostAndOwnsIt()
         {
             using (var run = new GameRun())
             {
@@ -74,6 +74,15 @@ namespace Game.Tests
                 var inventory = run.Get<InventoryStateModel>();
                 int cash = currency.GetQuantity("Cash");
                 Assert.False(inventory.HasOwnedItem("CanvasShoes"));
+                var outfit = run.Get<OutfitStateModel>();
+
+                run.Get<OutfitItemPreviewSignal>().Dispatch(new[] { "CanvasShoes" });
+
+                Assert.True(outfit.IsWearingItem("CanvasShoes"));
+                Assert.False(inventory.HasOwnedItem("CanvasShoes"));
+                Assert.Equal(cash, currency.GetQuantity("Cash"));
+                run.Get<BackToCurrentOutfitSignal>().Dispatch();
+                Assert.True(outfit.IsWearingItem("BasicSneakers"));
 
                 run.Get<OutfitItemBuySignal>().Dispatch("CanvasShoes");
 
