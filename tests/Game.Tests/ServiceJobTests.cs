@@ -202,8 +202,13 @@ namespace Game.Tests
                 jobs.StartJob();
                 string item = run.Get<OutfitItemConfigModel>().GetAllConfigs().First().id;
                 run.Get<InventoryStateModel>().BorrowItem(item, "friend-1", 5, 0, 2);
-                // The player said yes in the notifications modal.
-                CityGirlNotificationService.IsEnabled = true;
+                // A delayed mission task asks, once a session, to allow notifications; the player says yes.
+                CityGirlNotificationService.IsShowModalThisSession = false;
+                var delayed = new TaskData { status = "Delayed" };
+                delayed.SetMissionId("Mission3");
+                delayed.SetConfig(run.Get<MissionConfigModel>().GetConfig("Mission3").tasks.Single());
+                run.Get<MissionTaskActivatedSignal>().Dispatch(delayed);
+                ((AppModalHandle)run.Get<IModalityManager>().GetById("Notifications/NotificationsModal")).View.GetComponent<NotificationsModal>().OnOkClick();
 
                 EngineLoop.SendApplicationPause(true);
                 Assert.Equal(3, scheduled.Count);
