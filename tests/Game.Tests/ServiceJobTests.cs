@@ -153,6 +153,11 @@ namespace Game.Tests
                 Assert.True(jobs.currentJob.extended);
                 Assert.InRange(run.Get<ServerTimeService>().TimeLeft(jobs.currentJob.timeout).TotalMinutes, 14, 15);
                 Assert.Equal(0, jobs.currentJob.progress);
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("jobState") != null && (bool)server.State("jobState")["activeJobs"][0]["extended"]
+                    && (string)server.State("jobState")["activeJobs"][0]["timeout"] == jobs.currentJob.timeout, 400));
             }
         }
 
@@ -262,6 +267,11 @@ namespace Game.Tests
                 Assert.False(go.activeSelf);
                 var transaction = Events("transaction").Single();
                 Assert.Contains("\"transactionName\":\"MicroEvent\"", transaction.ToString());
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("currencyState") != null && (int)server.State("currencyState")["cash"] == cash + 50
+                    && (int)server.State("playerState")["energy"] == energy - offer.cost.value, 400));
             }
         }
 
