@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Text.Json.Nodes;
+using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
 using Xunit;
@@ -94,49 +94,107 @@ namespace Game.Tests
             using (var run = new GameRun())
             {
                 var currency = run.Get<CurrencyStateModel>();
-                var invitations = run.Get<PartyInvitationSharedModel>();
-                var checklist = SceneView<PartyStepChecklistView>();
-                SceneView<PartyPreviewView>();
-                new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
-                var closetPanel = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose));
-                SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
-                SceneView<MaskHolder>();
-                GameRun.RunUntil(() => false, 5);
                 int cash = currency.GetState().cash;
 
-                // The party button starts the setup; the step buttons end the theme, catering and dress code steps.
-                run.Get<StartPartySetupSignal>().Dispatch(false);
-                var stepEnded = run.Get<PartySetupStepEndedSignal>();
-                stepEnded.Dispatch(PartyStepType.Theme, "Garden", new CostData("Cash", 50));
-                stepEnded.Dispatch(PartyStepType.Catering, "Pizza", new CostData("Cash", 30));
-                stepEnded.Dispatch(PartyStepType.DressCode, "Casual", new CostData());
-                checklist.OnCreatePartyClicked();
-                Assert.Equal(cash, currency.GetState().cash);
+                var party = PlanParty(run);
 
-                // The guests screen's start button: an open house party with random guests.
-                var service = run.Get<PartyCreateService>();
-                service.PartyData.InviteRandomGuests();
-                service.isGuestSelectionStepDone = true;
-                stepEnded.Dispatch(PartyStepType.Guests, "ok", new CostData());
-                checklist.OnCreatePartyClicked();
                 Assert.Equal(cash - 80, currency.GetState().cash);
-
-                // The closet opens in party mode; closing it saves the worn outfit for the party.
-                var closet = closetPanel.GetComponent<InnerPopUpOpenClose>();
-                Assert.True(GameRun.RunUntil(() => closet.gameObject.activeSelf, 100));
-                closet.ClosePanel();
-                Assert.True(GameRun.RunUntil(() => invitations.GetOwnedUpcomingPartiesCount() == 1, 400));
-
-                var party = invitations.GetOwnedUpcomingParties().Single();
+                Assert.Equal(party.id, run.Get<PartyInvitationSharedModel>().GetOwnedUpcomingParties().Single().id);
+                Assert.True(party.IsAccepted());
                 var stored = run.Server.Store.LoadParty(party.id);
                 Assert.Equal("Garden", (string)stored["theme"]);
-                Assert.Contains((string)stored["guests"][0]["outfitItems"][0]["id"], new[] { "BasicSneakers", "BasicJeans", "BasicTee" });
-                Assert.True(party.IsAccepted());
+                Assert.Contains(stored["guests"][0]["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
                 Assert.NotNull(Object.FindObjectOfType<PartyIsSetDialog>());
                 run.Get<ModelSyncService>().ForceImmediateSync();
                 var server = run.Server.Store.Players.Single();
                 Assert.True(GameRun.RunUntil(() => server.Shared["party_invitation_shared"] != null && (int)server.State("currencyState")["cash"] == cash - 80, 400));
             }
+        }
+
+        [Fact]
+        public void AtHerPartySheWearsThePartyOutfitEarnsAScoreCollectsTheRewardsOnceAndLeavesInHerOwn()
+        {
+            using (var run = new GameRun())
+            {
+                var party = PlanParty(run);
+                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                var outfit = run.Get<OutfitStateModel>();
+                var service = run.Get<PartyService>();
+                var currency = run.Get<CurrencyStateModel>();
+                int cash = currency.GetState().cash;
+
+                // Her upcoming party's slot: go.
+                run.Get<GotoPartySignal>().Dispatch(party.id);
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 400));
+                Assert.True(outfit.IsWearingItem("CanvasShoes"));
+                Assert.False(outfit.IsWearingItem("BasicSneakers"));
+
+                // The party scene's controller (not made here): music and catering score, then the end opens the score modal.
+                service.StartParty();
+                service.EarnedScore.AddThemeScore();
+                service.EarnedScore.AddCateringScore();
+                run.Get<PartyInvitationSharedModel>().MarkPartyAttended(party.id);
+                run.Get<IModalityManager>().Add(new AppModalHandle("Party/PartyScoreModal"), true);
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<PartyScoreView>() != null && service.EarnedScore.endPartyReward != null, 100));
+                Assert.True(service.EarnedScore.total > 0);
+                int reward = service.EarnedScore.endPartyReward.rewardItems.Where(r => r.type == "Cash").Sum(r => r.value);
+                Assert.True(reward > 0);
+
+                Object.FindObjectOfType<PartyScoreView>().OnCollectClick();
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Home" && scenes.IsCurrentSceneReady, 400));
+                Assert.Equal(cash + reward, currency.GetState().cash);
+                Assert.True(outfit.IsWearingItem("BasicSneakers"));
+                Assert.False(outfit.IsWearingItem("CanvasShoes"));
+                Assert.Empty(run.Get<PartyInvitationSharedModel>().GetOwnedUpcomingParties());
+            }
+        }
+
+        /// <summary>
+        /// The player, who owns canvas shoes, plans a party from Home: Garden, Pizza, Casual, open house, in those shoes.
+        /// </summary>
+        static PartyInvitationSharedData PlanParty(GameRun run)
+        {
+            var currency = run.Get<CurrencyStateModel>();
+            run.Get<InventoryStateModel>().AddItemToInventory(run.Get<OutfitItemConfigModel>().GetConfig("CanvasShoes"));
+            var checklist = SceneView<PartyStepChecklistView>();
+            SceneView<PartyPreviewView>();
+            var closet = ClosetScene();
+            int cash = currency.GetState().cash;
+
+            // The party button starts the setup; the step buttons end the theme, catering and dress code steps.
+            run.Get<StartPartySetupSignal>().Dispatch(false);
+            var stepEnded = run.Get<PartySetupStepEndedSignal>();
+            stepEnded.Dispatch(PartyStepType.Theme, "Garden", new CostData("Cash", 50));
+            stepEnded.Dispatch(PartyStepType.Catering, "Pizza", new CostData("Cash", 30));
+            stepEnded.Dispatch(PartyStepType.DressCode, "Casual", new CostData());
+            checklist.OnCreatePartyClicked();
+            Assert.Equal(cash, currency.GetState().cash);
+
+            // The guests screen's start button: an open house party with random guests.
+            var service = run.Get<PartyCreateService>();
+            service.PartyData.InviteRandomGuests();
+            service.isGuestSelectionStepDone = true;
+            stepEnded.Dispatch(PartyStepType.Guests, "ok", new CostData());
+            checklist.OnCreatePartyClicked();
+
+            // The closet opens in party mode; she picks the canvas shoes and closes it.
+            Assert.True(GameRun.RunUntil(() => closet.gameObject.activeSelf, 100));
+            run.Get<InventoryItemSelectedForPartySignal>().Dispatch("CanvasShoes");
+            closet.ClosePanel();
+            var invitations = run.Get<PartyInvitationSharedModel>();
+            Assert.True(GameRun.RunUntil(() => invitations.GetOwnedParties().Any(), 400));
+            return invitations.GetOwnedParties().Single();
+        }
+
+        /// <summary>The Home scene's avatar holder and closet panel.</summary>
+        static InnerPopUpOpenClose ClosetScene()
+        {
+            new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
+            var closet = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose)).GetComponent<InnerPopUpOpenClose>();
+            SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
+            SceneView<MaskHolder>();
+            GameRun.RunUntil(() => false, 5);
+            return closet;
         }
 
         [Fact]
@@ -160,7 +218,7 @@ namespace Game.Tests
                 Assert.Equal(diamonds, currency.GetState().diamonds);
 
                 // The next scene start collects what is left pending.
-                run.Get<TabTale.StartSceneSignal>().Dispatch("Home");
+                run.Get<StartSceneSignal>().Dispatch("Home");
                 Assert.Equal(diamonds, currency.GetState().diamonds);
             }
         }
@@ -183,11 +241,7 @@ namespace Game.Tests
 
                 var panel = SceneView<PartyInvitationsPanelView>();
                 panel.invitationsListView.prefabData.itemPrefab = SceneView<PartyInvitationCellView>().gameObject;
-                new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
-                var closet = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose)).GetComponent<InnerPopUpOpenClose>();
-                SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
-                SceneView<MaskHolder>();
-                GameRun.RunUntil(() => false, 5);
+                var closet = ClosetScene();
                 panel.OpenPanel();
                 panel.invitationsListView.ItemList[0].OnClickAccept();
 
