@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs of issue 13 (avatar, closet, shop), each from the game started into Home.</summary>
+    /// <summary>Jobs of issue 13 (closet, leaving home, shop, makeup, store), each from the game started into Home.</summary>
     [Collection("Engine")]
     public class AvatarJobTests
     {
