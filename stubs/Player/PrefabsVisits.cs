@@ -30,6 +30,37 @@ namespace Player
             view.thumbnailHolder = holder.transform;
         }
 
+        private static void BuildVisitMessage()
+        {
+            var p = Prefab(VisitMessage.pathToResource, typeof(VisitMessage));
+            p.GetComponent<VisitMessage>().visitSelfiePanel = SelfiePanel(Child<VisitSelfiePanel>(p, "SelfiePanel"));
+        }
+
+        /// <summary>The selfie panel's fields; the message list and reward boxes stay without item prefabs.</summary>
+        private static VisitSelfiePanel SelfiePanel(VisitSelfiePanel view)
+        {
+            var p = view.gameObject;
+            view.profilePic = Child<FacebookProfilePicView>(p, "ProfilePic");
+            view.profilePic.uiPhoto = Child<Image>(view.profilePic.gameObject, "Photo");
+            view.profilePic.defaultPhoto = new GameObject("DefaultPhoto");
+            view.profilePic.defaultPhoto.transform.SetParent(view.profilePic.transform);
+            view.uiGuestName = Child<Text>(p, "GuestName");
+            view.uiVisitTitle = Child<Text>(p, "VisitTitle");
+            view.uiPersonalMessage = Child<Text>(p, "PersonalMessage");
+            view.loadingSelfieImage = Child<Image>(p, "LoadingSelfie").gameObject;
+            view.personalMessageHolder = Child<Image>(p, "PersonalMessageHolder").gameObject;
+            view.shareBottom = Child<Image>(p, "ShareBottom").gameObject;
+            view.messageBottom = Child<Image>(p, "MessageBottom").gameObject;
+            view.visitBackButton = Child<Button>(p, "VisitBack");
+            view.nextButton = Child<Button>(p, "Next");
+            view.doneButton = Child<Button>(p, "Done");
+            view.selfieVisit = Child<Image>(p, "Selfie");
+            view.rewardBoxList = Child<RewardBoxesListView>(p, "Rewards");
+            view.personalMessagesView = Child<VisitPersonalMessagesView>(p, "PersonalMessages");
+            view.personalMessagesView.answersList = Child<AnswersListView>(view.personalMessagesView.gameObject, "Answers");
+            return view;
+        }
+
         /// <summary>The thumbnail the expired-borrow modal shows of the item a visit's test borrows (no art).</summary>
         private static void BuildBorrowedItemThumbnail()
         {

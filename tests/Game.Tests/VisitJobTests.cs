@@ -40,6 +40,13 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>What the phone's visit button does, until the Visit scene is up.</summary>
+        static void Visit(GameRun run, string playerId)
+        {
+            run.Get<VisitSignal>().Dispatch(playerId);
+            Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 600));
+        }
+
         [Fact]
         public void U26_VisitingAPlayerBringsHerOutfitIntoTheVisitSceneAndTheGradeReachesHer()
         {
@@ -48,8 +55,7 @@ namespace Game.Tests
                 string hostId = LogInHost(run);
                 var visits = run.Get<VisitService>();
 
-                run.Get<VisitSignal>().Dispatch(hostId);
-                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 600));
+                Visit(run, hostId);
 
                 Assert.Equal(hostId, visits.VisitData.PlayerId);
                 Assert.Equal(HostOutfit, visits.VisitData.Outfit.items.Select(i => i.id));
@@ -74,8 +80,7 @@ namespace Game.Tests
                 var time = run.Get<ServerTimeService>();
                 var answers = new System.Collections.Generic.List<bool>();
                 run.Get<BorrowItemResponseSignal>().AddListener((data, ok) => answers.Add(ok));
-                run.Get<VisitSignal>().Dispatch(hostId);
-                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit", 600));
+                Visit(run, hostId);
 
                 run.Get<BorrowItemRequestSignal>().Dispatch(new BorrowData { ownerId = hostId, itemId = "CropTop" });
                 run.Get<BorrowItemRequestSignal>().Dispatch(new BorrowData { ownerId = hostId, itemId = "DenimSkirt" });
@@ -108,6 +113,49 @@ namespace Game.Tests
                 Assert.False(outfit.IsWearingItem("CropTop"));
                 Assert.Null(inventory.GetItem("CropTop"));
                 Assert.Equal(diamonds - 2, currency.GetState().diamonds);
+            }
+        }
+
+        [Fact]
+        public void U28_TheSelfieAndTheVisitReachTheServerAndTheVisitRewardsAreCreditedOnce()
+        {
+            using (var run = new GameRun())
+            {
+                string hostId = LogInHost(run);
+                var visits = run.Get<VisitService>();
+                var shared = run.Get<VisitSharedModel>();
+                var player = run.Get<PlayerStateModel>();
+                Visit(run, hostId);
+
+                // VisitHandler's steps: the visit record, then (once the selfie is taken) the panel and both uploads.
+                // Taking the selfie itself (the avatars' animation and a render) can't run here; a blank texture stands for it.
+                shared.CreateSharedVisitData(visits.VisitData);
+                var selfie = new UnityEngine.Texture2D(4, 4, UnityEngine.TextureFormat.ARGB32, false);
+                shared.selfieTexture = selfie;
+                shared.SetVisitDate();
+                run.Get<OpenVisitSelfiePanelSignal>().Dispatch(shared.currentVisitData);
+                string url = null;
+                visits.UploadVisitDetails(shared.currentVisitData).Done(ok => visits.UploadImage(shared.currentVisitData.id, selfie).Done(u => url = u));
+                Assert.True(GameRun.RunUntil(() => url != null, 400));
+
+                var host = run.Server.Store.Get(long.Parse(hostId));
+                var row = host.Shared["visit_shared"].AsArray().Single()["row"];
+                Assert.Equal(shared.currentVisitData.id, (string)row["id"]);
+                Assert.NotNull(run.Server.Store.LoadFile(url.Substring(url.LastIndexOf('/') + 1)));
+                var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
+                Assert.True(GameRun.RunUntil(() => me.Shared["visit_shared"].AsArray().Any(r => (string)r["row"]["selfieURL"] == url), 400));
+
+                // The selfie panel's Done (twice: credited once), then home, where pending rewards are collected.
+                int xp = player.GetState().xp;
+                Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>() != null, 100));
+                var panel = UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>();
+                panel.doneButton.OnPointerClick(null);
+                panel.doneButton.OnPointerClick(null);
+                GameApplication.Instance.SceneManager.SwitchScene("Home");
+                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Home" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 600));
+                GameRun.RunUntil(() => false, 20);
+                Assert.Equal(xp + 10, player.GetState().xp);
+                Assert.Empty(run.Get<PendingRewardsStateModel>().GetState().items);
             }
         }
     }
