@@ -142,7 +142,7 @@ namespace GameServer
                     return other == null ? Error(404, 515, "Record not found", "no player " + id) : Ok(Avatar(other));
                 }
                 if (path[2] == "socialstate")
-                    return Ok(new JsonObject { ["serverTime"] = Now() });
+                    return path.Length == 3 ? ConnectSocial(caller, query["type"], query["id"]) : Ok(new JsonObject { ["serverTime"] = Now() });
             }
 
             if (first == "visits" && path.Length == 2 && path[1] == "randomPlayer")
@@ -284,6 +284,51 @@ namespace GameServer
             mirror["lastUpdate"] = stamp;
             other.PutShared("relation_shared", mirror, stamp);
             _store.Save(other);
+        }
+
+        #endregion
+
+        #region Social networks
+
+        /// <summary>
+        /// Links a social network user (type Facebook, PlayServices or GameCenter, and its id) to
+        /// the caller; when the user is already another player's, answers with that player's id,
+        /// name and level instead and links nothing.
+        /// </summary>
+        Reply ConnectSocial(Player caller, string network, string socialId)
+        {
+            if (string.IsNullOrEmpty(network) || string.IsNullOrEmpty(socialId))
+                return Error(400, 400, "Bad social network", "type and id are needed");
+            Player owner = _store.Players.FirstOrDefault(p => SocialId(p, network) == socialId);
+            if (owner != null && owner.Id != caller.Id)
+            {
+                JsonObject state = owner.State("playerState");
+                return Ok(new JsonObject
+                {
+                    ["serverTime"] = Now(),
+                    ["playerId"] = owner.Id.ToString(CultureInfo.InvariantCulture),
+                    ["name"] = state == null || state["name"] == null ? "" : state["name"].DeepClone(),
+                    ["level"] = state == null || state["level"] == null ? 1 : state["level"].DeepClone()
+                });
+            }
+            JsonObject links = caller.Doc["social"] as JsonObject;
+            if (links == null)
+            {
+                links = new JsonObject();
+                caller.Doc["social"] = links;
+            }
+            links[network] = socialId;
+            _store.Save(caller);
+            return Ok(new JsonObject { ["serverTime"] = Now(), ["playerId"] = caller.Id.ToString(CultureInfo.InvariantCulture) });
+        }
+
+        /// <summary>
+        /// The player's user on the network, or null when none is linked.
+        /// </summary>
+        public static string SocialId(Player player, string network)
+        {
+            JsonObject links = player.Doc["social"] as JsonObject;
+            return links == null || links[network] == null ? null : (string)links[network];
         }
 
         #endregion

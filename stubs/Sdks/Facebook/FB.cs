@@ -2,7 +2,7 @@
 // signs in the local user whom the settings SOCIAL_USER_ID and SOCIAL_USER_NAME (environment)
 // name, "local-player" and "Player" when they are unset. Graph calls answer from what the game
 // and the settings give (the user's id and name, the granted permissions); there are no friends
-// and no pictures. Payments answer unpaid.
+// and no pictures. App invites are kept in FB.Mobile.SentInvites. Payments answer unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,23 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
+    /// <summary>An app invite as the stand-in got it: who sent it, the app link and the preview image.</summary>
+    public class AppInviteSent
+    {
+        public AppInviteSent(string fromUserId, Uri appLinkUrl, Uri previewImageUrl)
+        {
+            FromUserId = fromUserId;
+            AppLinkUrl = appLinkUrl;
+            PreviewImageUrl = previewImageUrl;
+        }
+
+        public string FromUserId { get; private set; }
+
+        public Uri AppLinkUrl { get; private set; }
+
+        public Uri PreviewImageUrl { get; private set; }
+    }
+
     public static class FB
     {
         static int postCount;
@@ -66,7 +83,10 @@ namespace Facebook.Unity
 
         public static class Mobile
         {
-            /// <summary>The invite dialog completes at once; no friend is invited.</summary>
+            /// <summary>
+            /// The invite dialog completes at once (there are no friends to pick in it); the
+            /// invite is kept in SentInvites.
+            /// </summary>
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl, FacebookDelegate<IAppInviteResult> callback)
             {
                 if (!IsLoggedIn)
@@ -74,8 +94,12 @@ namespace Facebook.Unity
                     callback(new Result(null, "not logged in"));
                     return;
                 }
+                SentInvites.Add(new AppInviteSent(AccessToken.CurrentAccessToken.UserId, appLinkUrl, previewImageUrl));
                 callback(new Result("{\"didComplete\":true}"));
             }
+
+            /// <summary>The invites sent so far, oldest first (for tests to see; nothing clears it).</summary>
+            public static readonly List<AppInviteSent> SentInvites = new List<AppInviteSent>();
 
             public static void RefreshCurrentAccessToken(FacebookDelegate<IAccessTokenRefreshResult> callback)
             {
