@@ -1,6 +1,6 @@
 // Stand-in prefabs for the mission and phone area (see Prefabs.cs): the phone call modal (caller and line texts, an
-// answers list of blank answer buttons), the phone modal (one blank panel per screen) and the options modal (the sound
-// and music toggles).
+// answers list of blank answer buttons), the phone modal (one blank panel per screen), the options modal (the sound
+// and music toggles) and the conversation answer rows (text; text with cost and reward boxes).
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
@@ -41,6 +41,18 @@ namespace Player
                 sound.type = type;
                 sound.toggle = sound.gameObject.AddComponent<GoToggle>();
             }
+        }
+
+        private static void BuildConversationAnswers()
+        {
+            var text = Prefab("Conversation/AnswerText", typeof(AnswerTextView));
+            text.GetComponent<AnswerTextView>().bodyTxt = Child<Text>(text, "Body");
+            var p = Prefab("Conversation/AnswerCostAndReward", typeof(AnswerCostAndRewardView));
+            var answer = p.GetComponent<AnswerCostAndRewardView>();
+            answer.bodyTxt = Child<Text>(p, "Body");
+            answer.reward = Child<RewardBoxView>(p, "Reward");
+            answer.cost = Child<CostBoxView>(p, "Cost");
+            answer.cost.amountTxt = Child<Text>(answer.cost.gameObject, "Amount");
         }
     }
 }

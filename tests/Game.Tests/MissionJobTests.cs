@@ -187,6 +187,79 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The meetup building's scene: the controller switch with the meetup controller, its chat and the NPC's bubble.</summary>
+        private static ConversationView MeetupScene(string npcId)
+        {
+            var root = new GameObject("Scene");
+            root.SetActive(false);
+            var meetupGo = new GameObject("Meetup");
+            meetupGo.transform.SetParent(root.transform);
+            meetupGo.SetActive(false);
+            var bubble = new GameObject("Bubble").AddComponent<ConversationView>();
+            bubble.transform.SetParent(meetupGo.transform);
+            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
+            bubble.answersList = new GameObject("Answers").AddComponent<AnswersListView>();
+            bubble.answersList.transform.SetParent(bubble.transform);
+            var chat = meetupGo.AddComponent<ConversationController>();
+            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = npcId, view = bubble } };
+            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            var meetup = meetupGo.AddComponent<MeetupControllerView>();
+            meetup.conversationController = chat;
+            meetup.avatrsHolder = new GameObject("Avatars");
+            root.AddComponent<SceneControllerSwitch>().controllersMap = new List<ControllerById> { new ControllerById { id = ControllerById.ControllerIds.Meetup, controllerGo = meetupGo } };
+            root.SetActive(true);
+            return bubble;
+        }
+
+        [Fact]
+        public void U19_AMeetupsPaidAnswerCostsOnceItsRewardIsCreditedAndItsMissionTaskSucceeds()
+        {
+            using (var run = new GameRun())
+            {
+                var missions = run.Get<MissionStateModel>();
+                var player = run.Get<PlayerStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                // A player past Mission1: Mission2 is next in the queue; it is triggered on the map, where its call is answered.
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("FTUE");
+                missions.GetState().pendingMissionIds.Add("Mission2");
+                scenes.SwitchScene("Map");
+                Assert.True(GameRun.RunUntil(() => missions.GetMissionById("Mission2") != null && scenes.IsCurrentSceneReady, 400));
+                run.Get<PhoneCallDoneSignal>().Dispatch(new PhoneCallDoneData { conversationId = "Mission2_Start", answer = "yes" });
+                var mission = missions.GetMissionById("Mission2");
+                Assert.Equal("InProgress", mission.tasks.Single(t => t.index == 0).status);
+
+                // The map's Photo Studio button opens the meetup there.
+                var go = new GameObject("PhotoStudioButton");
+                go.SetActive(false);
+                go.AddComponent<SwitchSceneBtn>().goToScene = "PhotoStudio";
+                go.SetActive(true);
+                go.GetComponent<SwitchSceneBtn>().OnClick();
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
+                var bubble = MeetupScene("Photographer");
+                GameRun.RunUntil(() => false, 2);
+
+                int energy = player.GetState().energy, cash = currency.GetQuantity(RewardType.Cash);
+                bubble.answersList.ItemList[0].OnClick(); // the latte, 1 energy
+                Assert.Equal(energy - 1, player.GetState().energy);
+                Assert.Equal("AfterPay", run.Get<MeetupStateModel>().currentMeetup.stage);
+                bubble.answersList.ItemList.Single().OnClick(); // "See you there!": Success, with the meetup's reward
+                run.Get<CollectPendingRewardsSignal>().Dispatch(run.Get<PendingRewardsStateModel>().GetState().items.ToList());
+
+                // The meetup ends, the scene reloads and the mission's task succeeds.
+                Assert.True(GameRun.RunUntil(() => mission.tasks.Single(t => t.index == 0).status == "Success", 400));
+                Assert.Equal(energy - 1, player.GetState().energy);
+                Assert.Equal(cash + 50, currency.GetQuantity(RewardType.Cash));
+                Assert.True(run.Get<MeetupStateModel>().HasNoMeetups());
+                Assert.Equal("InProgress", mission.tasks.Single(t => t.index == 1).status);
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => (string)server.State("missionState")?["activeMissions"]?.AsArray().FirstOrDefault()?["tasks"][0]["status"] == "Success"
+                    && (int)server.State("currencyState")["cash"] == cash + 50, 400));
+            }
+        }
+
         [Fact]
         public void U36_ThePhoneOpensOnTheScreenAskedForAndTheSoundAndMusicTogglesFlipAndPersist()
         {
