@@ -25,5 +25,49 @@ namespace Player
             view.caretText = new GameObject("Caret", typeof(RectTransform), typeof(Text)).GetComponent<Text>();
             view.caretText.transform.SetParent(p.transform);
         }
+
+        private static void BuildDailyGiftPanel()
+        {
+            var p = Prefab("DailyGift/DailyGift_Panel", typeof(DailyGiftView));
+            var view = p.GetComponent<DailyGiftView>();
+            view.cashIcon = Icon();
+            view.diamond = Icon();
+            view.energy = Icon();
+            view.xp = Icon();
+            view.followers = Icon();
+            view.closeButton = Child<Button>(p, "Close");
+            view.boxContentHelpText = Child<Text>(p, "HelpText");
+            view.dayProgressAnimators = new Animator[5];
+            for (int i = 0; i < 5; ++i)
+                view.dayProgressAnimators[i] = Child<Animator>(p, "Day" + i);
+            view.giftButtons = new GiftButton[8];
+            for (int i = 0; i < 8; ++i)
+            {
+                var box = Child<GiftButton>(p, "Gift" + i);
+                box.ButtonAnimator = Child<Animator>(box.gameObject, "Box");
+                box.ButtonAnimator.gameObject.AddComponent<Button>();
+                box.BtnOnTransform = Child<Animator>(box.gameObject, "On").transform;
+                box.PrizeIconImage = Child<Image>(box.gameObject, "Prize");
+                box.PrizeIconTransform = box.PrizeIconImage.transform;
+                box.PrizeIconText = Child<Text>(box.PrizeIconImage.gameObject, "Amount");
+                box.DressImageTransform = Child<RectTransform>(box.gameObject, "Dress");
+                view.giftButtons[i] = box;
+            }
+            var buttons = view.collectButtons = Child<CollectButtons>(p, "CollectButtons");
+            buttons.CollectButtonTransform = Child<Button>(buttons.gameObject, "Collect").transform;
+            buttons.CollectAllButtonTransform = Child<Button>(buttons.gameObject, "CollectAll").transform;
+            buttons.CollectAllDoneButtonTransform = Child<Button>(buttons.gameObject, "CollectAllDone").transform;
+            buttons.PickMoreOrDoneButtonsTransform = Child<RectTransform>(buttons.gameObject, "PickMoreOrDone");
+            buttons.OpenAnotherButtonTransform = Child<Button>(buttons.gameObject, "OpenAnother").transform;
+            buttons.OpenAnotherValueText = Child<Text>(buttons.gameObject, "OpenAnotherValue");
+            // The thumbnails of the dress items the daily gift pool offers at level 1.
+            foreach (var asset in new[] { "OutfitItems/Feet/CanvasShoes/CanvasShoes", "OutfitItems/Earings/Hoops/Hoops" })
+                Prefab(ItemPropertyData.GetAssetThumb(asset), typeof(RectTransform), typeof(Image));
+        }
+
+        private static Sprite Icon()
+        {
+            return Sprite.Create(new Texture2D(1, 1, TextureFormat.ARGB32, false), new Rect(0, 0, 1, 1), Vector2.zero);
+        }
     }
 }

@@ -77,6 +77,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U20_TheFirstSceneAfterLoginOffersTheGiftOnceADayAndThePickedBoxIsCreditedOnce()
+        {
+            using (var run = new GameRun())
+            {
+                var modals = run.Get<IModalityManager>();
+                var scenes = GameApplication.Instance.SceneManager;
+                var currency = run.Get<CurrencyStateModel>();
+                var sync = run.Get<ModelSyncService>();
+                System.Func<bool> offered = () => modals.GetById(DailyGiftView.PATH) != null;
+                Assert.False(offered());
+                // A player past the daily gift tutorial logs in again (her second session).
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("DailyGift");
+                sync.ForceLogin();
+                Assert.True(GameRun.RunUntil(offered, 1000));
+                GameRun.RunUntil(() => false, 5);
+                int diamonds = currency.GetQuantity("Diamonds");
+
+                var panel = Object.FindObjectOfType<DailyGiftView>();
+                panel.OnGiftButtonClick(3);
+                Assert.True(panel.HandleBackButtonPress());
+                GameRun.RunUntil(() => !offered(), 100);
+                scenes.SwitchScene("Map");
+                GameRun.RunUntil(() => scenes.CurrentScene == "Map" && scenes.IsCurrentSceneReady);
+                // The first day's gift (daily_gift_pool_config level 1001) is one diamond.
+                Assert.Equal(diamonds + 1, currency.GetQuantity("Diamonds"));
+
+                sync.ForceLogin();
+                Assert.False(GameRun.RunUntil(offered, 600));
+                Assert.Equal(diamonds + 1, currency.GetQuantity("Diamonds"));
+                sync.ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => (int)server.State("currencyState")["diamonds"] == diamonds + 1 && (int)server.State("dailyBonusState")["dayIndex"] == 1, 400));
+            }
+        }
+
+        [Fact]
         public void U34_RatePanelIsAskedForOnceThePointsAddUpThenTheCountStartsOver()
         {
             using (var run = new GameRun())
