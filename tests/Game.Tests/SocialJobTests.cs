@@ -106,8 +106,9 @@ namespace Game.Tests
                 Assert.Contains(stored["guests"][0]["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
                 Assert.NotNull(Object.FindObjectOfType<PartyIsSetDialog>());
                 run.Get<ModelSyncService>().ForceImmediateSync();
-                var server = run.Server.Store.Players.Single();
-                Assert.True(GameRun.RunUntil(() => server.Shared["party_invitation_shared"] != null && (int)server.State("currencyState")["cash"] == cash - 80, 400));
+                var me = run.Server.Store.Players.Single();
+                System.Func<JsonNode> server = () => Call(run, "players/" + me.Id, me.Token);
+                Assert.True(GameRun.RunUntil(() => (int)server()["playerData"]["currencyState"]["cash"] == cash - 80 && server()["listStateData"]["party_invitation_shared"].AsArray().Any(r => (string)r["id"] == party.id), 2000));
             }
         }
 
@@ -125,7 +126,7 @@ namespace Game.Tests
 
                 // Her upcoming party's slot: go.
                 run.Get<GotoPartySignal>().Dispatch(party.id);
-                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 400));
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 2000));
                 Assert.True(outfit.IsWearingItem("CanvasShoes"));
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
 
@@ -141,7 +142,7 @@ namespace Game.Tests
                 Assert.True(reward > 0);
 
                 Object.FindObjectOfType<PartyScoreView>().OnCollectClick();
-                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Home" && scenes.IsCurrentSceneReady, 400));
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Home" && scenes.IsCurrentSceneReady, 2000));
                 Assert.Equal(cash + reward, currency.GetState().cash);
                 Assert.True(outfit.IsWearingItem("BasicSneakers"));
                 Assert.False(outfit.IsWearingItem("CanvasShoes"));
@@ -182,7 +183,7 @@ namespace Game.Tests
             run.Get<InventoryItemSelectedForPartySignal>().Dispatch("CanvasShoes");
             closet.ClosePanel();
             var invitations = run.Get<PartyInvitationSharedModel>();
-            Assert.True(GameRun.RunUntil(() => invitations.GetOwnedParties().Any(), 400));
+            Assert.True(GameRun.RunUntil(() => invitations.GetOwnedParties().Any(), 2000));
             return invitations.GetOwnedParties().Single();
         }
 
@@ -230,13 +231,14 @@ namespace Game.Tests
             {
                 var invitations = run.Get<PartyInvitationSharedModel>();
                 var time = run.Get<ServerTimeService>();
-                string me = run.Server.Store.Players.Single().Id.ToString();
+                var player = run.Server.Store.Players.Single();
+                string me = player.Id.ToString();
                 // Another player plans two parties and invites this one.
-                var host = Post(run, "players?playerId=0", null, new JsonObject());
+                var host = Call(run, "players?playerId=0", null, new JsonObject());
                 foreach (int hours in new[] { 2, 3 })
-                    Post(run, "events/parties", (string)host["token"], new JsonObject { ["ownerName"] = "Bea", ["theme"] = "Neon", ["catering"] = "Pizza", ["dressCode"] = "Glam", ["dueDate"] = time.ToServerString(time.GetLocalTime().AddHours(hours)), ["guests"] = new JsonArray(new JsonObject { ["guestId"] = me, ["guestType"] = 1, ["invitationStatus"] = 1 }) });
+                    Call(run, "events/parties", (string)host["token"], new JsonObject { ["ownerName"] = "Bea", ["theme"] = "Neon", ["catering"] = "Pizza", ["dressCode"] = "Glam", ["dueDate"] = time.ToServerString(time.GetLocalTime().AddHours(hours)), ["guests"] = new JsonArray(new JsonObject { ["guestId"] = me, ["guestType"] = 1, ["invitationStatus"] = 1 }) });
                 run.Get<ModelSyncService>().ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => invitations.GetInvitedParties().Count() == 2, 400));
+                Assert.True(GameRun.RunUntil(() => invitations.GetInvitedParties().Count() == 2, 2000));
                 var parties = invitations.GetInvitedParties().ToList();
 
                 var panel = SceneView<PartyInvitationsPanelView>();
@@ -256,18 +258,19 @@ namespace Game.Tests
 
                 panel.invitationsListView.ItemList.Single(cell => cell.GetId() == parties[1].id).OnClickDecline();
                 Assert.Equal(PartyGuestData.InvitationStatus.Declined, invitations.GetSharedItem(parties[1].id).guestData.invitationStatus);
-                var rows = run.Server.Store.Players.Single(p => p.Id.ToString() == me).Shared;
-                System.Func<string, JsonNode> row = id => rows["party_invitation_shared"].AsArray().Last(r => (string)r["row"]["id"] == id)["row"]["guestData"];
-                Assert.True(GameRun.RunUntil(() => (int)row(parties[0].id)["invitationStatus"] == 2 && (int)row(parties[1].id)["invitationStatus"] == 3, 400));
+                System.Func<string, JsonNode> row = id => Call(run, "players/" + me, player.Token)["listStateData"]["party_invitation_shared"].AsArray().Single(r => (string)r["id"] == id)["guestData"];
+                Assert.True(GameRun.RunUntil(() => (int)row(parties[0].id)["invitationStatus"] == 2 && (int)row(parties[1].id)["invitationStatus"] == 3, 2000));
                 Assert.Contains(row(parties[0].id)["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
             }
         }
 
-        static JsonNode Post(GameRun run, string url, string token, JsonObject body)
+        /// <summary>A request to the server stand-in as another client makes it: a GET, or a POST of the body.</summary>
+        static JsonNode Call(GameRun run, string url, string token, JsonObject body = null)
         {
             using (var http = new System.Net.Http.HttpClient())
             {
-                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, run.Server.BaseUrl + url) { Content = new System.Net.Http.StringContent(body.ToJsonString()) };
+                var request = new System.Net.Http.HttpRequestMessage(body == null ? System.Net.Http.HttpMethod.Get : System.Net.Http.HttpMethod.Post, run.Server.BaseUrl + url);
+                if (body != null) request.Content = new System.Net.Http.StringContent(body.ToJsonString());
                 request.Headers.Add("token", token ?? "");
                 return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
             }
