@@ -19,6 +19,12 @@ namespace Game.Tests
     [Collection("Engine")]
     public class ServiceJobTests : System.IDisposable
     {
+        public ServiceJobTests()
+        {
+            // The analytics stand-in keeps the events of earlier runs in this process.
+            Singleton<DDNA>.Instance.Recorded.Clear();
+        }
+
         public void Dispose()
         {
             strange.extensions.context.impl.Context.firstContext = null;
