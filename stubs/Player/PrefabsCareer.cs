@@ -1,5 +1,7 @@
-// Stand-in for the game's career prefabs (level up, skills): blank placeholders holding the views
+// Stand-in for the game's career prefabs (level up, skills, job finished): blank placeholders holding the views
 // and the fields their code reads.
+using System.Collections.Generic;
+using TabTale;
 using TabTale.CityGirl;
 using UnityEngine.UI;
 
@@ -36,6 +38,28 @@ namespace Player
             row.uiButtonLearn = Child<Button>(item, "Learn");
             row.skillRequirementListView = Child<SkillRequirementListView>(item, "Requirements");
             list.prefabData.itemPrefab = item;
+        }
+
+        private static void BuildJobFinishedPanel()
+        {
+            var p = Prefab("Work/JobFinishedPanel", typeof(JobFinishedPanel));
+            var panel = p.GetComponent<JobFinishedPanel>();
+            panel.uiTitle = Child<Text>(p, "Title");
+            panel.collectBtn = Child<Button>(p, "Collect");
+            panel.noRewardBtn = Child<Button>(p, "NoReward");
+            panel.failPanel = Child<UnityEngine.Transform>(p, "Fail").gameObject;
+            panel.rewardsBG = Child<UnityEngine.Transform>(p, "RewardsBG").gameObject;
+            panel.stars = new List<GoToggle>();
+            panel.rewardGos = new List<GoRewardToggle>();
+            panel.winParticles = new List<UnityEngine.GameObject>();
+            panel.starSnds = new List<UnityEngine.AudioClip> { null, null, null };
+            for (int i = 0; i < 3; i++)
+            {
+                panel.stars.Add(Child<GoToggle>(p, "Star" + i));
+                var reward = Child<GoRewardToggle>(p, "Reward" + i);
+                reward.rewards = new RewardBoxView[0];
+                panel.rewardGos.Add(reward);
+            }
         }
     }
 }

@@ -37,6 +37,104 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U9_WorkClicksSpendEnergyAndFillTheJobAFinishedJobCreditsItsStarsLeavesTheListAndItsTaskSucceeds()
+        {
+            using (var run = new GameRun())
+            {
+                var jobs = run.Get<JobStateModel>();
+                var player = run.Get<PlayerStateModel>();
+                var currency = run.Get<CurrencyStateModel>();
+                var missions = run.Get<MissionStateModel>();
+                var pending = run.Get<PendingRewardsStateModel>();
+                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                // Mission2's call answered and its meetup done: its job is next (the party tutorial it starts is behind the player).
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("FTUE");
+                run.Get<TutorialStateModel>().GetState().startedTutorials.Add("CreateParty");
+                missions.GetState().pendingMissionIds.Add("Mission2");
+                run.Get<TriggerMissionSignal>().Dispatch("SessionStart");
+                run.Get<PhoneCallDoneSignal>().Dispatch(new PhoneCallDoneData { conversationId = "Mission2_Start", answer = "yes" });
+                missions.UpdateMeetupSuccess("MeetPhotographer");
+                var task = missions.GetMissionById("Mission2").tasks.Single(t => t.GetConfig().type == "Job");
+                Assert.Equal("InProgress", task.status);
+
+                scenes.SwitchScene("PhotoStudio");
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
+                jobs.EnterJob("PhotoShootJob");
+                jobs.StartJob(); // started after the style meter, as the controller starts it
+                var bubble = WorkScene(jobs.currentJob.GetConfig());
+                GameRun.RunUntil(() => false, 2);
+
+                var modals = run.Get<IModalityManager>();
+                while (modals.GetById("Work/JobFinishedPanel") == null && jobs.currentJob.progress < 100)
+                {
+                    int energy = player.GetState().energy, progress = jobs.currentJob.progress;
+                    var button = Object.FindObjectsOfType<EnergyActionButtonView>().First(b => b.isActiveAndEnabled);
+                    bool fills = button.CurrentFill + 1 == button.numOfClicksToFill;
+                    button.OnClick();
+                    Assert.Equal(energy - 1, player.GetState().energy);
+                    Assert.Equal(progress + (fills ? button.numOfClicksToFill : 0), jobs.currentJob.progress);
+                    GameRun.RunUntil(() => false, 40);
+                }
+                Assert.True(jobs.currentJob.progress > 0);
+
+                // The HUD collects the click rewards; then the finished panel's Collect gives one reward per star.
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending.GetState().items.ToList());
+                int stars = jobs.CurrentNumOfStars(), cash = currency.GetQuantity(RewardType.Cash);
+                var panel = ((AppModalHandle)modals.GetById("Work/JobFinishedPanel")).View.GetComponent<JobFinishedPanel>();
+                GameRun.RunUntil(() => panel.collectBtn.interactable, 40);
+                panel.OnCollectClick();
+                var rewards = pending.GetState().items.ToList();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(rewards);
+                Assert.Equal(stars, rewards.Count);
+                Assert.Equal(cash + rewards.Sum(r => r.value), currency.GetQuantity(RewardType.Cash));
+
+                // The closing chat's answer ends the job.
+                GameRun.RunUntil(() => bubble.answersList.ItemList.Count > 0, 40);
+                bubble.answersList.ItemList.Single().OnClick();
+                Assert.True(GameRun.RunUntil(() => task.status == "Success", 100));
+                Assert.Null(jobs.GetJobById("PhotoShootJob"));
+
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("jobState")?["activeJobs"]?.AsArray().Count == 0
+                    && (int)server.State("currencyState")["cash"] == currency.GetQuantity(RewardType.Cash), 400));
+            }
+        }
+
+        /// <summary>The work scene's parts: the job's action buttons, the progress bar, pickups, the NPC's chat bubble and the job controller.</summary>
+        private static ConversationView WorkScene(JobConfigData job)
+        {
+            var root = new GameObject("PhotoStudio");
+            root.SetActive(false);
+            foreach (var action in job.actions) Part<EnergyActionButtonView>(root, action.id).id = action.id;
+            var scene = Part<WorkSceneView>(root, "Scene");
+            scene.npc = Part<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>(root, "Npc");
+            var bar = scene.progressBar = Part<JobProgressBarView>(root, "Bar");
+            var animated = bar.gameObject.AddComponent<UIAnimtedBar>();
+            animated.slider = Part<Slider>(bar.gameObject, "Slider");
+            bar.animValue = animated;
+            bar.animator = bar.gameObject.AddComponent<Animator>();
+            bar.stars = Enumerable.Range(0, 3).Select(i => Part<ProgressBarStar>(bar.gameObject, "Star")).ToList();
+            bar.timerPropertyView = Part<HudPropertyView>(bar.gameObject, "Timer");
+            bar.timerPropertyView.animValue = bar.timerPropertyView.gameObject.AddComponent<UIAnimtedInt>();
+            bar.icon = Part<Transform>(bar.gameObject, "Icon").gameObject;
+            var bubble = Part<ConversationView>(root, "Bubble");
+            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
+            bubble.answersList = Part<AnswersListView>(bubble.gameObject, "Answers");
+            var chat = Part<ConversationController>(root, "Chat");
+            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = job.npcId, view = bubble } };
+            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            var work = Part<WorkControllerView>(root, "Work");
+            work.actionNameOnProgressBar = Part<Text>(root, "JobName");
+            work.countDownView = Part<JobCountDownView>(root, "CountDown");
+            work.countDownView.countDownText = work.countDownView.gameObject.AddComponent<Text>();
+            work.pickUpPrefab = new GameObject("Pickup", typeof(RewardItemView));
+            work.rewardPickupsView = Part<RewardPickupsView>(root, "Pickups");
+            root.SetActive(true);
+            return bubble;
+        }
+
+        [Fact]
         public void U10_ExtendingAJobsTimerChargesItsPriceAndMovesTheTimeoutOnce()
         {
             using (var run = new GameRun())
@@ -162,8 +260,8 @@ namespace Game.Tests
 
         private static T Part<T>(GameObject parent, string name) where T : Component
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
