@@ -82,6 +82,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U30_AnotherFacebookUserOnALinkedGameIsOfferedANewGameOrTheSavedOne()
+        {
+            using (var run = new GameRun())
+            {
+                var social = run.Get<SocialStateModel>();
+                var modals = run.Get<IModalityManager>();
+                GameApplication.Instance.GetComponent<GeneralDialogService>().prefab = DialogReceiver.Prefab();
+                run.Get<ConnectToFacebookSignal>().Dispatch();
+                Assert.True(GameRun.RunUntil(() => social.GetState().facebookId == "local-player"));
+                var first = run.Server.Store.Players.Single();
+                FB.LogOut();
+                System.Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "other-user");
+                try
+                {
+                    run.Get<ConnectToFacebookSignal>().Dispatch();
+                    Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
+                    DialogReceiver.Answer(modals, "Saved game");
+                    Assert.False(FB.IsLoggedIn);
+                    Assert.Equal("local-player", social.GetState().facebookId);
+
+                    run.Get<ConnectToFacebookSignal>().Dispatch();
+                    Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
+                    DialogReceiver.Answer(modals, "New game");
+                    Assert.True(GameRun.RunUntil(() => social.GetState().facebookId == "other-user"));
+                    var second = run.Server.Store.Players.Single(p => p.Id != first.Id);
+                    Assert.Equal(second.Id.ToString(), PlayerId.Get());
+                    Assert.Equal("other-user", GameServer.Server.SocialId(second, "Facebook"));
+                    Assert.Equal("local-player", GameServer.Server.SocialId(first, "Facebook"));
+                }
+                finally
+                {
+                    System.Environment.SetEnvironmentVariable("SOCIAL_USER_ID", null);
+                }
+            }
+        }
+
+        [Fact]
         public void U31_InvitingFacebookFriendsSendsTheAppInviteWithTheConfiguredLinks()
         {
             using (var run = new GameRun())
