@@ -3,7 +3,6 @@ using System.Linq;
 using DeltaDNA;
 using TabTale;
 using TabTale.CityGirl;
-using TabTale.Monetization;
 using TabTale.Plugins.PSDK;
 using TabTale.SceneManager;
 using UnityEngine;
