@@ -237,6 +237,8 @@ namespace GameServer
                     {
                         if (table.Key == "relation_shared")
                             MirrorRelation(player, row.AsObject(), stamp);
+                        if (table.Key == "party_invitation_shared")
+                            AnswerInvitation(player, row.AsObject());
                         player.PutShared(table.Key, row.AsObject(), stamp);
                         sentIds.Add(table.Key + "/" + row["id"]);
                     }
@@ -329,6 +331,27 @@ namespace GameServer
         {
             JsonObject links = player.Doc["social"] as JsonObject;
             return links == null || links[network] == null ? null : (string)links[network];
+        }
+
+        /// <summary>
+        /// A guest's answer to a party invitation: her guest entry (status, outfit, makeup) replaces
+        /// her entry in the stored party, so the host's party has her.
+        /// </summary>
+        void AnswerInvitation(Player sender, JsonObject row)
+        {
+            string senderId = sender.Id.ToString(CultureInfo.InvariantCulture);
+            JsonObject party = row["id"] == null ? null : _store.LoadParty(row["id"].ToString());
+            JsonObject guest = row["guestData"] as JsonObject;
+            if (party == null || guest == null || party["ownerId"] == null || party["ownerId"].ToString() == senderId) return;
+            JsonArray guests = party["guests"] as JsonArray;
+            if (guests == null)
+                party["guests"] = guests = new JsonArray();
+            JsonNode old = guests.FirstOrDefault(g => g != null && g["guestId"] != null && g["guestId"].ToString() == senderId);
+            if (old != null) guests.Remove(old);
+            JsonObject entry = guest.DeepClone().AsObject();
+            entry["guestId"] = senderId;
+            guests.Add(entry);
+            _store.SaveParty(row["id"].ToString(), party);
         }
 
         #endregion

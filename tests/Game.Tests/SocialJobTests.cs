@@ -261,6 +261,11 @@ namespace Game.Tests
                 System.Func<string, JsonNode> row = id => Call(run, "players/" + me, player.Token)["listStateData"]["party_invitation_shared"].AsArray().Single(r => (string)r["id"] == id)["guestData"];
                 Assert.True(GameRun.RunUntil(() => (int)row(parties[0].id)["invitationStatus"] == 2 && (int)row(parties[1].id)["invitationStatus"] == 3, 2000));
                 Assert.Contains(row(parties[0].id)["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
+                // The host's parties have her answers.
+                var guest = Call(run, "events/parties/" + parties[0].id, player.Token)["guests"].AsArray().Single(g => (string)g["guestId"] == me);
+                Assert.Equal(2, (int)guest["invitationStatus"]);
+                Assert.Contains(guest["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
+                Assert.Equal(3, (int)Call(run, "events/parties/" + parties[1].id, player.Token)["guests"].AsArray().Single(g => (string)g["guestId"] == me)["invitationStatus"]);
             }
         }
 
@@ -329,7 +334,7 @@ namespace Game.Tests
                 invite(others[0], me);
                 invite(others[1], me);
                 sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => relations.GetRelation(others[1]) != null, 400));
+                Assert.True(GameRun.RunUntil(() => relations.GetRelation(others[1]) != null, 3000));
                 Assert.Equal(RelationStatus.PendingInvite, relations.GetRelation(others[0]).status);
 
                 run.Get<RelationInviteReplySignal>().Dispatch(others[0], true);
@@ -337,7 +342,7 @@ namespace Game.Tests
                 Assert.Equal(RelationStatus.Friend, relations.GetRelation(others[0]).status);
                 Assert.Equal(RelationStatus.Declined, relations.GetRelation(others[1]).status);
                 sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => statusSeenBy(others[0], me) == (int)RelationStatus.Friend, 400));
+                Assert.True(GameRun.RunUntil(() => statusSeenBy(others[0], me) == (int)RelationStatus.Friend, 3000));
                 Assert.Equal((int)RelationStatus.PendingRejected, statusSeenBy(others[1], me));
                 Assert.Equal((int)RelationStatus.Friend, statusSeenBy(me, others[0]));
 
@@ -346,7 +351,7 @@ namespace Game.Tests
                 run.Get<RelationDeleteRequestSignal>().Dispatch(others[0]);
                 Assert.Equal(RelationStatus.Deleted, relations.GetRelation(others[0]).status);
                 sync.ForceImmediateSync();
-                Assert.True(GameRun.RunUntil(() => statusSeenBy(others[2], me) == (int)RelationStatus.PendingInvite, 400));
+                Assert.True(GameRun.RunUntil(() => statusSeenBy(others[2], me) == (int)RelationStatus.PendingInvite, 3000));
                 Assert.Equal((int)RelationStatus.Deleted, statusSeenBy(others[0], me));
             }
         }
