@@ -280,6 +280,7 @@ namespace Game.Tests
                 new GameObject("Options").AddComponent<OpenOptionsBtn>().OnClick();
                 GameRun.RunUntil(() => false, 2);
                 var toggles = ((AppModalHandle)modals.GetById("Options/OptionsModal")).View.GetComponentsInChildren<SoundToggle>();
+                Assert.Equal(2, toggles.Length);
                 Assert.All(toggles, t => Assert.True(t.toggle.IsOn));
                 foreach (var t in toggles) t.toggle.OnPointerClick(null);
 
