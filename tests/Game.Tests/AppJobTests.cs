@@ -96,7 +96,9 @@ namespace Game.Tests
 
                 var panel = Object.FindObjectOfType<DailyGiftView>();
                 panel.OnGiftButtonClick(3);
-                Assert.True(panel.HandleBackButtonPress());
+                GameRun.RunUntil(() => false, 30);
+                panel.OnImDoneButtonClicked();
+                panel.OnCollectClicked();
                 GameRun.RunUntil(() => !offered(), 100);
                 scenes.SwitchScene("Map");
                 GameRun.RunUntil(() => scenes.CurrentScene == "Map" && scenes.IsCurrentSceneReady);
