@@ -63,8 +63,9 @@ namespace Game.Tests
                 run.Server.Store.Save(saved);
                 var modals = run.Get<IModalityManager>();
                 GameApplication.Instance.GetComponent<GeneralDialogService>().prefab = DialogReceiver.Prefab();
+                var login = new GameObject("FacebookLoginButton").AddComponent<FacebookLoginButton>();
 
-                run.Get<ConnectToFacebookSignal>().Dispatch();
+                login.OnLoginClick();
                 Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
                 DialogReceiver.Answer(modals, "Use this game");
                 Assert.True(GameRun.RunUntil(() => !FB.IsLoggedIn, 100));
@@ -72,7 +73,7 @@ namespace Game.Tests
                 Assert.Equal("", run.Get<SocialStateModel>().GetState().facebookId);
                 Assert.Null(GameServer.Server.SocialId(device, "Facebook"));
 
-                run.Get<ConnectToFacebookSignal>().Dispatch();
+                login.OnLoginClick();
                 Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
                 DialogReceiver.Answer(modals, "Load saved game");
                 Assert.True(GameRun.RunUntil(() => run.Get<PlayerStateModel>().GetState().name == "Saved Girl"));
@@ -89,20 +90,21 @@ namespace Game.Tests
                 var social = run.Get<SocialStateModel>();
                 var modals = run.Get<IModalityManager>();
                 GameApplication.Instance.GetComponent<GeneralDialogService>().prefab = DialogReceiver.Prefab();
-                run.Get<ConnectToFacebookSignal>().Dispatch();
+                var login = new GameObject("FacebookLoginButton").AddComponent<FacebookLoginButton>();
+                login.OnLoginClick();
                 Assert.True(GameRun.RunUntil(() => social.GetState().facebookId == "local-player"));
                 var first = run.Server.Store.Players.Single();
                 FB.LogOut();
                 System.Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "other-user");
                 try
                 {
-                    run.Get<ConnectToFacebookSignal>().Dispatch();
+                    login.OnLoginClick();
                     Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
                     DialogReceiver.Answer(modals, "Saved game");
                     Assert.False(FB.IsLoggedIn);
                     Assert.Equal("local-player", social.GetState().facebookId);
 
-                    run.Get<ConnectToFacebookSignal>().Dispatch();
+                    login.OnLoginClick();
                     Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
                     DialogReceiver.Answer(modals, "New game");
                     Assert.True(GameRun.RunUntil(() => social.GetState().facebookId == "other-user"));
