@@ -141,23 +141,35 @@ namespace Game.Tests
             {
                 var jobs = run.Get<JobStateModel>();
                 var currency = run.Get<CurrencyStateModel>();
+                var clock = run.Get<ServerTimeService>();
+                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                var modals = run.Get<IModalityManager>();
                 Assert.True(jobs.AddJobToActiveJobs("PhotoShootJob"));
                 jobs.EnterJob("PhotoShootJob");
                 jobs.StartJob();
+                jobs.currentJob.timeout = clock.ToServerString(clock.GetLocalTime().AddMinutes(-1)); // time ran out while away
                 var config = jobs.currentJob.GetConfig();
                 int diamonds = currency.GetQuantity(RewardType.Diamonds);
+                scenes.SwitchScene("PhotoStudio");
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
+                var bubble = WorkScene(config);
 
-                // Time is up: the chat's paid answer, then the view's request once it is bought; the timer collects the pickup.
-                run.Get<PurchaseRequestSignal>().Dispatch(new List<CostData> { new CostData("Diamonds", config.extentionPrice) }, "ConversationAnswer");
-                run.Get<ExtendJobRequestSignal>().Dispatch(config.id, Vector3.zero, null);
-                run.Get<CollectPendingRewardsSignal>().Dispatch(run.Get<PendingRewardsStateModel>().GetState().items.ToList());
-                GameRun.RunUntil(() => false, 5);
-
+                // The video offer is declined; the chat's last answer buys the extension with diamonds.
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoPanel") != null, 60));
+                ((AppModalHandle)modals.GetById("Ad/RewardedVideoPanel")).View.GetComponent<RewardedVideoPanelView>().HandleBackButtonPress();
+                Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count == 2, 60));
+                bubble.answersList.ItemList.Last().OnClick();
                 Assert.Equal(diamonds - config.extentionPrice, currency.GetQuantity(RewardType.Diamonds));
+                // The time flies to the job's timer (the HUD's part, as the HUD collects it).
+                Assert.True(GameRun.RunUntil(() => run.Get<PendingRewardsStateModel>().GetState().items.Count > 0, 40));
+                run.Get<CollectPendingRewardsSignal>().Dispatch(run.Get<PendingRewardsStateModel>().GetState().items.ToList());
+
                 var timeout = ServerTimeService.ToLocal(jobs.currentJob.timeout);
-                Assert.InRange((timeout - run.Get<ServerTimeService>().GetLocalTime()).TotalMinutes, config.extention - 1, config.extention);
+                Assert.InRange((timeout - clock.GetLocalTime()).TotalMinutes, config.extention - 1, config.extention);
                 Assert.True(jobs.currentJob.extended);
                 Assert.False(jobs.CanExtend());
+                Assert.Equal(diamonds - config.extentionPrice, currency.GetQuantity(RewardType.Diamonds));
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectsOfType<EnergyActionButtonView>().Any(b => b.isActiveAndEnabled), 60)); // work resumes
 
                 // A second extension moves nothing.
                 string once = jobs.currentJob.timeout;
