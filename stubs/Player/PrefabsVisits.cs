@@ -36,6 +36,18 @@ namespace Player
             p.GetComponent<VisitMessage>().visitSelfiePanel = SelfiePanel(Child<VisitSelfiePanel>(p, "SelfiePanel"));
         }
 
+        private static void BuildVisitsLog()
+        {
+            var p = Prefab(VisitsLogPanel.pathToResource, typeof(VisitsLogPanel));
+            var view = p.GetComponent<VisitsLogPanel>();
+            view.currentMessageHolder = Child<Image>(p, "Current").transform;
+            view.nextMessagesHolders = new[] { Child<Image>(p, "Next1").transform, Child<Image>(p, "Next2").transform };
+            view.nextMessages = new System.Collections.Generic.List<GameObject>();
+            view.pendingVisitsCounterView = Child<Image>(p, "Counter").gameObject;
+            view.pendingMessagesText = Child<Text>(view.pendingVisitsCounterView, "Count");
+            SelfiePanel(Prefab(VisitSelfiePanel.pathToResource, typeof(VisitSelfiePanel), typeof(Animator)).GetComponent<VisitSelfiePanel>());
+        }
+
         /// <summary>The selfie panel's fields; the message list and reward boxes stay without item prefabs.</summary>
         private static VisitSelfiePanel SelfiePanel(VisitSelfiePanel view)
         {

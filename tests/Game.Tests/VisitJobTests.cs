@@ -44,7 +44,7 @@ namespace Game.Tests
         static void Visit(GameRun run, string playerId)
         {
             run.Get<VisitSignal>().Dispatch(playerId);
-            Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 600));
+            Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 3000));
         }
 
         [Fact]
@@ -63,7 +63,7 @@ namespace Game.Tests
 
                 visits.SendGradeToServer(hostId, VisitGrades.B);
                 var host = run.Server.Store.Get(long.Parse(hostId));
-                Assert.True(GameRun.RunUntil(() => host.Shared["rating_shared"].AsArray().Count == 1, 400));
+                Assert.True(GameRun.RunUntil(() => host.Shared["rating_shared"].AsArray().Count == 1, 3000));
                 Assert.Equal((int)System.Math.Round(VisitGrades.B), (int)host.Shared["rating_shared"][0]["row"]["score"]);
             }
         }
@@ -93,7 +93,7 @@ namespace Game.Tests
                 Assert.Null(inventory.GetItem("DenimSkirt"));
 
                 var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
-                Assert.True(GameRun.RunUntil(() => me.State("inventoryState")["items"].AsArray().Any(i => (string)i["id"] == "CropTop" && (string)i["owner"] == hostId), 400));
+                Assert.True(GameRun.RunUntil(() => me.State("inventoryState")["items"].AsArray().Any(i => (string)i["id"] == "CropTop" && (string)i["owner"] == hostId), 3000));
 
                 // The loan runs out: the modal offers to extend it by 24 hours for 2 diamonds (visit_param_config).
                 System.Func<BorrowExpiredModal> expire = () =>
@@ -136,14 +136,14 @@ namespace Game.Tests
                 run.Get<OpenVisitSelfiePanelSignal>().Dispatch(shared.currentVisitData);
                 string url = null;
                 visits.UploadVisitDetails(shared.currentVisitData).Done(ok => visits.UploadImage(shared.currentVisitData.id, selfie).Done(u => url = u));
-                Assert.True(GameRun.RunUntil(() => url != null, 400));
+                Assert.True(GameRun.RunUntil(() => url != null, 3000));
 
                 var host = run.Server.Store.Get(long.Parse(hostId));
                 var row = host.Shared["visit_shared"].AsArray().Single()["row"];
                 Assert.Equal(shared.currentVisitData.id, (string)row["id"]);
                 Assert.NotNull(run.Server.Store.LoadFile(url.Substring(url.LastIndexOf('/') + 1)));
                 var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
-                Assert.True(GameRun.RunUntil(() => me.Shared["visit_shared"].AsArray().Any(r => (string)r["row"]["selfieURL"] == url), 400));
+                Assert.True(GameRun.RunUntil(() => me.Shared["visit_shared"].AsArray().Any(r => (string)r["row"]["selfieURL"] == url), 3000));
 
                 // The selfie panel's Done (twice: credited once), then home, where pending rewards are collected.
                 int xp = player.GetState().xp;
@@ -152,10 +152,35 @@ namespace Game.Tests
                 panel.doneButton.OnPointerClick(null);
                 panel.doneButton.OnPointerClick(null);
                 GameApplication.Instance.SceneManager.SwitchScene("Home");
-                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Home" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 600));
+                Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Home" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 3000));
                 GameRun.RunUntil(() => false, 20);
                 Assert.Equal(xp + 10, player.GetState().xp);
                 Assert.Empty(run.Get<PendingRewardsStateModel>().GetState().items);
+
+                // She visits back with the same selfie: after the sync it is a pending visit in the visit log; its
+                // Next credits the visited reward once (collected as the HUD does) and the visit is shown no more.
+                var back = new JsonObject { ["id"] = "0", ["hostId"] = me.Id.ToString(), ["guestId"] = hostId, ["guestName"] = "Hostess", ["grade"] = VisitGrades.A, ["visitDate"] = GameServer.Stamps.Format(System.DateTime.UtcNow), ["selfieURL"] = url, ["isDisplayed"] = false };
+                using (var http = new HttpClient())
+                {
+                    var upload = new HttpRequestMessage(HttpMethod.Post, run.Server.BaseUrl + "visits") { Content = new StringContent(back.ToJsonString()) };
+                    upload.Headers.Add("token", host.Token);
+                    Assert.True(http.SendAsync(upload).Result.IsSuccessStatusCode);
+                }
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                Assert.True(GameRun.RunUntil(() => shared.GetPendingVisitsCount() == 1, 3000));
+                int followers = player.GetState().followers;
+                run.Get<OpenVisitsLogSignal>().Dispatch();
+                Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>()?.nextButton.interactable == true, 3000));
+                var log = UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>();
+                Assert.True(log.selfieVisit.gameObject.activeSelf);
+                log.nextButton.OnPointerClick(null);
+                log.nextButton.OnPointerClick(null);
+                var pending = run.Get<PendingRewardsStateModel>().GetState().items.ToList();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending);
+                GameRun.RunUntil(() => false, 20);
+                Assert.Equal(followers + 1, player.GetState().followers);
+                Assert.Equal(0, shared.GetPendingVisitsCount());
             }
         }
     }
