@@ -38,6 +38,8 @@ namespace Game.Tests
                 var stepEnded = run.Get<TutorialStepEndedSignal>();
                 stepEnded.Dispatch(1, 0f);
                 Assert.Equal(2, state.tutorialStep);
+                stepEnded.Dispatch(1, 0f);
+                Assert.Equal(2, state.tutorialStep);
                 stepEnded.Dispatch(2, 0f);
                 Assert.Equal(string.Empty, state.activeTutorial);
                 Assert.Equal(new[] { "Skills" }, state.finishedTutorials);
