@@ -44,23 +44,8 @@ namespace Game.Tests
                 var jobs = run.Get<JobStateModel>();
                 var player = run.Get<PlayerStateModel>();
                 var currency = run.Get<CurrencyStateModel>();
-                var missions = run.Get<MissionStateModel>();
                 var pending = run.Get<PendingRewardsStateModel>();
-                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
-                // Mission2's call answered and its meetup done: its job is next (the party tutorial it starts is behind the player).
-                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("FTUE");
-                run.Get<TutorialStateModel>().GetState().startedTutorials.Add("CreateParty");
-                missions.GetState().pendingMissionIds.Add("Mission2");
-                run.Get<TriggerMissionSignal>().Dispatch("SessionStart");
-                run.Get<PhoneCallDoneSignal>().Dispatch(new PhoneCallDoneData { conversationId = "Mission2_Start", answer = "yes" });
-                missions.UpdateMeetupSuccess("MeetPhotographer");
-                var task = missions.GetMissionById("Mission2").tasks.Single(t => t.GetConfig().type == "Job");
-                Assert.Equal("InProgress", task.status);
-
-                scenes.SwitchScene("PhotoStudio");
-                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
-                jobs.EnterJob("PhotoShootJob");
-                jobs.StartJob(); // started after the style meter, as the controller starts it
+                var task = Mission2JobInItsScene(run);
                 var bubble = WorkScene(jobs.currentJob.GetConfig());
                 GameRun.RunUntil(() => false, 2);
 
@@ -98,6 +83,47 @@ namespace Game.Tests
                 var server = run.Server.Store.Players.Single();
                 Assert.True(GameRun.RunUntil(() => server.State("jobState")?["activeJobs"]?.AsArray().Count == 0
                     && (int)server.State("currencyState")["cash"] == currency.GetQuantity(RewardType.Cash), 400));
+            }
+        }
+
+        /// <summary>Mission2's call answered and its meetup done, so its job is next: the player is in its scene, the job started.</summary>
+        private static TaskData Mission2JobInItsScene(GameRun run)
+        {
+            var missions = run.Get<MissionStateModel>();
+            var jobs = run.Get<JobStateModel>();
+            var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+            // The party tutorial the call starts is behind this player.
+            run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("FTUE");
+            run.Get<TutorialStateModel>().GetState().startedTutorials.Add("CreateParty");
+            missions.GetState().pendingMissionIds.Add("Mission2");
+            run.Get<TriggerMissionSignal>().Dispatch("SessionStart");
+            run.Get<PhoneCallDoneSignal>().Dispatch(new PhoneCallDoneData { conversationId = "Mission2_Start", answer = "yes" });
+            missions.UpdateMeetupSuccess("MeetPhotographer");
+            var task = missions.GetMissionById("Mission2").tasks.Single(t => t.GetConfig().type == "Job");
+            Assert.Equal("InProgress", task.status);
+            scenes.SwitchScene("PhotoStudio");
+            Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
+            jobs.EnterJob("PhotoShootJob");
+            jobs.StartJob(); // after the style meter, as the controller starts it
+            return task;
+        }
+
+        [Fact]
+        public void AJobWhoseExtendedTimeRanOutLeavesTheListAndFailsItsMissionTask()
+        {
+            using (var run = new GameRun())
+            {
+                var jobs = run.Get<JobStateModel>();
+                var clock = run.Get<ServerTimeService>();
+                var task = Mission2JobInItsScene(run);
+                jobs.currentJob.extended = true;
+                jobs.currentJob.timeout = clock.ToServerString(clock.GetLocalTime().AddMinutes(-1));
+
+                WorkScene(jobs.currentJob.GetConfig());
+
+                Assert.True(GameRun.RunUntil(() => task.status == "Failed", 60));
+                Assert.Null(jobs.GetJobById("PhotoShootJob"));
+                Assert.Null(run.Get<IModalityManager>().GetById("Work/JobFinishedPanel"));
             }
         }
 
