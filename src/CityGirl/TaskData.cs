@@ -343,11 +343,8 @@ public class TaskData
 		case "Shopping Quantity":
 		{
 			int beginningProgress = this.progress;
-			// Runs after UpdateProgressAfterEvent for the same event, so a Shopping Quantity event
-			// can advance progress twice; with value 3, one event takes progress from 0 to 2.
-			this.progress = (this.progress >= config.value) ? config.value : progress+1;
-			// True whenever progress moved, not only on reaching config.value, so any counted
-			// event marks the task Success.
+			// Runs after UpdateProgressAfterEvent, which has already counted the event; progress
+			// doesn't move here, so this is true once progress reaches config.value.
 			return (beginningProgress != this.progress || this.progress == this.config.value);
 		}
 		case "Shopping Style":

@@ -187,6 +187,27 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AQuantityTaskSucceedsOnlyOnceItsCountOfPurchasesIsReached()
+        {
+            using (var run = new GameRun())
+            {
+                var missions = run.Get<MissionStateModel>();
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("FTUE");
+                missions.GetState().pendingMissionIds.Add("Mission3");
+                run.Get<TriggerMissionSignal>().Dispatch("SessionStart");
+                var task = missions.GetMissionById("Mission3").tasks.Single();
+                missions.AvailabilityTimerEnded(task); // the row's timer runs out
+
+                run.Get<OutfitItemBuySignal>().Dispatch("CanvasShoes");
+                Assert.Equal("InProgress", task.status);
+                Assert.Equal(1, task.progress);
+                run.Get<OutfitItemBuySignal>().Dispatch("RippedJeans");
+                Assert.Equal("Success", task.status);
+                Assert.Equal("Success", missions.GetMissionById("Mission3").stage);
+            }
+        }
+
         /// <summary>The meetup building's scene: the controller switch with the meetup controller, its chat and the NPC's bubble.</summary>
         private static ConversationView MeetupScene(string npcId)
         {
