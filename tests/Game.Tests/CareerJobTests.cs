@@ -228,9 +228,13 @@ namespace Game.Tests
                 mission.tasks.Add(task);
 
                 player.GiveEnergy(100, true);
-                var controller = SkillScene(skills.GetSkill("Fitness").currentActions.Select(a => a.id));
-                GameRun.RunUntil(() => false, 2);
-                controller.StartSkill("Fitness"); // the Gym chat's answer
+                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                scenes.SwitchScene("Gym");
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Gym" && scenes.IsCurrentSceneReady, 400));
+                var bubble = SkillScene(skills.GetSkill("Fitness").currentActions.Select(a => a.id));
+                Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count == 1, 40));
+                bubble.answersList.ItemList.Single().OnClick(); // the coach's chat: the skill to train
+                Assert.True(GameRun.RunUntil(() => skills.currentSkill != null, 40));
                 int clicks = 0;
                 while (skills.GetLevelOfSkill("Fitness") == 1 && clicks < 200)
                 {
@@ -256,8 +260,8 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The Gym scene's parts: camera, action buttons, progress bar, pickups, chat and the skill controller.</summary>
-        private static SkillControllerView SkillScene(IEnumerable<string> actionIds)
+        /// <summary>The Gym scene's parts: camera, action buttons, progress bar, pickups, the coach's chat bubble and the skill controller.</summary>
+        private static ConversationView SkillScene(IEnumerable<string> actionIds)
         {
             var root = new GameObject("Gym");
             root.SetActive(false);
@@ -291,9 +295,14 @@ namespace Game.Tests
             scene.pickUpPrefab = new GameObject("Pickup", typeof(RewardItemView));
             var controller = Part<SkillControllerView>(root, "Controller");
             controller.skillSceneView = scene;
-            controller.conversationController = Part<ConversationController>(root, "Chat");
+            var bubble = Part<ConversationView>(root, "Bubble");
+            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
+            bubble.answersList = Part<AnswersListView>(bubble.gameObject, "Answers");
+            var chat = controller.conversationController = Part<ConversationController>(root, "Chat");
+            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = "Coach", view = bubble } };
+            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
             root.SetActive(true);
-            return controller;
+            return bubble;
         }
 
         private static T Part<T>(GameObject parent, string name) where T : Component
