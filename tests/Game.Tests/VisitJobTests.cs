@@ -183,5 +183,26 @@ namespace Game.Tests
                 Assert.Equal(0, shared.GetPendingVisitsCount());
             }
         }
+
+        [Fact]
+        public void AVisitToNobodyOrUndressedLeavesThePlayerHomeWithADialog()
+        {
+            using (var run = new GameRun())
+            {
+                var scenes = GameApplication.Instance.SceneManager;
+                var modals = run.Get<IModalityManager>();
+                string hostId = LogInHost(run);
+                foreach (var step in new System.Action[] { () => run.Get<VisitSignal>().Dispatch("999"), () => { run.Get<OutfitStateModel>().Undress(); run.Get<VisitSignal>().Dispatch(hostId); } })
+                {
+                    Assert.False(modals.IsOpen);
+                    step();
+                    Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null, 3000));
+                    GameRun.RunUntil(() => false, 40);
+                    Assert.Equal("Home", scenes.CurrentScene);
+                    Assert.Null(BlockingLoadingDialogView.Instance);
+                    modals.Reset();
+                }
+            }
+        }
     }
 }
