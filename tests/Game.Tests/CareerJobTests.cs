@@ -47,9 +47,13 @@ namespace Game.Tests
                 var pending = run.Get<PendingRewardsStateModel>();
                 var task = Mission2JobInItsScene(run);
                 var bubble = WorkScene(jobs.currentJob.GetConfig());
+                var modals = run.Get<IModalityManager>();
+                // The start-bonus video is declined and the controller starts the job.
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoJobPanel") != null, 60));
+                ((AppModalHandle)modals.GetById("Ad/RewardedVideoJobPanel")).View.GetComponent<RewardedVideoPanelView>().HandleBackButtonPress();
+                Assert.True(GameRun.RunUntil(() => jobs.currentJob.stage == "Working", 40));
                 GameRun.RunUntil(() => false, 2);
 
-                var modals = run.Get<IModalityManager>();
                 while (modals.GetById("Work/JobFinishedPanel") == null && jobs.currentJob.progress < 100)
                 {
                     int energy = player.GetState().energy, progress = jobs.currentJob.progress;
@@ -86,7 +90,7 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Mission2's call answered and its meetup done, so its job is next: the player is in its scene, the job started.</summary>
+        /// <summary>Mission2's call answered and its meetup done, so its job is next: the player is in its scene, its style meter closed.</summary>
         private static TaskData Mission2JobInItsScene(GameRun run)
         {
             var missions = run.Get<MissionStateModel>();
@@ -104,7 +108,7 @@ namespace Game.Tests
             scenes.SwitchScene("PhotoStudio");
             Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
             jobs.EnterJob("PhotoShootJob");
-            jobs.StartJob(); // after the style meter, as the controller starts it
+            jobs.SetStage("StyleMeterDone"); // the style meter has closed
             return task;
         }
 
@@ -116,6 +120,7 @@ namespace Game.Tests
                 var jobs = run.Get<JobStateModel>();
                 var clock = run.Get<ServerTimeService>();
                 var task = Mission2JobInItsScene(run);
+                jobs.StartJob(); // started earlier, extended, and its time ran out while away
                 jobs.currentJob.extended = true;
                 jobs.currentJob.timeout = clock.ToServerString(clock.GetLocalTime().AddMinutes(-1));
 
