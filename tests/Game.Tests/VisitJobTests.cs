@@ -55,7 +55,8 @@ namespace Game.Tests
                 string hostId = LogInHost(run);
                 var visits = run.Get<VisitService>();
 
-                Visit(run, hostId);
+                // The phone's random visit (no id); she is the only other player in the level range. U27 and U28 visit by id.
+                Visit(run, "");
 
                 Assert.Equal(hostId, visits.VisitData.PlayerId);
                 Assert.Equal(HostOutfit, visits.VisitData.Outfit.items.Select(i => i.id));
