@@ -74,7 +74,7 @@ namespace Player
             application.AddComponent<AssetManager>();
             application.AddComponent<TabTale.SceneManager.SceneManager>();
             application.AddComponent<ModalityManager>();
-            application.AddComponent<GeneralDialogService>();
+            application.AddComponent<GeneralDialogService>().prefab = Resources.Load<GameObject>(Prefabs.GeneralDialogPath);
             application.AddComponent<BackButtonService>();
             application.AddComponent<ObjectPool>();
             application.AddComponent<GameDbInitializer>();

@@ -52,10 +52,11 @@ namespace Game.Tests
                 button.OnClick();
                 GameRun.RunUntil(() => false, 40);
 
-                Assert.NotNull(modals.GetById("GeneralDialog"));
+                var dialog = ((AppModalHandle)modals.GetById("GeneralDialog")).View.GetComponent<GeneralDialogView>();
+                Assert.Equal("Get dressed before you go out.", dialog.message.text);
                 Assert.Equal("Home", scenes.CurrentScene);
 
-                modals.GetById("GeneralDialog").Close();
+                dialog.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == "OK").OnPointerClick(null);
                 foreach (var item in new[] { "BasicSneakers", "BasicJeans", "BasicTee" })
                     run.Get<InventoryItemSelectedSignal>().Dispatch(item, false);
                 button.OnClick();

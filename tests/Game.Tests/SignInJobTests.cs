@@ -62,12 +62,11 @@ namespace Game.Tests
                 saved.Doc["social"] = new JsonObject { ["Facebook"] = "local-player" };
                 run.Server.Store.Save(saved);
                 var modals = run.Get<IModalityManager>();
-                GameApplication.Instance.GetComponent<GeneralDialogService>().prefab = DialogReceiver.Prefab();
                 var login = new GameObject("FacebookLoginButton").AddComponent<FacebookLoginButton>();
 
                 login.OnLoginClick();
                 Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
-                DialogReceiver.Answer(modals, "Use this game");
+                Answer(modals, "Use this game");
                 Assert.True(GameRun.RunUntil(() => !FB.IsLoggedIn, 100));
                 Assert.Equal(device.Id.ToString(), PlayerId.Get());
                 Assert.Equal("", run.Get<SocialStateModel>().GetState().facebookId);
@@ -75,7 +74,8 @@ namespace Game.Tests
 
                 login.OnLoginClick();
                 Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
-                DialogReceiver.Answer(modals, "Load saved game");
+                // The device's back button answers as the dialog's first button, Load saved game.
+                Assert.True(((AppModalHandle)modals.GetById("GeneralDialog")).View.GetComponent<GeneralDialogView>().HandleBackButtonPress());
                 Assert.True(GameRun.RunUntil(() => run.Get<PlayerStateModel>().GetState().name == "Saved Girl"));
                 Assert.Equal(saved.Id.ToString(), PlayerId.Get());
                 Assert.True(GameRun.RunUntil(() => run.Get<SocialStateModel>().GetState().facebookId == "local-player"));
@@ -89,7 +89,6 @@ namespace Game.Tests
             {
                 var social = run.Get<SocialStateModel>();
                 var modals = run.Get<IModalityManager>();
-                GameApplication.Instance.GetComponent<GeneralDialogService>().prefab = DialogReceiver.Prefab();
                 var login = new GameObject("FacebookLoginButton").AddComponent<FacebookLoginButton>();
                 login.OnLoginClick();
                 Assert.True(GameRun.RunUntil(() => social.GetState().facebookId == "local-player"));
@@ -100,13 +99,13 @@ namespace Game.Tests
                 {
                     login.OnLoginClick();
                     Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
-                    DialogReceiver.Answer(modals, "Saved game");
+                    Answer(modals, "Saved game");
                     Assert.False(FB.IsLoggedIn);
                     Assert.Equal("local-player", social.GetState().facebookId);
 
                     login.OnLoginClick();
                     Assert.True(GameRun.RunUntil(() => modals.GetById("GeneralDialog") != null));
-                    DialogReceiver.Answer(modals, "New game");
+                    Answer(modals, "New game");
                     Assert.True(GameRun.RunUntil(() => social.GetState().facebookId == "other-user"));
                     var second = run.Server.Store.Players.Single(p => p.Id != first.Id);
                     Assert.Equal(second.Id.ToString(), PlayerId.Get());
@@ -189,32 +188,11 @@ namespace Game.Tests
             return button;
         }
 
-        /// <summary>
-        /// Stands in for the general dialog's view (a prefab the game's editor sets on
-        /// GeneralDialogService): keeps the data, and a button press dispatches and closes.
-        /// </summary>
-        class DialogReceiver : MonoBehaviour, IGeneralDialog
+        /// <summary>Presses the open general dialog's button of the given caption.</summary>
+        static void Answer(IModalityManager modals, string caption)
         {
-            GeneralDialogData data;
-
-            public void SetData(GeneralDialogData data)
-            {
-                this.data = data;
-            }
-
-            public static GameObject Prefab()
-            {
-                using (EngineLoop.BuildingAssets())
-                    return new GameObject("GeneralDialog", typeof(DialogReceiver));
-            }
-
-            public static void Answer(IModalityManager modals, string caption)
-            {
-                var handle = modals.GetById("GeneralDialog");
-                var view = Object.FindObjectOfType<DialogReceiver>();
-                view.data.buttons.Single(b => b.caption == caption).Dispatch();
-                handle.Close();
-            }
+            var view = ((AppModalHandle)modals.GetById("GeneralDialog")).View;
+            view.GetComponentsInChildren<Button>().Single(b => b.GetComponentInChildren<Text>()?.text == caption).OnPointerClick(null);
         }
     }
 }
