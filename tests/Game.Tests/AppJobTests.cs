@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using PlayerPrefs = TabTale.PlayerPrefs;
 
@@ -13,6 +15,93 @@ namespace Game.Tests
     [Collection("Engine")]
     public class AppJobTests
     {
+        [Fact]
+        public void U1_ANewPlayersFirstTutorialStartsInHomeEachStepMovesItOnAndItsEndPutsTheFirstMissionOnCall()
+        {
+            using (var run = new GameRun(firstTutorial: true))
+            {
+                var state = run.Get<TutorialStateModel>().GetState();
+                var missions = run.Get<MissionStateModel>();
+                var scenes = GameApplication.Instance.SceneManager;
+                // At the start (SessionStart was triggered) the FTUE is on its first step and no mission is on call.
+                Assert.Equal("FTUE", state.activeTutorial);
+                Assert.Equal(1, state.tutorialStep);
+                Assert.Contains("FTUE", state.startedTutorials);
+                Assert.Null(missions.GetMissionById("Mission1"));
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<ChooseUserNameDialogView>() != null, 100));
+
+                var dialog = Object.FindObjectOfType<ChooseUserNameDialogView>();
+                var caffe = MapStepScene();
+                dialog.inputField.text = "Anna";
+                dialog.OnDoneButtonClicked();
+                Assert.Equal(2, state.tutorialStep);
+                // Step 2 spotlights the Caffe; the building's click ends in its scene, whose load ends the step.
+                Assert.True(GameRun.RunUntil(() => caffe.hand.hand.activeSelf, 100));
+                var coffee = WorkStepScene();
+                scenes.SwitchScene("Caffe");
+                GameRun.RunUntil(() => scenes.CurrentScene == "Caffe" && scenes.IsCurrentSceneReady);
+                Assert.Equal(3, state.tutorialStep);
+                // Step 3 opens the MakeCoffee button; its first tap ends the step.
+                Assert.True(GameRun.RunUntil(() => coffee.isActiveAndEnabled, 100));
+                coffee.OnClick();
+                Assert.Equal(string.Empty, state.activeTutorial);
+                Assert.Equal(new[] { "FTUE" }, state.finishedTutorials);
+
+                run.Get<TriggerMissionSignal>().Dispatch("SessionStart");
+                Assert.NotNull(missions.GetMissionById("Mission1"));
+                run.Get<StartTutorialSignal>().Dispatch("FTUE");
+                Assert.Equal(string.Empty, state.activeTutorial);
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                var server = run.Server.Store.Players.Single();
+                Assert.True(GameRun.RunUntil(() => server.State("tutorialState")["finishedTutorials"].AsArray().Any(t => (string)t == "FTUE")
+                    && (string)server.State("tutorialState")["activeTutorial"] == string.Empty, 400));
+            }
+        }
+
+        /// <summary>The parts of Home's map the FTUE's map step reads: the tutorial map controller, its mask and hand, the spotlight, the Caffe building, the camera and the UI root.</summary>
+        private static TutorialMapController MapStepScene()
+        {
+            var root = new GameObject("Map", typeof(RectTransform));
+            root.SetActive(false);
+            if (Camera.main == null) new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+            root.AddComponent<UIRoot>();
+            var spotlight = root.AddComponent<SpotLightController>();
+            spotlight._spotLight = new GameObject("Spot", typeof(Image));
+            var building = new GameObject("Caffe", typeof(PolygonCollider2D)).AddComponent<MapStructureView>();
+            building.id = "Caffe";
+            building.transform.SetParent(root.transform);
+            var controller = root.AddComponent<TutorialMapController>();
+            controller.eventBlockerMask = new GameObject("Mask");
+            controller.hand = new GameObject("Hand", typeof(Animator)).AddComponent<TutorialHand>();
+            controller.hand._anim = controller.hand.GetComponent<Animator>();
+            controller.hand.hand = new GameObject("Finger");
+            controller.hand.hand.SetActive(false);
+            root.SetActive(true);
+            return controller;
+        }
+
+        /// <summary>The parts of the Caffe the FTUE's action button step reads (work scene, its MakeCoffee button, the UI elements, the hand), kept into the Caffe scene.</summary>
+        private static EnergyActionButtonView WorkStepScene()
+        {
+            var root = new GameObject("Caffe");
+            root.SetActive(false);
+            Object.DontDestroyOnLoad(root);
+            var button = new GameObject("MakeCoffee").AddComponent<EnergyActionButtonView>();
+            button.id = "MakeCoffee";
+            button.transform.SetParent(root.transform);
+            root.AddComponent<WorkSceneView>();
+            var hud = new GameObject("HudEnergy");
+            hud.transform.SetParent(root.transform);
+            root.AddComponent<UiElementsManager>().listOfUiElements = new List<UiElementsManager.ElementById> { new UiElementsManager.ElementById { id = "HudEnergy", element = hud } };
+            var hand = new GameObject("Hand", typeof(Animator)).AddComponent<TutorialHand>();
+            hand.handLocation = TutorialHand.Location.Action1;
+            hand._anim = hand.GetComponent<Animator>();
+            hand.hand = new GameObject("Finger");
+            hand.transform.SetParent(root.transform);
+            root.SetActive(true);
+            return button;
+        }
+
         [Fact]
         public void U1_TheSkillsTutorialRunsStepByStepUnlocksTheCollegeAndOnceFinishedDoesNotStartAgain()
         {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
 using strange.extensions.injector.api;
 using TabTale;
 using TabTale.CityGirl;
@@ -13,6 +14,9 @@ namespace Game.Tests
     /// <summary>
     /// The game started as stubs/Player starts it, into Home, against the game server stand-in on a free
     /// loopback port, with a fresh device folder. Dispose stops the server and clears the engine.
+    /// The server hands out a copy of src/GameData whose new player starts in no tutorial, unless firstTutorial
+    /// asks for the shipped new player, who starts in the first-time tutorial ("FTUE"). (Not marked finished:
+    /// a finished FTUE puts the first mission on call at the first scene.)
     /// </summary>
     public class GameRun : IDisposable
     {
@@ -33,8 +37,20 @@ namespace Game.Tests
             return port;
         }
 
-        public GameRun()
+        public GameRun(bool firstTutorial = false)
         {
+            string source = Path.Combine(RepoRoot(), "src", "GameData");
+            Directory.CreateDirectory(Path.Combine(Folder, "data", "config"));
+            foreach (string file in Directory.GetFiles(source, "*.json", SearchOption.AllDirectories))
+                File.Copy(file, Path.Combine(Folder, "data", Path.GetRelativePath(source, file)));
+            if (!firstTutorial)
+            {
+                string newPlayer = Path.Combine(Folder, "data", "newPlayer.json");
+                var data = JsonNode.Parse(File.ReadAllText(newPlayer));
+                data["tutorialState"]["activeTutorial"] = string.Empty;
+                data["tutorialState"]["scene"] = string.Empty;
+                File.WriteAllText(newPlayer, data.ToJsonString());
+            }
             Start();
         }
 
@@ -53,7 +69,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(RepoRoot(), "src", "Resources"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Folder, "device"));
             EngineLoop.Reset();
-            var settings = new GameServer.Settings { Port = port, DataDir = Path.Combine(RepoRoot(), "src", "GameData"), StoreDir = Path.Combine(Folder, "server") };
+            var settings = new GameServer.Settings { Port = port, DataDir = Path.Combine(Folder, "data"), StoreDir = Path.Combine(Folder, "server") };
             Server = new GameServer.Server(settings);
             Server.Start();
             GameApplication.GameInitializer = null;
