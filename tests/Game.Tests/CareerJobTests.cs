@@ -90,6 +90,24 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void TheStyleMeterChatsOkEndsTheChatAndOpensTheStyleMeter()
+        {
+            using (var run = new GameRun())
+            {
+                Mission2JobInItsScene(run);
+                run.Get<JobStateModel>().SetStage("StyleMeter"); // the job's first chat is done
+                bool opened = false;
+                run.Get<OpenStyleMeterSignal>().AddListener(() => opened = true);
+                var bubble = WorkScene(run.Get<JobStateModel>().currentJob.GetConfig());
+
+                // The photographer's line has no answers of its own: its Ok ends the chat.
+                Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count > 0, 40));
+                bubble.answersList.ItemList.Single().OnClick();
+                Assert.True(GameRun.RunUntil(() => opened, 40));
+            }
+        }
+
         /// <summary>Mission2's call answered and its meetup done, so its job is next: the player is in its scene, its style meter closed.</summary>
         private static TaskData Mission2JobInItsScene(GameRun run)
         {
