@@ -105,6 +105,16 @@ namespace Game.Tests
                 Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count > 0, 40));
                 bubble.answersList.ItemList.Single().OnClick();
                 Assert.True(GameRun.RunUntil(() => opened, 40));
+
+                // The panel scores the look: its meter runs, then its rewards and the three comments show.
+                StyleMeterView panel = null;
+                Assert.True(GameRun.RunUntil(() => (panel = Object.FindObjectOfType<StyleMeterView>()) != null
+                    && panel.tweetsListView.ItemList.Count == 3, 400));
+                Assert.True(panel.collectRewardButton.interactable);
+                Assert.True(run.Get<StyleMeterService>().JobProgressReward.value > 0);
+                // Collect closes it, and the job goes on past the style meter.
+                panel.OnCollectButtonPressed();
+                Assert.True(GameRun.RunUntil(() => run.Get<JobStateModel>().currentJob.stage != "StyleMeter", 100));
             }
         }
 
