@@ -11,7 +11,7 @@ namespace Player
     {
         private static void BuildLevelUpModal()
         {
-            var p = Prefab("LevelUp/LevelUpModal", typeof(LevelUpPanelView));
+            var p = Prefab("LevelUp/LevelUpModal", typeof(AppModalView), typeof(LevelUpPanelView));
             var view = p.GetComponent<LevelUpPanelView>();
             view.rewardsList = Child<RewardBoxesListView>(p, "Rewards");
             view.unlockedItemsListView = Child<LevelUpUnlockedItemsListView>(p, "Unlocked");
