@@ -22,6 +22,20 @@ namespace Player
             view.uiLevelIcon = Child<Image>(p, "LevelIcon");
             view.uiLevelUpCongratsText = Child<Text>(p, "Congrats");
             view.collectBtn = Child<Button>(p, "Collect");
+            view.rewardsList.prefabData.itemPrefab = RewardBoxItem();
+            var unlocked = new UnityEngine.GameObject("UnlockedItem", typeof(LevelUpUnlockItemView));
+            unlocked.GetComponent<LevelUpUnlockItemView>().uiIcon = Child<Image>(unlocked, "Icon");
+            unlocked.GetComponent<LevelUpUnlockItemView>().uiAmountText = Child<Text>(unlocked, "Amount");
+            view.unlockedItemsListView.prefabData.itemPrefab = unlocked;
+        }
+
+        /// <summary>The item of the reward lists (RewardBoxesListView): a reward's icon and amount.</summary>
+        private static UnityEngine.GameObject RewardBoxItem()
+        {
+            var item = new UnityEngine.GameObject("RewardBox", typeof(RewardBoxView));
+            item.GetComponent<RewardBoxView>().amountTxt = Child<Text>(item, "Amount");
+            item.GetComponent<RewardBoxView>().image = Child<Image>(item, "Icon");
+            return item;
         }
 
         private static void BuildSkillsModal()

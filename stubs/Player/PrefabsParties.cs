@@ -26,6 +26,7 @@ namespace Player
             view.socialScoreTxt = Child<Text>(p, "Social");
             view.totalScoreTxt = Child<Text>(p, "Total");
             view.rewardsList = Child<RewardBoxesListView>(p, "Rewards");
+            view.rewardsList.prefabData.itemPrefab = RewardBoxItem();
         }
     }
 }

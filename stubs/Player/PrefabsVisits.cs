@@ -70,6 +70,10 @@ namespace Player
             view.rewardBoxList = Child<RewardBoxesListView>(p, "Rewards");
             view.personalMessagesView = Child<VisitPersonalMessagesView>(p, "PersonalMessages");
             view.personalMessagesView.answersList = Child<AnswersListView>(view.personalMessagesView.gameObject, "Answers");
+            var message = new GameObject("Message", typeof(AnswerTextView));
+            message.GetComponent<AnswerTextView>().bodyTxt = Child<Text>(message, "Body");
+            view.personalMessagesView.answersList.prefabData.itemPrefab = message;
+            view.rewardBoxList.prefabData.itemPrefab = RewardBoxItem();
             return view;
         }
 
