@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.JobScenes;
 
 namespace Game.Tests
 {
@@ -60,43 +61,6 @@ namespace Game.Tests
             }
         }
 
-        static T Part<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
-        /// <summary>The work scene's views, as the scene holds them, with the job controller last.</summary>
-        static WorkControllerView WorkScene()
-        {
-            var root = new GameObject("Work");
-            root.SetActive(false);
-            var scene = root.AddComponent<WorkSceneView>();
-            scene.npc = Part<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>(root, "npc");
-            var bar = scene.progressBar = Part<JobProgressBarView>(root, "bar");
-            var barValue = bar.gameObject.AddComponent<UIAnimtedBar>();
-            barValue.slider = Part<Slider>(bar.gameObject, "slider");
-            bar.animValue = barValue;
-            bar.animator = bar.gameObject.AddComponent<Animator>();
-            bar.stars = Enumerable.Range(0, 3).Select(i => Part<ProgressBarStar>(bar.gameObject, "star")).ToList();
-            bar.stars.ForEach(star => { star.onGo = new GameObject("on"); star.offGo = new GameObject("off"); });
-            bar.timerPropertyView = Part<HudPropertyView>(bar.gameObject, "timer");
-            bar.timerPropertyView.animValue = bar.timerPropertyView.gameObject.AddComponent<UIAnimtedInt>();
-            bar.icon = new GameObject("icon");
-            var chat = root.AddComponent<ConversationController>();
-            chat.originalViews = new List<ConversationController.ConversationViewById>();
-            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
-            var work = root.AddComponent<WorkControllerView>();
-            work.actionNameOnProgressBar = root.AddComponent<Text>();
-            work.countDownView = Part<JobCountDownView>(root, "countdown");
-            work.countDownView.countDownText = work.countDownView.gameObject.AddComponent<Text>();
-            work.pickUpPrefab = new GameObject("pickup", typeof(RewardItemView));
-            work.rewardPickupsView = Part<RewardPickupsView>(root, "pickups");
-            root.SetActive(true);
-            return work;
-        }
-
         static RewardedVideoPanelView Panel(IModalityManager modals, string id)
         {
             Assert.True(GameRun.RunUntil(() => modals.GetById(id) != null, 60));
@@ -120,7 +84,8 @@ namespace Game.Tests
             }
             scenes.SwitchScene("PhotoStudio");
             Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "PhotoStudio" && scenes.IsCurrentSceneReady, 400));
-            return WorkScene();
+            WorkScene(jobs.currentJob.GetConfig());
+            return Object.FindObjectOfType<WorkControllerView>();
         }
 
         [Fact]
@@ -144,7 +109,7 @@ namespace Game.Tests
                 Assert.Equal(bonus, jobs.currentJob.progress);
 
                 // The bonus filled the bar (1 point here). The job is done; the next one runs out of time.
-                Object.Destroy(work.gameObject);
+                Object.Destroy(work.transform.parent.gameObject);
                 jobs.EndJob();
                 EnterJob(run, "Working");
                 Panel(modals, "Ad/RewardedVideoPanel").OnWatchClick();
@@ -181,7 +146,7 @@ namespace Game.Tests
                 Assert.Equal("Working", jobs.currentJob.stage);
                 Assert.Equal(0, jobs.currentJob.progress);
 
-                Object.Destroy(work.gameObject);
+                Object.Destroy(work.transform.parent.gameObject);
                 jobs.EndJob();
                 EnterJob(run, "Working");
                 Panel(modals, "Ad/RewardedVideoPanel").HandleBackButtonPress();

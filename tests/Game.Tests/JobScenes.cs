@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.Linq;
+using TabTale;
+using TabTale.CityGirl;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.Tests
+{
+    /// <summary>Scene pieces that the job tests place as the game's scenes hold them.</summary>
+    public static class JobScenes
+    {
+        public static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        /// <summary>The work scene's parts: the job's action buttons, the progress bar, pickups, the NPC's chat bubble and the job controller.</summary>
+        public static ConversationView WorkScene(JobConfigData job)
+        {
+            var root = new GameObject("PhotoStudio");
+            root.SetActive(false);
+            foreach (var action in job.actions) Part<EnergyActionButtonView>(root, action.id).id = action.id;
+            var scene = Part<WorkSceneView>(root, "Scene");
+            scene.npc = Part<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>(root, "Npc");
+            var bar = scene.progressBar = Part<JobProgressBarView>(root, "Bar");
+            var animated = bar.gameObject.AddComponent<UIAnimtedBar>();
+            animated.slider = Part<Slider>(bar.gameObject, "Slider");
+            bar.animValue = animated;
+            bar.animator = bar.gameObject.AddComponent<Animator>();
+            bar.stars = Enumerable.Range(0, 3).Select(i => Part<ProgressBarStar>(bar.gameObject, "Star")).ToList();
+            bar.timerPropertyView = Part<HudPropertyView>(bar.gameObject, "Timer");
+            bar.timerPropertyView.animValue = bar.timerPropertyView.gameObject.AddComponent<UIAnimtedInt>();
+            bar.icon = Part<Transform>(bar.gameObject, "Icon").gameObject;
+            var bubble = Part<ConversationView>(root, "Bubble");
+            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
+            bubble.answersList = Part<AnswersListView>(bubble.gameObject, "Answers");
+            var chat = Part<ConversationController>(root, "Chat");
+            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = job.npcId, view = bubble } };
+            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            var work = Part<WorkControllerView>(root, "Work");
+            work.actionNameOnProgressBar = Part<Text>(root, "JobName");
+            work.countDownView = Part<JobCountDownView>(root, "CountDown");
+            work.countDownView.countDownText = work.countDownView.gameObject.AddComponent<Text>();
+            work.pickUpPrefab = new GameObject("Pickup", typeof(RewardItemView));
+            work.rewardPickupsView = Part<RewardPickupsView>(root, "Pickups");
+            root.SetActive(true);
+            return bubble;
+        }
+    }
+}
