@@ -80,6 +80,7 @@ namespace Player
             application.AddComponent<GameDbInitializer>();
             application.AddComponent<BundleFetcher>().fetches = new List<BundleFetcher.FetchStep>();
             application.AddComponent<AvatarEngine>().underwear = new AvatarEngine.UndergarmentDefintion[0];
+            application.GetComponent<AvatarEngine>().playerPrefab = Prefabs.PlayerAvatar;
             application.AddComponent<CityGirlDeltaDNAProvider>();
             application.AddComponent<TabTale.PublishingSdk.PsdkMonetizationModule>();
             application.AddComponent<StrangeRoot>();

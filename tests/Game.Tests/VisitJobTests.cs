@@ -61,6 +61,11 @@ namespace Game.Tests
                 Assert.Equal(hostId, visits.VisitData.PlayerId);
                 Assert.Equal(HostOutfit, visits.VisitData.Outfit.items.Select(i => i.id));
                 Assert.Equal("Hostess", visits.VisitData.playerState.name);
+                // The scene's host spot shows her avatar, dressed by the avatar engine in her outfit's item prefabs.
+                var zone = new UnityEngine.GameObject("Host").AddComponent<TabTale.CityGirl.AvatarSystem.VisitedFriendAvatarLoader>().GetComponent<TabTale.CityGirl.AvatarSystem.AvatarZone>();
+                Assert.True(GameRun.RunUntil(() => zone.Avatar != null && zone.Avatar.gameObject.activeInHierarchy, 500));
+                Assert.Equal(zone.transform, zone.Avatar.transform.parent);
+                Assert.Equal(HostOutfit.OrderBy(i => i), zone.Avatar.Outfit.Values.Select(b => b.Item.name.Replace("(Clone)", "")).OrderBy(i => i));
 
                 visits.SendGradeToServer(hostId, VisitGrades.B);
                 var host = run.Server.Store.Get(long.Parse(hostId));
