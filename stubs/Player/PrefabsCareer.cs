@@ -51,6 +51,11 @@ namespace Player
             row.uiButtonSkip = Child<Button>(item, "Skip");
             row.uiButtonLearn = Child<Button>(item, "Learn");
             row.skillRequirementListView = Child<SkillRequirementListView>(item, "Requirements");
+            var requirement = new UnityEngine.GameObject("Requirement", typeof(RequirementItemView));
+            requirement.GetComponent<RequirementItemView>().uiPoints = Child<Text>(requirement, "Points");
+            requirement.GetComponent<RequirementItemView>().uiIcon = Child<Image>(requirement, "Icon");
+            requirement.GetComponent<RequirementItemView>().uiCheckmark = Child<Image>(requirement, "Checkmark");
+            row.skillRequirementListView.prefabData.itemPrefab = requirement;
             list.prefabData.itemPrefab = item;
         }
 
