@@ -9,7 +9,7 @@ namespace TabTale.SceneManager
     /// <summary>
     /// The scene manager service, a component of the application object. A switch goes through
     /// the phases of SceneLoadingPhases: it waits for a switch under way, leaves the scene (the
-    /// fade-out, then the scene's exits), loads the mapped engine scene in the background, activates it,
+    /// fade-out, with the scene's exits ending behind it), loads the mapped engine scene in the background, activates it,
     /// waits for the new scene's controller to load, then starts the scene and fades in. A scene
     /// loaded by others (the opening scene) is taken over when its controller has loaded.
     /// </summary>
@@ -209,21 +209,23 @@ namespace TabTale.SceneManager
 
             SetPhase(SceneLoadingPhases.FadeOut, sceneName);
             TransitionOutStarted(leftScene);
+            // The scene's exits start with the fade-out and end behind it (an avatar zone, once
+            // started, waits for the fade-out's end).
+            bool exiting = leftController != null;
+            if (exiting)
+            {
+                StartCoroutine(RunExits(leftController, () => exiting = false));
+            }
             if (fadeOutTime > 0f)
             {
                 yield return new WaitForSeconds(fadeOutTime);
             }
             TransitionOutEnded(leftScene);
 
-            // The scene's exits run behind the finished fade-out (an avatar zone waits for it).
             SetPhase(SceneLoadingPhases.HandleRemovals, sceneName);
-            if (leftController != null)
+            while (exiting)
             {
-                var exits = leftController.RunExits();
-                while (exits.MoveNext())
-                {
-                    yield return exits.Current;
-                }
+                yield return null;
             }
 
             PreviousScene = leftScene;
@@ -269,6 +271,16 @@ namespace TabTale.SceneManager
                 yield return enter.Current;
             }
             _switching = false;
+        }
+
+        private static IEnumerator RunExits(SceneController controller, Action ended)
+        {
+            var exits = controller.RunExits();
+            while (exits.MoveNext())
+            {
+                yield return exits.Current;
+            }
+            ended();
         }
 
         /// <summary>

@@ -12,9 +12,27 @@ namespace Player
         /// <summary>The other players' avatar (AvatarEngine.playerPrefab).</summary>
         public static GameObject PlayerAvatar { get; private set; }
 
+        /// <summary>The local player's avatar (AvatarEngine.localPlayerPrefab).</summary>
+        public static GameObject LocalPlayerAvatar { get; private set; }
+
         private static void BuildAvatars()
         {
-            var p = new GameObject("PlayerAvatar", typeof(Animator), typeof(AvatarDoll), typeof(PlayerAvatar), typeof(PlayerAnimationController));
+            PlayerAvatar = Avatar(typeof(PlayerAvatar));
+            LocalPlayerAvatar = Avatar(typeof(LocalPlayerAvatar));
+            // A blank item for each outfit and makeup item asset the game data names.
+            string config = System.IO.Path.Combine(Resources.RootPath, "..", "GameData", "config");
+            foreach (var table in new[] { "outfit_item_config.json", "makeup_item_config.json" })
+            {
+                string file = System.IO.Path.Combine(config, table);
+                if (!System.IO.File.Exists(file)) continue;
+                foreach (var item in System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file)).AsArray())
+                    Prefab((string)item["itemProperty"]["asset"], typeof(DressupItem));
+            }
+        }
+
+        private static GameObject Avatar(System.Type avatar)
+        {
+            var p = new GameObject(avatar.Name, typeof(Animator), typeof(AvatarDoll), avatar, typeof(PlayerAnimationController));
             var doll = p.GetComponent<AvatarDoll>();
             doll.locationMarkers = new AvatarDoll.LocationMarker[0];
             // The body: a mesh on a one-bone skeleton, which the doll snapshots to hang items on.
@@ -22,9 +40,7 @@ namespace Player
             body.rootBone = new GameObject("Root").transform;
             body.rootBone.SetParent(body.transform);
             doll.bodyRoot = body.transform;
-            PlayerAvatar = p;
-            foreach (var item in new[] { "Feet/AnkleBoots/AnkleBoots", "Skirt/DenimSkirt/DenimSkirt", "Torso/CropTop/CropTop" })
-                Prefab("OutfitItems/" + item, typeof(DressupItem));
+            return p;
         }
     }
 }

@@ -81,6 +81,7 @@ namespace Player
             application.AddComponent<BundleFetcher>().fetches = new List<BundleFetcher.FetchStep>();
             application.AddComponent<AvatarEngine>().underwear = new AvatarEngine.UndergarmentDefintion[0];
             application.GetComponent<AvatarEngine>().playerPrefab = Prefabs.PlayerAvatar;
+            application.GetComponent<AvatarEngine>().localPlayerPrefab = Prefabs.LocalPlayerAvatar;
             application.AddComponent<CityGirlDeltaDNAProvider>();
             application.AddComponent<TabTale.PublishingSdk.PsdkMonetizationModule>();
             application.AddComponent<StrangeRoot>();
