@@ -499,11 +499,42 @@ namespace GameServer
             return Ok(party);
         }
 
+        /// <summary>
+        /// An open-house party (randomGuests N) is first filled with up to N other stored players who are
+        /// dressed, as accepted random guests in their outfit and makeup.
+        /// </summary>
         Reply GetParty(string partyId)
         {
             JsonObject party = _store.LoadParty(partyId);
-            return party == null ? Error(404, 515, "Record not found", "no party " + partyId) : Ok(party);
+            if (party == null)
+                return Error(404, 515, "Record not found", "no party " + partyId);
+            JsonArray guests = party["guests"] as JsonArray;
+            int missing = party["randomGuests"] == null || guests == null ? 0 : (int)party["randomGuests"] - guests.Count(g => (int)g["guestType"] == RandomGuest);
+            if (missing > 0)
+            {
+                var present = new HashSet<string>(guests.Select(g => g["guestId"].ToString())) { party["ownerId"].ToString() };
+                foreach (Player player in _store.Players.Where(p => !present.Contains(p.Id.ToString(CultureInfo.InvariantCulture)) && p.State("outfitState") != null).OrderBy(p => p.Id).Take(missing))
+                {
+                    JsonObject state = player.State("playerState") ?? new JsonObject();
+                    JsonObject makeup = player.State("makeupState");
+                    guests.Add(new JsonObject
+                    {
+                        ["guestId"] = player.Id.ToString(CultureInfo.InvariantCulture),
+                        ["guestType"] = RandomGuest,
+                        ["invitationStatus"] = Accepted,
+                        ["name"] = state["name"] == null ? "" : state["name"].DeepClone(),
+                        ["level"] = state["level"] == null ? 1 : state["level"].DeepClone(),
+                        ["outfitItems"] = player.State("outfitState")["items"].DeepClone(),
+                        ["makeupItems"] = makeup == null ? new JsonArray() : makeup["items"].DeepClone()
+                    });
+                }
+                _store.SaveParty(partyId, party);
+            }
+            return Ok(party);
         }
+
+        /// <summary>PartyGuestData's RandomGuest guest type and Accepted invitation status, as its JSON writes them.</summary>
+        const int RandomGuest = 3, Accepted = 2;
 
         /// <summary>
         /// Stores an uploaded file ({base64, fileType, fileName}) and answers with its URL.

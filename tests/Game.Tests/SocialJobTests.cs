@@ -124,9 +124,13 @@ namespace Game.Tests
                 var currency = run.Get<CurrencyStateModel>();
                 int cash = currency.GetState().cash;
 
-                // Her upcoming party's slot: go.
+                // Her upcoming party's slot: go. The open house brings another player as a random guest.
+                string guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
                 run.Get<GotoPartySignal>().Dispatch(party.id);
                 Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 2000));
+                var came = service.PartyData.guests.Single(g => g.guestId == guest);
+                Assert.Equal(PartyGuestData.GuestType.RandomGuest, came.guestType);
+                Assert.True(came.IsAcceptedOrAttended() && came.outfitItems.Count > 0);
                 Assert.True(outfit.IsWearingItem("CanvasShoes"));
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
 
