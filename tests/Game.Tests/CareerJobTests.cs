@@ -384,9 +384,6 @@ namespace Game.Tests
                 var player = run.Get<PlayerStateModel>();
                 var currency = run.Get<CurrencyStateModel>();
                 var collect = run.Get<CollectRewardsSignal>();
-                // A new player is rank 0: the first follower makes rank 1, which has no rewards; rank 2 has.
-                if (player.GetState().rank == 0)
-                    collect.Dispatch(new List<RewardItemData> { new RewardItemData { type = RewardType.Followers, value = 1 } });
                 int rank = player.GetState().rank;
                 int need = System.Math.Max(1, run.Get<RankConfigModel>().GetRankConfig(rank + 1).followers - player.GetState().followers);
 

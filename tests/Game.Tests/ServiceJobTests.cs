@@ -186,14 +186,16 @@ namespace Game.Tests
                 ((AppModalHandle)run.Get<IModalityManager>().GetById("Notifications/NotificationsModal")).View.GetComponent<NotificationsModal>().OnOkClick();
 
                 EngineLoop.SendApplicationPause(true);
-                Assert.Equal(3, scheduled.Count);
+                Assert.Equal(4, scheduled.Count);
                 Assert.Equal("Your energy is full!", scheduled[0].Text);
                 Assert.Equal(player.GetFullEnergyDate(), scheduled[0].TriggerDateTime, System.TimeSpan.FromSeconds(2));
-                Assert.Equal("Your job is about to end!", scheduled[1].Text);
-                Assert.Equal(System.DateTime.Now.AddMinutes(30), scheduled[1].TriggerDateTime, System.TimeSpan.FromMinutes(1));
+                // The come-back reminder, 24 hours on.
+                Assert.Equal(System.DateTime.Now.AddHours(24), scheduled[1].TriggerDateTime, System.TimeSpan.FromMinutes(1));
+                Assert.Equal("Your job is about to end!", scheduled[2].Text);
+                Assert.Equal(System.DateTime.Now.AddMinutes(30), scheduled[2].TriggerDateTime, System.TimeSpan.FromMinutes(1));
                 // The borrowed item's reminder: 30 minutes before its expiry (2 hours from now, to the hour).
-                Assert.Equal("A borrowed item went back to its owner.", scheduled[2].Text);
-                Assert.InRange(scheduled[2].TriggerDateTime, System.DateTime.Now.AddMinutes(29), System.DateTime.Now.AddMinutes(91));
+                Assert.Equal("A borrowed item went back to its owner.", scheduled[3].Text);
+                Assert.InRange(scheduled[3].TriggerDateTime, System.DateTime.Now.AddMinutes(29), System.DateTime.Now.AddMinutes(91));
 
                 EngineLoop.SendApplicationPause(false);
                 Assert.Empty(scheduled);
