@@ -2,6 +2,10 @@
 // the doll's fields their code reads (a body mesh on one bone; no art or animation), and blank item prefabs for the outfit the
 // visit test's host wears. AvatarEngine takes the avatar as a serialized field (Program.cs hands it over). The local player's
 // avatar (localPlayerPrefab) is left out: with it, every outfit change waits for item prefabs that aren't shipped.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using TabTale.CityGirl.AvatarSystem;
 using UnityEngine;
 
@@ -20,14 +24,15 @@ namespace Player
             PlayerAvatar = Avatar(typeof(PlayerAvatar));
             LocalPlayerAvatar = Avatar(typeof(LocalPlayerAvatar));
             // A blank item for each outfit and makeup item asset the game data names.
-            string config = System.IO.Path.Combine(Resources.RootPath, "..", "GameData", "config");
-            foreach (var table in new[] { "outfit_item_config.json", "makeup_item_config.json" })
-            {
-                string file = System.IO.Path.Combine(config, table);
-                if (!System.IO.File.Exists(file)) continue;
-                foreach (var item in System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file)).AsArray())
-                    Prefab((string)item["itemProperty"]["asset"], typeof(DressupItem));
-            }
+            foreach (var item in GameData("outfit_item_config").Concat(GameData("makeup_item_config")))
+                Prefab((string)item["itemProperty"]["asset"], typeof(DressupItem));
+        }
+
+        /// <summary>The rows of a game data table (src/GameData/config, beside the resources), or none.</summary>
+        private static IEnumerable<JsonNode> GameData(string table)
+        {
+            string file = Path.Combine(Resources.RootPath, "..", "GameData", "config", table + ".json");
+            return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsArray() : Enumerable.Empty<JsonNode>();
         }
 
         private static GameObject Avatar(System.Type avatar)

@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -126,6 +127,8 @@ namespace Game.Tests
 
                 // Her upcoming party's slot: go. The open house brings another player as a random guest.
                 string guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
+                GameObject content = null;
+                UnityEngine.SceneManagement.SceneManager.SceneBuilders["HomeParty"] = scene => content = PartyScene();
                 run.Get<GotoPartySignal>().Dispatch(party.id);
                 Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 2000));
                 var came = service.PartyData.guests.Single(g => g.guestId == guest);
@@ -134,12 +137,15 @@ namespace Game.Tests
                 Assert.True(outfit.IsWearingItem("CanvasShoes"));
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
 
-                // The party scene's controller (not made here): music and catering score, then the end opens the score modal.
-                service.StartParty();
-                service.EarnedScore.AddThemeScore();
-                service.EarnedScore.AddCateringScore();
-                run.Get<PartyInvitationSharedModel>().MarkPartyAttended(party.id);
-                run.Get<IModalityManager>().Add(new AppModalHandle("Party/PartyScoreModal"), true);
+                // The party: after the movie, the music and catering buttons score, and the end button opens the score modal.
+                content.SetActive(true);
+                var controller = content.GetComponentInChildren<PartyControllerView>();
+                Assert.True(GameRun.RunUntil(() => controller.partyState == PartyControllerView.PartyState.Music && controller.endPartyButton.gameObject.activeSelf, 400));
+                Assert.Equal(guest, controller.avatars.guestsInParty.Single().data.guestId);
+                Assert.Contains(controller.avatars.player.avatar.Outfit.Values, b => b.Item.name.StartsWith("CanvasShoes"));
+                controller.playMusicButton.OnClick();
+                controller.cateringButton.OnClick();
+                controller.OnEndPartyButtonClicked();
                 Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<PartyScoreView>() != null && service.EarnedScore.endPartyReward != null, 100));
                 Assert.True(service.EarnedScore.total > 0);
                 int reward = service.EarnedScore.endPartyReward.rewardItems.Where(r => r.type == "Cash").Sum(r => r.value);
@@ -271,6 +277,64 @@ namespace Game.Tests
                 Assert.Contains(guest["outfitItems"].AsArray(), item => (string)item["id"] == "CanvasShoes");
                 Assert.Equal(3, (int)Call(run, "events/parties/" + parties[1].id, player.Token)["guests"].AsArray().Single(g => (string)g["guestId"] == me)["invitationStatus"]);
             }
+        }
+
+        /// <summary>
+        /// The party scene's pieces: the load step that caches the party, camera and edges, the guest spots with their
+        /// chat bubbles, the music and catering buttons, the score bar, movie mode, pickups and the controller. The
+        /// controller's part is returned inactive, to be shown once the scene has loaded.
+        /// </summary>
+        static GameObject PartyScene()
+        {
+            var root = new GameObject("Party");
+            JobScenes.Part<CachePartyAction>(root, "Cache");
+            var camera = JobScenes.Part<Camera>(root, "Camera");
+            var moves = JobScenes.Part<CameraMovementData>(root, "CameraData");
+            moves.contentCamera = camera;
+            moves.cameraTransform = camera.transform;
+            moves.allowHorizontalMove = true;
+            moves.sceneEdges = new SceneEdges { left = JobScenes.Part<Transform>(root, "Left"), right = JobScenes.Part<Transform>(root, "Right"), top = JobScenes.Part<Transform>(root, "Top"), bottom = JobScenes.Part<Transform>(root, "Bottom") };
+            JobScenes.Part<FixCameraToBoundaries>(root, "Bounds").movementData = moves;
+            var content = new GameObject("Content");
+            content.SetActive(false);
+            var party = JobScenes.Part<PartyControllerView>(content, "Controller");
+            party.sceneCameraSettings = moves;
+            var avatars = party.avatars = JobScenes.Part<PartyAvatarsView>(content, "Avatars");
+            avatars.placeHolders = Enumerable.Range(0, 4).Select(i =>
+            {
+                var spot = JobScenes.Part<PartyAvatar>(content, "Spot" + i);
+                spot.placeHolder = spot.transform;
+                spot.giftPlaceHolder = spot.transform;
+                spot.guestRankView = JobScenes.Part<PartyGuestRankView>(spot.gameObject, "Rank");
+                spot.conversation = JobScenes.Part<ConversationView>(spot.gameObject, "Bubble");
+                spot.conversation.layoutView = spot.conversation.gameObject.AddComponent<ConversationLayoutView>();
+                spot.conversation.answersList = JobScenes.Part<AnswersListView>(spot.conversation.gameObject, "Answers");
+                return spot;
+            }).ToList();
+            party.playMusicButton = JobScenes.Part<ActionButtonView>(content, "Music");
+            party.cateringButton = JobScenes.Part<ActionButtonView>(content, "Catering");
+            var bar = party.partyFill = JobScenes.Part<ProgressBarView>(content, "Fill");
+            var animated = bar.gameObject.AddComponent<UIAnimtedBar>();
+            animated.slider = JobScenes.Part<Slider>(bar.gameObject, "Slider");
+            bar.animValue = animated;
+            bar.animator = bar.gameObject.AddComponent<Animator>();
+            bar.icon = JobScenes.Part<Transform>(bar.gameObject, "Icon").gameObject;
+            bar.gameObject.AddComponent<HudPropertyTitleView>().titleTxt = JobScenes.Part<Text>(bar.gameObject, "Title");
+            party.goHomeButton = JobScenes.Part<Button>(content, "GoHome");
+            party.endPartyButton = JobScenes.Part<Button>(content, "EndParty");
+            party.endPartyButton.gameObject.AddComponent<Animator>();
+            party.movieModeView = JobScenes.Part<PartyMovieModeView>(content, "Movie");
+            party.movieModeView.movieModeMask = JobScenes.Part<Transform>(content, "Mask").gameObject;
+            party.movieModeView.moveCameraToPoint = JobScenes.Part<MoveCameraToPoint>(content, "CameraMove");
+            party.movieModeView.moveCameraToPoint.cameraMoveData = moves;
+            party.rewardPickupsView = JobScenes.Part<RewardPickupsView>(content, "Pickups");
+            party.themeParent = JobScenes.Part<Transform>(content, "Theme");
+            party.cateringParent = JobScenes.Part<Transform>(content, "Catering");
+            party.faceoffIntro = JobScenes.Part<Transform>(content, "FaceoffIntro").gameObject;
+            party.faceoffSlider = JobScenes.Part<StyleSlider>(content, "FaceoffSlider");
+            party.giftPrefab = new GameObject("Gift", typeof(GiveRewardBtn));
+            party.pickUpPrefab = new GameObject("Pickup", typeof(RewardWithTitleView));
+            return content;
         }
 
         /// <summary>A request to the server stand-in as another client makes it: a GET, or a POST of the body.</summary>
