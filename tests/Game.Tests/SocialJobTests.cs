@@ -125,12 +125,8 @@ namespace Game.Tests
                 var currency = run.Get<CurrencyStateModel>();
                 int cash = currency.GetState().cash;
 
-                // Her upcoming party's slot: go. The open house brings another player as a random guest.
-                string guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
-                GameObject content = null;
-                UnityEngine.SceneManagement.SceneManager.SceneBuilders["HomeParty"] = scene => content = PartyScene();
-                run.Get<GotoPartySignal>().Dispatch(party.id);
-                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 2000));
+                string guest;
+                var controller = GoToHerParty(run, party, out guest);
                 var came = service.PartyData.guests.Single(g => g.guestId == guest);
                 Assert.Equal(PartyGuestData.GuestType.RandomGuest, came.guestType);
                 Assert.True(came.IsAcceptedOrAttended() && came.outfitItems.Count > 0);
@@ -138,9 +134,6 @@ namespace Game.Tests
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
 
                 // The party: after the movie, the music and catering buttons score, and the end button opens the score modal.
-                content.SetActive(true);
-                var controller = content.GetComponentInChildren<PartyControllerView>();
-                Assert.True(GameRun.RunUntil(() => controller.partyState == PartyControllerView.PartyState.Music && controller.endPartyButton.gameObject.activeSelf, 400));
                 Assert.Equal(guest, controller.avatars.guestsInParty.Single().data.guestId);
                 Assert.Contains(controller.avatars.player.avatar.Outfit.Values, b => b.Item.name.StartsWith("CanvasShoes"));
                 controller.playMusicButton.OnClick();
@@ -157,6 +150,39 @@ namespace Game.Tests
                 Assert.True(outfit.IsWearingItem("BasicSneakers"));
                 Assert.False(outfit.IsWearingItem("CanvasShoes"));
                 Assert.Empty(run.Get<PartyInvitationSharedModel>().GetOwnedUpcomingParties());
+            }
+        }
+
+        [Fact]
+        public void AtHerPartyTheGuestsGiftOpensTheChatGameAndAWatchedVideoContinuesIt()
+        {
+            using (var run = new GameRun())
+            {
+                string guest;
+                var controller = GoToHerParty(run, PlanParty(run), out guest);
+                var spot = controller.avatars.guestsInParty.Single();
+                controller.playMusicButton.OnClick();
+                controller.cateringButton.OnClick();
+                spot.giftPlaceHolder.GetComponentInChildren<GiveRewardBtn>().OnClick();
+
+                // The chat game: her topic, the guest's roulette spins and closes (its clip's end event).
+                var chat = controller.avatars.player.conversation.answersList;
+                Assert.True(GameRun.RunUntil(() => chat.ItemList.Count > 0, 200));
+                chat.ItemList.First().OnClick();
+                Assert.True(spot.roulette.IsActive);
+                spot.roulette.OnOpenClick();
+                Assert.True(GameRun.RunUntil(() => spot.roulette.outcomeContainer.activeSelf, 100));
+                typeof(PartyRouletteBubble).GetMethod("OnCloseComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(spot.roulette, null);
+
+                // The guest offers to go on: the video answer plays an ad, and the chat game starts again.
+                var offer = spot.conversation.answersList;
+                Assert.True(GameRun.RunUntil(() => offer.ItemList.Count == 3, 200));
+                int ads = TabTale.Plugins.PSDK.PSDKMgr.Instance.RewardedAdsShown, again = 0;
+                controller.avatars.player.conversation.ExpandEvent += () => again++;
+                offer.ItemList[1].OnClick();
+                Assert.True(GameRun.RunUntil(() => again == 1, 200));
+                Assert.Equal(ads + 1, TabTale.Plugins.PSDK.PSDKMgr.Instance.RewardedAdsShown);
+                Assert.Equal(PartyControllerView.PartyState.TopicConversation, controller.partyState);
             }
         }
 
@@ -280,6 +306,24 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Her upcoming party's slot: go. The open house brings another player (returned) as a random guest. Once the
+        /// scene has loaded, its content shows and the controller runs the opening movie.
+        /// </summary>
+        static PartyControllerView GoToHerParty(GameRun run, PartyInvitationSharedData party, out string guest)
+        {
+            var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+            guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
+            GameObject content = null;
+            UnityEngine.SceneManagement.SceneManager.SceneBuilders["HomeParty"] = scene => content = PartyScene();
+            run.Get<GotoPartySignal>().Dispatch(party.id);
+            Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 2000));
+            content.SetActive(true);
+            var controller = content.GetComponentInChildren<PartyControllerView>();
+            Assert.True(GameRun.RunUntil(() => controller.partyState == PartyControllerView.PartyState.Music && controller.endPartyButton.gameObject.activeSelf, 400));
+            return controller;
+        }
+
+        /// <summary>
         /// The party scene's pieces: the load step that caches the party, camera and edges, the guest spots with their
         /// chat bubbles, the music and catering buttons, the score bar, movie mode, pickups and the controller. The
         /// controller's part is returned inactive, to be shown once the scene has loaded.
@@ -309,6 +353,16 @@ namespace Game.Tests
                 spot.conversation = JobScenes.Part<ConversationView>(spot.gameObject, "Bubble");
                 spot.conversation.layoutView = spot.conversation.gameObject.AddComponent<ConversationLayoutView>();
                 spot.conversation.answersList = JobScenes.Part<AnswersListView>(spot.conversation.gameObject, "Answers");
+                var roulette = spot.roulette = JobScenes.Part<PartyRouletteBubble>(spot.gameObject, "Roulette");
+                roulette.gameObject.AddComponent<Animator>();
+                roulette.closedRight = roulette.closedLeft = JobScenes.Part<Transform>(roulette.gameObject, "Closed").gameObject;
+                roulette.opened = JobScenes.Part<Transform>(roulette.gameObject, "Opened").gameObject;
+                roulette.answerImage = JobScenes.Part<Image>(roulette.gameObject, "Answer");
+                roulette.otherImages = new List<Image>();
+                roulette.titleTxt = JobScenes.Part<Text>(roulette.gameObject, "Title");
+                roulette.outcomeContainer = JobScenes.Part<Transform>(roulette.gameObject, "Outcome").gameObject;
+                roulette.outcomeSuccess = JobScenes.Part<Transform>(roulette.gameObject, "Success").gameObject;
+                roulette.outcomeFailure = JobScenes.Part<Transform>(roulette.gameObject, "Failure").gameObject;
                 return spot;
             }).ToList();
             party.playMusicButton = JobScenes.Part<ActionButtonView>(content, "Music");
