@@ -1,6 +1,6 @@
 // Stand-in for the party scene's assets (see Prefabs.cs): a blank prefab for each party theme and catering of the game
 // data, and a blank music clip for each theme, under the paths CachePartyAction loads; the
-// answers of the guest's offer to go on with the chat game.
+// face-off rank panel; the answers of the guest's offer to go on with the chat game.
 using TabTale.CityGirl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,6 +19,7 @@ namespace Player
                 if (type == EventFeature.Theme)
                     Resources.Register(EventFeatureData.GetMusicPath(id), new AudioClip { name = id });
             }
+            Prefab("Party/FashionFaceoff/FashionFaceoffRankPanel", typeof(FashionFaceoffRankPanelView));
             // The guest's offer to go on with the chat game: pay, watch a video or stop.
             foreach (var answer in new[] { "Conversation/YesAnswer", "Conversation/VideoAnswer", "Conversation/NoAnswer" })
             {

@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtHerPartyTheGuestsGiftOpensTheChatGameAndAWatchedVideoContinuesIt()
+        public void AtHerPartyTheGiftOpensTheChatGameAWatchedVideoContinuesItAndTheFaceoffAndAFriendRequestEndIt()
         {
             using (var run = new GameRun())
             {
@@ -183,6 +183,20 @@ namespace Game.Tests
                 Assert.True(GameRun.RunUntil(() => again == 1, 200));
                 Assert.Equal(ads + 1, TabTale.Plugins.PSDK.PSDKMgr.Instance.RewardedAdsShown);
                 Assert.Equal(PartyControllerView.PartyState.TopicConversation, controller.partyState);
+
+                // A second round, then she stops: the face-off, its rank panel, the guest's friend request, the score.
+                chat.ItemList.First().OnClick();
+                spot.roulette.OnOpenClick();
+                Assert.True(GameRun.RunUntil(() => spot.roulette.outcomeContainer.activeSelf, 100));
+                typeof(PartyRouletteBubble).GetMethod("OnCloseComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(spot.roulette, null);
+                Assert.True(GameRun.RunUntil(() => offer.ItemList.Count == 3 && offer.gameObject.activeInHierarchy, 200));
+                offer.ItemList.Last().OnClick();
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<FashionFaceoffRankPanelView>() != null, 400));
+                Object.FindObjectOfType<FashionFaceoffRankPanelView>().OnContinueClick();
+                Assert.True(GameRun.RunUntil(() => offer.ItemList.Count == 2, 200));
+                offer.ItemList.First().OnClick();
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<PartyScoreView>() != null, 200));
+                Assert.Equal(RelationStatus.Invite, run.Get<RelationSharedModel>().GetRelation(guest).status);
             }
         }
 
@@ -350,6 +364,8 @@ namespace Game.Tests
                 spot.placeHolder = spot.transform;
                 spot.giftPlaceHolder = spot.transform;
                 spot.guestRankView = JobScenes.Part<PartyGuestRankView>(spot.gameObject, "Rank");
+                spot.guestRankView.icon = spot.guestRankView.gameObject.AddComponent<Image>();
+                spot.guestRankView.rankTxt = JobScenes.Part<Text>(spot.guestRankView.gameObject, "RankText");
                 spot.conversation = JobScenes.Part<ConversationView>(spot.gameObject, "Bubble");
                 spot.conversation.layoutView = spot.conversation.gameObject.AddComponent<ConversationLayoutView>();
                 spot.conversation.answersList = JobScenes.Part<AnswersListView>(spot.conversation.gameObject, "Answers");
@@ -386,6 +402,8 @@ namespace Game.Tests
             party.cateringParent = JobScenes.Part<Transform>(content, "Catering");
             party.faceoffIntro = JobScenes.Part<Transform>(content, "FaceoffIntro").gameObject;
             party.faceoffSlider = JobScenes.Part<StyleSlider>(content, "FaceoffSlider");
+            party.faceoffSlider.slider = JobScenes.Part<Slider>(party.faceoffSlider.gameObject, "Slider");
+            party.faceoffSlider.hotAnimator = party.faceoffSlider.handleAnimator = party.faceoffSlider.slider.gameObject.AddComponent<Animator>();
             party.giftPrefab = new GameObject("Gift", typeof(GiveRewardBtn));
             party.pickUpPrefab = new GameObject("Pickup", typeof(RewardWithTitleView));
             return content;
