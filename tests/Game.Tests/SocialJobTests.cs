@@ -125,8 +125,9 @@ namespace Game.Tests
                 var currency = run.Get<CurrencyStateModel>();
                 int cash = currency.GetState().cash;
 
-                string guest;
-                var controller = GoToHerParty(run, party, out guest);
+                // The open house brings another player as a random guest.
+                string guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
+                var controller = GoToParty(run, party.id);
                 var came = service.PartyData.guests.Single(g => g.guestId == guest);
                 Assert.Equal(PartyGuestData.GuestType.RandomGuest, came.guestType);
                 Assert.True(came.IsAcceptedOrAttended() && came.outfitItems.Count > 0);
@@ -134,6 +135,7 @@ namespace Game.Tests
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
 
                 // The party: after the movie, the music and catering buttons score, and the end button opens the score modal.
+                Assert.True(controller.endPartyButton.gameObject.activeSelf);
                 Assert.Equal(guest, controller.avatars.guestsInParty.Single().data.guestId);
                 Assert.Contains(controller.avatars.player.avatar.Outfit.Values, b => b.Item.name.StartsWith("CanvasShoes"));
                 controller.playMusicButton.OnClick();
@@ -158,8 +160,9 @@ namespace Game.Tests
         {
             using (var run = new GameRun())
             {
-                string guest;
-                var controller = GoToHerParty(run, PlanParty(run), out guest);
+                var party = PlanParty(run);
+                string guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
+                var controller = GoToParty(run, party.id);
                 var spot = controller.avatars.guestsInParty.Single();
                 controller.playMusicButton.OnClick();
                 controller.cateringButton.OnClick();
@@ -197,6 +200,39 @@ namespace Game.Tests
                 offer.ItemList.First().OnClick();
                 Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<PartyScoreView>() != null, 200));
                 Assert.Equal(RelationStatus.Invite, run.Get<RelationSharedModel>().GetRelation(guest).status);
+            }
+        }
+
+        [Fact]
+        public void AsAGuestSheGetsTheHostsGiftFacesOffAndGoesHome()
+        {
+            using (var run = new GameRun())
+            {
+                var time = run.Get<ServerTimeService>();
+                string me = run.Server.Store.Players.Single().Id.ToString();
+                // Another player's party, which she has accepted.
+                var host = Call(run, "players?playerId=0", null, new JsonObject());
+                System.Func<string, int, JsonObject> guest = (id, type) => new JsonObject { ["guestId"] = id, ["guestType"] = type, ["invitationStatus"] = 2, ["name"] = id, ["level"] = 1, ["outfitItems"] = new JsonArray(new[] { "BasicTee", "BasicJeans", "BasicSneakers" }.Select(i => (JsonNode)new JsonObject { ["id"] = i }).ToArray()), ["makeupItems"] = new JsonArray(new JsonObject { ["id"] = "SmokyEyes", ["color"] = "6B4E9B" }) };
+                var party = Call(run, "events/parties", (string)host["token"], new JsonObject { ["ownerName"] = "Bea", ["theme"] = "Neon", ["catering"] = "Sushi", ["dressCode"] = "Glam", ["dueDate"] = time.ToServerString(time.GetLocalTime().AddHours(1)), ["guests"] = new JsonArray(guest(host["playerId"].ToString(), 4), guest(me, 1)) });
+                run.Get<ModelSyncService>().ForceImmediateSync();
+                Assert.True(GameRun.RunUntil(() => run.Get<PartyInvitationSharedModel>().GetUpcomingParties().Any(), 2000));
+
+                // The host greets her with a gift; opening it starts the face-off; then the host's friend request; home.
+                var controller = GoToParty(run, party["id"].ToString());
+                var hostSpot = controller.avatars.guestsInParty.Single();
+                Assert.Equal(host["playerId"].ToString(), hostSpot.data.guestId);
+                Assert.False(controller.playMusicButton.gameObject.activeSelf);
+                var chat = hostSpot.conversation.answersList;
+                chat.ItemList.Single().OnClick();
+                Assert.True(GameRun.RunUntil(() => hostSpot.giftPlaceHolder.GetComponentInChildren<GiveRewardBtn>() != null, 100));
+                hostSpot.giftPlaceHolder.GetComponentInChildren<GiveRewardBtn>().OnClick();
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<FashionFaceoffRankPanelView>() != null, 400));
+                Object.FindObjectOfType<FashionFaceoffRankPanelView>().OnContinueClick();
+                Assert.True(GameRun.RunUntil(() => chat.ItemList.Count == 2, 200));
+                chat.ItemList.First().OnClick();
+                var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Home" && scenes.IsCurrentSceneReady, 2000));
+                Assert.Equal(RelationStatus.Invite, run.Get<RelationSharedModel>().GetRelation(host["playerId"].ToString()).status);
             }
         }
 
@@ -320,20 +356,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Her upcoming party's slot: go. The open house brings another player (returned) as a random guest. Once the
-        /// scene has loaded, its content shows and the controller runs the opening movie.
+        /// Her upcoming party's slot: go. Once the scene has loaded, its content shows and the controller runs the opening movie.
         /// </summary>
-        static PartyControllerView GoToHerParty(GameRun run, PartyInvitationSharedData party, out string guest)
+        static PartyControllerView GoToParty(GameRun run, string partyId)
         {
             var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
-            guest = Call(run, "players?playerId=0", null, new JsonObject())["playerId"].ToString();
             GameObject content = null;
             UnityEngine.SceneManagement.SceneManager.SceneBuilders["HomeParty"] = scene => content = PartyScene();
-            run.Get<GotoPartySignal>().Dispatch(party.id);
+            run.Get<GotoPartySignal>().Dispatch(partyId);
             Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "HomeParty" && scenes.IsCurrentSceneReady, 2000));
             content.SetActive(true);
             var controller = content.GetComponentInChildren<PartyControllerView>();
-            Assert.True(GameRun.RunUntil(() => controller.partyState == PartyControllerView.PartyState.Music && controller.endPartyButton.gameObject.activeSelf, 400));
+            Assert.True(GameRun.RunUntil(() => !controller.movieModeView.movieModeMask.activeSelf, 400));
             return controller;
         }
 
