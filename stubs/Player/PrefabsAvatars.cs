@@ -23,6 +23,8 @@ namespace Player
         {
             PlayerAvatar = Avatar(typeof(PlayerAvatar));
             LocalPlayerAvatar = Avatar(typeof(LocalPlayerAvatar));
+            // The animated model passes its clips' events on (the selfie's); there are no clips, so a test sends them.
+            LocalPlayerAvatar.AddComponent<AnimationEventHandler>();
             // A blank item for each outfit and makeup item asset the game data names.
             foreach (var item in GameData("outfit_item_config").Concat(GameData("makeup_item_config")))
                 Prefab((string)item["itemProperty"]["asset"], typeof(DressupItem));

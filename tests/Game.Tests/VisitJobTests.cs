@@ -47,6 +47,45 @@ namespace Game.Tests
             Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Visit" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 3000));
         }
 
+        /// <summary>The Visit scene's pieces VisitHandler reads: the host's chat bubble and controller, the exit button, the
+        /// closet, and the selfie's parts (her avatar's spot, the host's, the capture camera and the main camera).</summary>
+        static VisitHandler VisitScene()
+        {
+            var root = new UnityEngine.GameObject("Visit");
+            root.SetActive(false);
+            var main = JobScenes.Part<UnityEngine.Camera>(root, "Main");
+            main.gameObject.tag = "MainCamera";
+            var handler = JobScenes.Part<VisitHandler>(root, "Handler");
+            handler.conv = JobScenes.Part<ConversationView>(root, "Bubble");
+            handler.conv.layoutView = handler.conv.gameObject.AddComponent<ConversationLayoutView>();
+            handler.conv.answersList = JobScenes.Part<AnswersListView>(handler.conv.gameObject, "Answers");
+            handler.conversationController = JobScenes.Part<ConversationController>(root, "Chat");
+            handler.exitButton = JobScenes.Part<SwitchSceneBtn>(root, "Exit");
+            handler.exitButton.goToScene = "Home";
+            handler.inventoryOpenClose = JobScenes.Part<InnerPopUpOpenClose>(root, "Closet");
+            handler.closetDoor = handler.closetHint = JobScenes.Part<UnityEngine.Transform>(root, "Door").gameObject;
+            var selfie = handler.selfieController = JobScenes.Part<VisitSelfieController>(root, "Selfie");
+            selfie.playerAvatar = JobScenes.Part<TabTale.CityGirl.AvatarSystem.LocalAvatarZone>(root, "Player");
+            selfie.hostAvatarTransform = JobScenes.Part<UnityEngine.Transform>(root, "Host");
+            selfie.captureBoth = JobScenes.Part<CaptureAvatarTexture>(root, "Capture");
+            selfie.captureBoth.snapshotCamera = selfie.captureBoth.gameObject.AddComponent<UnityEngine.Camera>();
+            selfie.selfieBGTexture = new UnityEngine.Texture2D(8, 8, UnityEngine.TextureFormat.ARGB32, false);
+            root.SetActive(true);
+            return handler;
+        }
+
+        /// <summary>Her answers to VisitHandler's welcome and selfie lines; then the selfie clip's event (no clips here) starts the capture.</summary>
+        static void TakeSelfie(VisitHandler handler)
+        {
+            var chat = handler.conv.answersList;
+            Assert.True(GameRun.RunUntil(() => chat.ItemList.Count == 1 && handler.selfieController.playerAvatar.Avatar != null, 200));
+            chat.ItemList[0].OnClick();
+            GameRun.RunUntil(() => false, 20);
+            chat.ItemList[0].OnClick();
+            GameRun.RunUntil(() => false, 20);
+            handler.selfieController.playerAvatar.GetComponentInChildren<TabTale.CityGirl.AvatarSystem.AnimationEventHandler>().SelfieTrigger();
+        }
+
         [Fact]
         public void U26_VisitingAPlayerBringsHerOutfitIntoTheVisitSceneAndTheGradeReachesHer()
         {
@@ -67,10 +106,20 @@ namespace Game.Tests
                 Assert.Equal(zone.transform, zone.Avatar.transform.parent);
                 Assert.Equal(HostOutfit.OrderBy(i => i), zone.Avatar.Outfit.Values.Select(b => b.Item.name.Replace("(Clone)", "")).OrderBy(i => i));
 
-                visits.SendGradeToServer(hostId, VisitGrades.B);
+                // After the selfie (its panel's Done), she grades her C through the chat's options; the result line's OK sends it.
+                var handler = VisitScene();
+                TakeSelfie(handler);
+                Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>() != null, 300));
+                UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>().doneButton.OnPointerClick(null);
+                var chat = handler.conv.answersList;
+                foreach (int answer in new[] { 0, 2, 0 })
+                {
+                    GameRun.RunUntil(() => false, 20);
+                    chat.ItemList[answer].OnClick();
+                }
                 var host = run.Server.Store.Get(long.Parse(hostId));
                 Assert.True(GameRun.RunUntil(() => host.Shared["rating_shared"].AsArray().Count == 1, 3000));
-                Assert.Equal((int)System.Math.Round(VisitGrades.B), (int)host.Shared["rating_shared"][0]["row"]["score"]);
+                Assert.Equal((int)System.Math.Round(VisitGrades.C), (int)host.Shared["rating_shared"][0]["row"]["score"]);
             }
         }
 
@@ -133,23 +182,17 @@ namespace Game.Tests
                 var player = run.Get<PlayerStateModel>();
                 Visit(run, hostId);
 
-                // VisitHandler's steps: the visit record, then (once the selfie is taken) the panel and both uploads.
-                // Taking the selfie itself (the avatars' animation and a render) can't run here; a blank texture stands for it.
-                shared.CreateSharedVisitData(visits.VisitData);
-                var selfie = new UnityEngine.Texture2D(4, 4, UnityEngine.TextureFormat.ARGB32, false);
-                shared.selfieTexture = selfie;
-                shared.SetVisitDate();
-                run.Get<OpenVisitSelfiePanelSignal>().Dispatch(shared.currentVisitData);
+                // VisitHandler's chat: the welcome, then the selfie, taken, shown and uploaded.
+                TakeSelfie(VisitScene());
+                var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
                 string url = null;
-                visits.UploadVisitDetails(shared.currentVisitData).Done(ok => visits.UploadImage(shared.currentVisitData.id, selfie).Done(u => url = u));
-                Assert.True(GameRun.RunUntil(() => url != null, 3000));
+                Assert.True(GameRun.RunUntil(() => !string.IsNullOrEmpty(url = (string)me.Shared["visit_shared"].AsArray().FirstOrDefault()?["row"]["selfieURL"]), 3000));
+                Assert.NotNull(shared.selfieTexture);
 
                 var host = run.Server.Store.Get(long.Parse(hostId));
                 var row = host.Shared["visit_shared"].AsArray().Single()["row"];
                 Assert.Equal(shared.currentVisitData.id, (string)row["id"]);
                 Assert.NotNull(run.Server.Store.LoadFile(url.Substring(url.LastIndexOf('/') + 1)));
-                var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
-                Assert.True(GameRun.RunUntil(() => me.Shared["visit_shared"].AsArray().Any(r => (string)r["row"]["selfieURL"] == url), 3000));
 
                 // The selfie panel's Done (twice: credited once), then home, where pending rewards are collected.
                 int xp = player.GetState().xp;

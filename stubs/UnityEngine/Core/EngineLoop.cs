@@ -14,7 +14,7 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called: Run returns.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>One frame: time advances, scene loads, Start, Update, Invoke, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>One frame: time advances, scene loads, Start, Update, Invoke, coroutines, LateUpdate, cameras render, end of frame, destroys.</summary>
         public static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -24,6 +24,7 @@ namespace UnityEngine
             Scheduler.RunInvokes();
             Scheduler.RunCoroutines();
             Engine.Broadcast("LateUpdate", true);
+            Camera.RenderEnabled();
             Scheduler.RunEndOfFrame();
             Engine.FlushDestroys();
         }

@@ -9,16 +9,21 @@ namespace UnityEngine
     internal static class Messages
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        private static readonly Dictionary<(Type, string, Type), MethodInfo> s_cache = new Dictionary<(Type, string, Type), MethodInfo>();
+        private static readonly Dictionary<(Type, string, Type, Type), MethodInfo> s_cache = new Dictionary<(Type, string, Type, Type), MethodInfo>();
 
         // The most derived method with this name taking no argument (argType null) or one argument of argType.
         internal static MethodInfo Find(Type type, string name, Type argType)
         {
-            var key = (type, name, argType);
+            return FindWith(type, name, argType == null ? Type.EmptyTypes : new[] { argType });
+        }
+
+        // The same, taking the arguments of these types.
+        private static MethodInfo FindWith(Type type, string name, Type[] args)
+        {
+            var key = (type, name, args.Length > 0 ? args[0] : null, args.Length > 1 ? args[1] : null);
             MethodInfo found;
             if (s_cache.TryGetValue(key, out found))
                 return found;
-            var args = argType == null ? Type.EmptyTypes : new[] { argType };
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
             {
                 found = t.GetMethod(name, Flags, null, args, null);
@@ -46,6 +51,12 @@ namespace UnityEngine
         {
             var method = Find(target.GetType(), name, argType);
             return method == null ? null : Call(target, method, new[] { arg });
+        }
+
+        internal static object Send(Object target, string name, Type argType1, Type argType2, object arg1, object arg2)
+        {
+            var method = FindWith(target.GetType(), name, new[] { argType1, argType2 });
+            return method == null ? null : Call(target, method, new[] { arg1, arg2 });
         }
 
         internal static object Call(object target, MethodInfo method, object[] args)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera: holds its settings and converts between world, viewport and screen points; nothing is rendered.
+// Stand-in for Unity's Camera: holds its settings and converts between world, viewport and screen points; nothing is drawn, but its scripts get OnRenderImage.
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -27,7 +27,26 @@ namespace UnityEngine
             get { return PixelHeight > 0 ? (float)PixelWidth / PixelHeight : 1f; }
         }
 
-        public void Render() { }
+        private static readonly System.Collections.Generic.List<Camera> s_cameras = new System.Collections.Generic.List<Camera>();
+
+        public Camera() { s_cameras.Add(this); }
+
+        // Nothing is drawn: the scripts on the camera's object get OnRenderImage with a blank picture of the target's size.
+        public void Render()
+        {
+            var target = targetTexture ?? new RenderTexture(PixelWidth, PixelHeight, 24, RenderTextureFormat.ARGB32);
+            foreach (var c in gameObject.m_components.ToArray())
+                if (c is MonoBehaviour && !c.m_destroyed && ((MonoBehaviour)c).isActiveAndEnabled)
+                    Messages.Send(c, "OnRenderImage", typeof(RenderTexture), typeof(RenderTexture), target, target);
+        }
+
+        // Once a frame, as the engine does, every enabled camera renders.
+        internal static void RenderEnabled()
+        {
+            s_cameras.RemoveAll(c => c.m_destroyed);
+            foreach (var c in s_cameras.ToArray())
+                if (c.isActiveAndEnabled) c.Render();
+        }
 
         // Settings and placement are copied, as the engine does.
         public void CopyFrom(Camera other)
