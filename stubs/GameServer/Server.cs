@@ -21,6 +21,7 @@ namespace GameServer
         readonly HttpListener _listener = new HttpListener();
         readonly object _lock = new object();
         Thread _thread;
+        bool _stopped;
 
         public Server(Settings settings)
         {
@@ -45,6 +46,8 @@ namespace GameServer
         {
             if (_listener.IsListening) _listener.Stop();
             _listener.Close();
+            // A request being answered finishes writing its store first; none is answered after.
+            lock (_lock) _stopped = true;
         }
 
         void Loop()
@@ -78,7 +81,7 @@ namespace GameServer
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     body = reader.ReadToEnd();
                 lock (_lock)
-                    reply = Route(context.Request, body);
+                    reply = _stopped ? Error(503, 503, "Service Unavailable", "stopped") : Route(context.Request, body);
             }
             catch (Exception e)
             {

@@ -183,7 +183,8 @@ namespace Game.Tests
                 Visit(run, hostId);
 
                 // VisitHandler's chat: the welcome, then the selfie, taken, shown and uploaded.
-                TakeSelfie(VisitScene());
+                var handler = VisitScene();
+                TakeSelfie(handler);
                 var me = run.Server.Store.Get(run.Server.Store.Players.Min(p => p.Id));
                 string url = null;
                 Assert.True(GameRun.RunUntil(() => !string.IsNullOrEmpty(url = (string)me.Shared["visit_shared"].AsArray().FirstOrDefault()?["row"]["selfieURL"]), 3000));
@@ -194,13 +195,20 @@ namespace Game.Tests
                 Assert.Equal(shared.currentVisitData.id, (string)row["id"]);
                 Assert.NotNull(run.Server.Store.LoadFile(url.Substring(url.LastIndexOf('/') + 1)));
 
-                // The selfie panel's Done (twice: credited once), then home, where pending rewards are collected.
+                // The selfie panel's Done (twice: credited once); then the chat's "I'm done", no to the friend request, and the
+                // exit button home, where pending rewards are collected.
                 int xp = player.GetState().xp;
                 Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>() != null, 100));
                 var panel = UnityEngine.Object.FindObjectOfType<VisitSelfiePanel>();
                 panel.doneButton.OnPointerClick(null);
                 panel.doneButton.OnPointerClick(null);
-                GameApplication.Instance.SceneManager.SwitchScene("Home");
+                foreach (int answer in new[] { 2, 1 })
+                {
+                    GameRun.RunUntil(() => false, 20);
+                    handler.conv.answersList.ItemList[answer].OnClick();
+                }
+                Assert.True(GameRun.RunUntil(() => handler.exitButton.gameObject.activeSelf, 100));
+                handler.exitButton.OnClick();
                 Assert.True(GameRun.RunUntil(() => GameApplication.Instance.SceneManager.CurrentScene == "Home" && GameApplication.Instance.SceneManager.IsCurrentSceneReady, 3000));
                 GameRun.RunUntil(() => false, 20);
                 Assert.Equal(xp + 10, player.GetState().xp);
