@@ -1,7 +1,7 @@
 // Stand-in for the avatar engine's prefab assets (see Prefabs.cs): a blank avatar holding the avatar components and
-// the doll's fields their code reads (a body mesh on one bone; no art or animation), and blank item prefabs for the outfit the
-// visit test's host wears. AvatarEngine takes the avatar as a serialized field (Program.cs hands it over). The local player's
-// avatar (localPlayerPrefab) is left out: with it, every outfit change waits for item prefabs that aren't shipped.
+// the doll's fields their code reads (a body mesh on one bone; no art or animation), for other players and for the local
+// player, and a blank item prefab for each outfit and makeup item of the game data. AvatarEngine takes the avatars as
+// serialized fields (Program.cs hands them over).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
