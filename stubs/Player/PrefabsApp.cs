@@ -65,6 +65,12 @@ namespace Player
                 Prefab(ItemPropertyData.GetAssetThumb(asset), typeof(RectTransform), typeof(Image));
         }
 
+        private static void BuildRateUsPanel()
+        {
+            var p = Prefab("RateUs/RateUsPanel", typeof(RateUsPanelView));
+            p.GetComponent<RateUsPanelView>().dontShowAgainToggle = Child<Toggle>(p, "DontShowAgain");
+        }
+
         private static Sprite Icon()
         {
             return Sprite.Create(new Texture2D(1, 1, TextureFormat.ARGB32, false), new Rect(0, 0, 1, 1), Vector2.zero);

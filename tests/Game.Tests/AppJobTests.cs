@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DeltaDNA;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
@@ -206,20 +207,51 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U34_RatePanelIsAskedForOnceThePointsAddUpThenTheCountStartsOver()
+        public void U34_TheRatePanelOpensOnceThePointsAddUpItsAnswerGoesToAnalyticsAndDontShowAgainStopsIt()
         {
             using (var run = new GameRun())
             {
                 var point = run.Get<RateUsSatisfactionPointSignal>();
                 var modals = run.Get<IModalityManager>();
-                for (int i = 0; i < 9; ++i) point.Dispatch("JobDone", false);
-                Assert.Equal(9, PlayerPrefs.GetValue(RateUs.Points, 0));
-                Assert.Null(modals.GetById("RateUs/RateUsPanel"));
+                var events = Singleton<DDNA>.Instance.Recorded;
+                events.Clear();
+                System.Func<RateUsPanelView> panel = () => { GameRun.RunUntil(() => false, 5); return Object.FindObjectsOfType<RateUsPanelView>().SingleOrDefault(); };
+                System.Action<RateUsPanelView, string> closesWith = (view, answer) =>
+                {
+                    Assert.True(GameRun.RunUntil(() => modals.GetById("RateUs/RateUsPanel") == null && view == null, 100));
+                    Assert.Contains(answer, events.Last(e => e.Name == "rateUsPopUp").ToString());
+                };
 
-                point.Dispatch("JobDone", false);
-                Assert.NotNull(modals.GetById("RateUs/RateUsPanel"));
+                // RateUsRequiredPoints is 10 and RateUsTimeDelta 0 minutes: nine job points ask nothing, the tenth opens one panel.
+                for (int i = 0; i < 9; ++i) point.Dispatch("Job complete", false);
+                Assert.Null(panel());
+                point.Dispatch("Job complete", false);
+                var rate = panel();
                 Assert.Equal(0, PlayerPrefs.GetValue(RateUs.Points, 0));
-                Assert.Equal("JobDone", PlayerPrefs.GetValue("RateUsTrigger", string.Empty));
+                var console = System.Console.Out;
+                var log = new System.IO.StringWriter();
+                System.Console.SetOut(log);
+                try { rate.OnRateClick(); }
+                finally { System.Console.SetOut(console); }
+                Assert.Contains("Application.OpenURL: " + VersionInfo.StoreUrl, log.ToString());
+                closesWith(rate, "\"triggerReason\":\"Job complete\",\"rateUsResult\":\"rate\",\"dontShowMeAgain\":false");
+
+                // A level up is a large point: it alone opens the panel again; a plain not now lets it come back.
+                point.Dispatch("LevelUp", true);
+                var levelUp = panel();
+                levelUp.OnNotNowClick();
+                closesWith(levelUp, "\"triggerReason\":\"LevelUp\",\"rateUsResult\":\"notNow\",\"dontShowMeAgain\":false");
+                for (int i = 0; i < 10; ++i) point.Dispatch("Job complete", false);
+                var notNow = panel();
+                notNow.dontShowAgainToggle.isOn = true;
+                notNow.OnNotNowClick();
+                closesWith(notNow, "\"triggerReason\":\"Job complete\",\"rateUsResult\":\"notNow\",\"dontShowMeAgain\":true");
+                Assert.True(PlayerPrefs.GetValue(RateUs.NeverShow, false));
+
+                point.Dispatch("LevelUp", true);
+                for (int i = 0; i < 10; ++i) point.Dispatch("Job complete", false);
+                Assert.Null(panel());
+                Assert.Equal(3, events.Count(e => e.Name == "rateUsPopUp"));
             }
         }
 
