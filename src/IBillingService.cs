@@ -9,5 +9,12 @@ namespace TabTale
 		void InitBilling();
 
 		void PurchaseItem(string itemId);
+
+		bool IsInitialised { get; }
+
+		/// <summary>
+		/// The store's price of the product, in the player's currency; empty when unknown.
+		/// </summary>
+		string GetLocalizedPriceString(string itemId);
 	}
 }
