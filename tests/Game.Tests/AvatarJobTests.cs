@@ -148,8 +148,19 @@ namespace Game.Tests
                 int energy = player.GetState().energy;
                 int cash = currency.GetQuantity("Cash");
 
-                run.Get<StoreBuyEnergySignal>().Dispatch(new List<CostData> { new CostData("Diamonds", 2) }, 5, Vector3.zero, null);
-                run.Get<StoreBuyCashSignal>().Dispatch("CashPack1", Vector3.zero, null);
+                var modals = run.Get<IModalityManager>();
+                var hud = JobScenes.Hud();
+
+                // +Energy opens the store on its energy tab; the pack's buy button spends its diamonds and closes the store.
+                hud.OnEnergyBarClicked();
+                var pack = JobScenes.StoreItem(modals, "Energy", "EnergyPack1");
+                Assert.Equal(new[] { "2", "5" }, new[] { pack.uiPrice.text, pack.uiProductVarNone.text });
+                pack.GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(null);
+                Assert.True(GameRun.RunUntil(() => modals.GetById(StoreView.PathToResource) == null, 100));
+                hud.OnCashBarClicked();
+                var sale = JobScenes.StoreItem(modals, "Cash", "CashPack1");
+                Assert.Equal(new[] { "5", "500" }, new[] { sale.uiPrice.text, sale.uiProductVarNone.text });
+                sale.GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(null);
                 GameRun.RunUntil(() => false, 100);
                 // The pickups land on the HUD: each pending reward is collected (twice here: credited once).
                 var pending = run.Get<PendingRewardsStateModel>().GetState().items.ToList();
@@ -158,6 +169,11 @@ namespace Game.Tests
 
                 Assert.Equal(diamonds - 2 - 5, currency.GetQuantity("Diamonds"));
                 Assert.Equal(energy + 5, player.GetState().energy);
+                Assert.Equal(cash + 500, currency.GetQuantity("Cash"));
+                // 3 diamonds are too few for the sale: nothing is charged or credited and the diamonds tab opens.
+                sale.GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(null);
+                Assert.Equal(diamonds - 2 - 5, currency.GetQuantity("Diamonds"));
+                Assert.NotNull(JobScenes.StoreItem(modals, "Diamonds", "com.example.citygirl.pack1"));
                 Assert.Equal(cash + 500, currency.GetQuantity("Cash"));
                 run.Get<ModelSyncService>().ForceImmediateSync();
                 var server = run.Server.Store.Players.Single();

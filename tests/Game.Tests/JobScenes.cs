@@ -49,5 +49,43 @@ namespace Game.Tests
             root.SetActive(true);
             return bubble;
         }
+
+        /// <summary>The HUD: its view and its cash, diamonds, energy and level counters.</summary>
+        public static HudView Hud()
+        {
+            var root = new GameObject("Hud");
+            root.SetActive(false);
+            var hud = Part<HudView>(root, "Hud");
+            hud.cashView = Counter<HudPropertyView, UIAnimtedInt>(root, "Cash");
+            hud.diamondsView = Counter<HudPropertyView, UIAnimtedInt>(root, "Diamonds");
+            hud.energyView = Counter<HudEnergyView, UIAnimtedBar>(root, "Energy");
+            hud.levelView = Counter<HudLevelView, UIAnimtedBar>(root, "Level");
+            hud.levelView.levelTxt = Part<Text>(hud.levelView.gameObject, "LevelText");
+            root.SetActive(true);
+            return hud;
+        }
+
+        /// <summary>The open store's item of the id, once the store shows it on the tab; null if it does not within 60 frames.</summary>
+        public static StoreItemView StoreItem(IModalityManager modals, string tab, string id)
+        {
+            StoreItemView item = null;
+            GameRun.RunUntil(() =>
+            {
+                var store = (modals.GetById(StoreView.PathToResource) as AppModalHandle)?.View?.GetComponent<StoreView>();
+                item = store?.tabListView.SelectedItem?.id == tab ? store.GetComponentsInChildren<StoreItemView>().FirstOrDefault(i => i.GetId() == id) : null;
+                return item != null;
+            }, 60);
+            return item;
+        }
+
+        static TView Counter<TView, TValue>(GameObject root, string name) where TView : HudPropertyView where TValue : UIAnimtedInt
+        {
+            var view = Part<TView>(root, name);
+            var value = Part<TValue>(view.gameObject, "Value");
+            value.valueTxt = value.gameObject.AddComponent<Text>();
+            if (value is UIAnimtedBar bar) bar.slider = Part<Slider>(value.gameObject, "Slider");
+            view.animValue = value;
+            return view;
+        }
     }
 }

@@ -46,10 +46,17 @@ namespace Game.Tests
                 run.Get<PurchaseIAPSignal>().AddListener(results.Add);
                 Singleton<DDNA>.Instance.Recorded.Clear();
 
-                run.Get<IAPPurchaseRequestSignal>().Dispatch("com.example.citygirl.pack1");
+                // +Diamonds opens the store on its in-app tab; the pack's buy button asks billing, which declines.
+                var modals = run.Get<IModalityManager>();
+                Hud().OnDiamondBarClicked();
+                var pack = StoreItem(modals, "Diamonds", "com.example.citygirl.pack1");
+                Assert.Equal("50", pack.uiProductVarNone.text);
+                pack.GetComponentInChildren<Button>().OnPointerClick(null);
                 GameRun.RunUntil(() => false, 25);
                 Assert.Equal(PurchaseIAPResultCode.Failed, results.Single().result);
                 Assert.Equal(BillerErrors.PAYMENT_DECLINED, results.Single().error);
+                Assert.Equal("Purchase failed", ((AppModalHandle)modals.GetById("GeneralDialog")).View.GetComponent<GeneralDialogView>().title.text);
+                Assert.True(pack.gameObject.activeInHierarchy);
 
                 // The store pays: the receipt goes to the receipt validation server, which doesn't verify it here.
                 UnityPurchasing.DeliverPaidPurchaseForTest("com.example.citygirl.pack1", "receipt-1", "transaction-1");
