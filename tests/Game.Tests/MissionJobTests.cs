@@ -83,7 +83,7 @@ namespace Game.Tests
                 var currency = run.Get<CurrencyStateModel>();
                 var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
 
-                WorkJob(run, "TutorialJob", 1);
+                WorkJob(run, "TutorialJob", run.Get<JobStateModel>().GetJobProgressSize()); // the full bar
                 Assert.Equal(new[] { "Success", "InProgress" }, mission.tasks.OrderBy(t => t.index).Select(t => t.status));
 
                 // The second task: anything bought at Street Fashion.
