@@ -62,7 +62,11 @@ namespace TabTale.CityGirl
         public List<SkillConfigData> GetBuyableSkills(SkillStateData skillsState)
         {            
             var buyableSkills = new List<SkillConfigData>();
-
+            // The skills of the player's state, as their configs (copies), in the configs' order.
+            buyableSkills.AddRange(_configs
+                .Where(config => skillsState.skills.Any(skill => skill.id == config.id))
+                .OrderBy(config => config.index)
+                .Select(config => config.Clone() as SkillConfigData));
             return buyableSkills;
         }
 

@@ -93,6 +93,9 @@ namespace TabTale
                 }
             }
 
+            // Kept across scene loads, as views like LevelUpPanelView (which reopens itself at a
+            // scene load) and HandlePendingDialogCommand (which skips a pending dialog still open) expect.
+            Object.DontDestroyOnLoad(instance);
             _view = instance.GetComponent<AppModalView>() ?? instance.AddComponent<AppModalView>();
             _view.Bind(this);
             DeliverData(instance);

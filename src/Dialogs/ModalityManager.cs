@@ -6,7 +6,8 @@ namespace TabTale
     /// <summary>
     /// The modality manager service, a component of the application object. Open modals form a
     /// stack (the last opened on top); waiting ones open in the order they came, the frame after
-    /// the stack empties. A modal whose view goes with its scene counts as closed.
+    /// the stack empties. Modal views are kept across scene loads; one destroyed otherwise
+    /// counts as closed.
     /// </summary>
     public class ModalityManager : MonoService, IModalityManager
     {

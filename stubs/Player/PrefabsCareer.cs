@@ -1,5 +1,5 @@
-// Stand-in for the game's career prefabs (level up, skills, job finished): blank placeholders holding the views
-// and the fields their code reads.
+// Stand-in for the game's career prefabs (level and rank up, skills, skill level up, job contract, job finished):
+// blank placeholders holding the views and the fields their code reads.
 using System.Collections.Generic;
 using TabTale;
 using TabTale.CityGirl;
@@ -11,7 +11,18 @@ namespace Player
     {
         private static void BuildLevelUpModal()
         {
-            var p = Prefab("LevelUp/LevelUpModal", typeof(AppModalView), typeof(LevelUpPanelView));
+            LevelUpPanel("LevelUp/LevelUpModal");
+        }
+
+        /// <summary>RankUpCommand's pending dialog: the level-up panel's view, which shows and collects any pending dialog's rewards.</summary>
+        private static void BuildRankUpPanel()
+        {
+            LevelUpPanel("Ranks/RankUpPanel");
+        }
+
+        private static void LevelUpPanel(string path)
+        {
+            var p = Prefab(path, typeof(AppModalView), typeof(UnityEngine.Animator), typeof(LevelUpPanelView));
             var view = p.GetComponent<LevelUpPanelView>();
             view.rewardsList = Child<RewardBoxesListView>(p, "Rewards");
             view.unlockedItemsListView = Child<LevelUpUnlockedItemsListView>(p, "Unlocked");
@@ -57,6 +68,35 @@ namespace Player
             requirement.GetComponent<RequirementItemView>().uiCheckmark = Child<Image>(requirement, "Checkmark");
             row.skillRequirementListView.prefabData.itemPrefab = requirement;
             list.prefabData.itemPrefab = item;
+        }
+
+        private static void BuildSkillLevelUpPanel()
+        {
+            var panel = Prefab("Skills/SkillLevelUpPanel", typeof(SkillLevelUpPanel)).GetComponent<SkillLevelUpPanel>();
+            panel.message = Child<Text>(panel.gameObject, "Message");
+            panel.uiOkButton = Child<Button>(panel.gameObject, "Ok");
+            panel.icon = Child<Image>(panel.gameObject, "Icon");
+        }
+
+        private static void BuildJobContract()
+        {
+            var p = Prefab("Work/JobContract", typeof(AnimatorModalView), typeof(JobContractView));
+            var view = p.GetComponent<JobContractView>();
+            view.jobTitleTxt = Child<Text>(p, "Title");
+            view.noReqContainer = Child<UnityEngine.Transform>(p, "NoRequirements").gameObject;
+            view.noReqTxt = Child<Text>(view.noReqContainer, "Text");
+            view.jobReqContainer = Child<UnityEngine.Transform>(p, "Requirements").gameObject;
+            view.jobReqList = Child<JobContractItemReqList>(view.jobReqContainer, "List");
+            view.jobTimeContainer = Child<UnityEngine.Transform>(p, "Time").gameObject;
+            view.jobTimeTxt = Child<Text>(view.jobTimeContainer, "Text");
+            view.startBtn = Child<Button>(p, "Sign");
+            view.disabledStartBtn = Child<Button>(p, "SignDisabled");
+            var item = new UnityEngine.GameObject("Requirement", typeof(UnityEngine.Animator), typeof(JobContractItemReqView));
+            var row = item.GetComponent<JobContractItemReqView>();
+            row.isRestrictionMetToggle = Child<Toggle>(item, "Met");
+            row.descriptionTxt = Child<Text>(item, "Description");
+            row.icon = Child<Image>(item, "Icon");
+            view.jobReqList.prefabData.itemPrefab = item;
         }
 
         private static void BuildJobFinishedPanel()

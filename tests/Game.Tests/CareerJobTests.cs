@@ -55,17 +55,21 @@ namespace Game.Tests
                 Assert.True(GameRun.RunUntil(() => jobs.currentJob.stage == "Working", 40));
                 GameRun.RunUntil(() => false, 2);
 
-                while (modals.GetById("Work/JobFinishedPanel") == null && jobs.currentJob.progress < 100)
+                int clicks = 0;
+                while (modals.GetById("Work/JobFinishedPanel") == null && clicks < 100)
                 {
                     int energy = player.GetState().energy, progress = jobs.currentJob.progress;
                     var button = Object.FindObjectsOfType<EnergyActionButtonView>().First(b => b.isActiveAndEnabled);
                     bool fills = button.CurrentFill + 1 == button.numOfClicksToFill;
                     button.OnClick();
+                    clicks++;
                     Assert.Equal(energy - 1, player.GetState().energy);
                     Assert.Equal(progress + (fills ? button.numOfClicksToFill : 0), jobs.currentJob.progress);
                     GameRun.RunUntil(() => false, 40);
                 }
-                Assert.True(jobs.currentJob.progress > 0);
+                // Level 1's bar is 20 points, a point a click, counted as each action fills (the last may pass it).
+                Assert.InRange(clicks, 20, 22);
+                Assert.Equal(clicks, jobs.currentJob.progress);
 
                 // The HUD collects the click rewards; then the finished panel's Collect gives one reward per star.
                 run.Get<CollectPendingRewardsSignal>().Dispatch(pending.GetState().items.ToList());
@@ -92,18 +96,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStyleMeterChatsOkEndsTheChatAndOpensTheStyleMeter()
+        public void U9_TheFirstChatOpensTheContractItsSignStartsTheJobAndTheStyleMetersChatOkOpensTheStyleMeter()
         {
             using (var run = new GameRun())
             {
                 Mission2JobInItsScene(run);
-                run.Get<JobStateModel>().SetStage("StyleMeter"); // the job's first chat is done
+                run.Get<JobStateModel>().SetStage("FirstChat");
+                // The player meets the job's requirements: level 2 and street shoes.
+                run.Get<PlayerStateModel>().GetState().level = 2;
+                run.Get<OutfitStateModel>().SelectOutfitItem("CanvasShoes");
                 bool opened = false;
                 run.Get<OpenStyleMeterSignal>().AddListener(() => opened = true);
                 var bubble = WorkScene(run.Get<JobStateModel>().currentJob.GetConfig());
 
+                // The job has a restriction, so the first chat's answer opens its contract: both rows met, Sign shown.
+                Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count == 2, 40));
+                bubble.answersList.ItemList.First().OnClick();
+                var modals = run.Get<IModalityManager>();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Work/JobContract") != null, 40));
+                var contract = ((AppModalHandle)modals.GetById("Work/JobContract")).View.GetComponent<JobContractView>();
+                Assert.Equal("Street Style Shoot", contract.jobTitleTxt.text);
+                Assert.Equal(2, contract.jobReqList.ItemList.Count(row => row.IsRestrictionMet()));
+                Assert.True(contract.startBtn.gameObject.activeSelf);
+                contract.OnStartJobPressed();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Work/JobContract") == null, 40));
+
                 // The photographer's line has no answers of its own: its Ok ends the chat.
-                Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count > 0, 40));
+                Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count == 1, 60));
                 bubble.answersList.ItemList.Single().OnClick();
                 Assert.True(GameRun.RunUntil(() => opened, 40));
 
@@ -252,7 +271,13 @@ namespace Game.Tests
                 Assert.Equal(2, skills.GetLevelOfSkill("Fitness"));
                 Assert.Equal(0, skills.GetSkill("Fitness").progress);
                 Assert.Equal("Success", task.status);
-                Assert.NotNull(run.Get<IModalityManager>().GetById("Skills/SkillLevelUpPanel"));
+                // The level-up panel tells the new level; its OK closes it and the coach's chat starts again.
+                var modals = run.Get<IModalityManager>();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Skills/SkillLevelUpPanel") != null, 40));
+                var panel = ((AppModalHandle)modals.GetById("Skills/SkillLevelUpPanel")).View.GetComponent<SkillLevelUpPanel>();
+                Assert.Equal("Fitness improved to level 2", panel.message.text);
+                panel.uiOkButton.onClick.Invoke();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Skills/SkillLevelUpPanel") == null && bubble.answersList.ItemList.Count == 1, 60));
 
                 run.Get<ModelSyncService>().ForceImmediateSync();
                 var server = run.Server.Store.Players.Single();
@@ -317,10 +342,12 @@ namespace Game.Tests
                 var config = run.Get<SkillConfigModel>().GetConfig("Fitness");
                 run.Get<OpenSkillsDialogSignal>().Dispatch();
                 var panel = Object.FindObjectOfType<SkillsPanelView>();
-                // The list shows the skills GetBuyableSkills gives (none in this code); the row is added as it would be.
+                // The list shows a row for each of the player's skills.
+                var list = panel.skillsItemListView;
+                Assert.Equal(new[] { "Fitness", "Education" }, list.ItemList.Select(row => row._data.id));
                 int level = skills.GetLevelOfSkill("Fitness"), cash = currency.GetQuantity(RewardType.Cash);
 
-                panel.skillsItemListView.AddItem(config).OnLearnPressed();
+                list.ItemList.First().OnLearnPressed();
 
                 Assert.Equal(level + 1, skills.GetLevelOfSkill("Fitness"));
                 Assert.Equal(cash - config.costs[0].value, currency.GetQuantity(RewardType.Cash));
@@ -328,7 +355,7 @@ namespace Game.Tests
                 currency.DecreaseCosts(new List<CostData> { new CostData(RewardType.Diamonds, currency.GetQuantity(RewardType.Diamonds) - 1) });
                 var general = (GeneralDialogService)run.Get<IGeneralDialogService>();
                 general.prefab = new GameObject("GeneralDialog", typeof(ShownDialog));
-                panel.skillsItemListView.AddItem(config).OnSkipPressed();
+                list.ItemList.First().OnSkipPressed();
 
                 Assert.Equal(level + 1, skills.GetLevelOfSkill("Fitness"));
                 Assert.Equal(1, currency.GetQuantity(RewardType.Diamonds));
@@ -392,15 +419,23 @@ namespace Game.Tests
                 Assert.Equal(rank + 1, player.GetState().rank);
                 Assert.Equal("Ranks/RankUpPanel", player.GetState().pendingDialog);
 
-                // The panel's Collect: the rewards go pending, then the HUD collects them (twice here: credited once).
-                var rewards = player.GetState().pendingDialogReward;
+                // The rank-up panel opens with the rank's rewards; its Collect sends them pending and clears the
+                // pending dialog (no reopening at the next scene), then the HUD collects them (twice here: credited once).
+                var modals = run.Get<IModalityManager>();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ranks/RankUpPanel") != null, 40));
+                var panel = ((AppModalHandle)modals.GetById("Ranks/RankUpPanel")).View.GetComponent<LevelUpPanelView>();
+                var rewards = player.GetState().pendingDialogReward.ToList();
+                Assert.Equal(rewards.Count, panel.rewardsList.ItemList.Count);
                 int cash = currency.GetQuantity(RewardType.Cash), diamonds = currency.GetQuantity(RewardType.Diamonds);
-                run.Get<GivePickupRewardsSignal>().Dispatch(new PickupRewardData(rewards, Vector3.zero, true));
-                run.Get<CollectPendingRewardsSignal>().Dispatch(rewards);
-                run.Get<CollectPendingRewardsSignal>().Dispatch(rewards);
+                panel.OnCollectClick();
+                Assert.Equal(string.Empty, player.GetState().pendingDialog);
+                var pending = run.Get<PendingRewardsStateModel>().GetState().items.ToList();
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending);
+                run.Get<CollectPendingRewardsSignal>().Dispatch(pending);
                 GameRun.RunUntil(() => false, 5);
 
                 Assert.NotEmpty(rewards);
+                Assert.Null(modals.GetById("Ranks/RankUpPanel"));
                 Assert.Equal(cash + rewards.Where(r => r.type == RewardType.Cash).Sum(r => r.value), currency.GetQuantity(RewardType.Cash));
                 Assert.Equal(diamonds + rewards.Where(r => r.type == RewardType.Diamonds).Sum(r => r.value), currency.GetQuantity(RewardType.Diamonds));
                 Assert.Empty(run.Get<PendingRewardsStateModel>().GetState().items);
