@@ -60,9 +60,6 @@ namespace Player
             buttons.PickMoreOrDoneButtonsTransform = Child<RectTransform>(buttons.gameObject, "PickMoreOrDone");
             buttons.OpenAnotherButtonTransform = Child<Button>(buttons.gameObject, "OpenAnother").transform;
             buttons.OpenAnotherValueText = Child<Text>(buttons.gameObject, "OpenAnotherValue");
-            // The thumbnails of the dress items the daily gift pool offers at level 1.
-            foreach (var asset in new[] { "OutfitItems/Feet/CanvasShoes/CanvasShoes", "OutfitItems/Earings/Hoops/Hoops" })
-                Prefab(ItemPropertyData.GetAssetThumb(asset), typeof(RectTransform), typeof(Image));
         }
 
         private static Sprite Icon()

@@ -1,7 +1,7 @@
 // Stand-in for the avatar engine's prefab assets (see Prefabs.cs): a blank avatar holding the avatar components and
 // the doll's fields their code reads (a body mesh on one bone; no art or animation), for other players and for the local
-// player, and a blank item prefab for each outfit and makeup item of the game data. AvatarEngine takes the avatars as
-// serialized fields (Program.cs hands them over).
+// player, and a blank item prefab and thumbnail for each outfit and makeup item of the game data. AvatarEngine takes
+// the avatars as serialized fields (Program.cs hands them over).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -25,9 +25,13 @@ namespace Player
             LocalPlayerAvatar = Avatar(typeof(LocalPlayerAvatar));
             // The animated model passes its clips' events on (the selfie's); there are no clips, so a test sends them.
             LocalPlayerAvatar.AddComponent<AnimationEventHandler>();
-            // A blank item for each outfit and makeup item asset the game data names.
+            // A blank item and a blank thumbnail (a UI image) for each outfit and makeup item asset the game data names.
             foreach (var item in GameData("outfit_item_config").Concat(GameData("makeup_item_config")))
-                Prefab((string)item["itemProperty"]["asset"], typeof(DressupItem));
+            {
+                string asset = (string)item["itemProperty"]["asset"];
+                Prefab(asset, typeof(DressupItem));
+                Prefab(TabTale.CityGirl.ItemPropertyData.GetAssetThumb(asset), typeof(RectTransform), typeof(UnityEngine.UI.Image));
+            }
         }
 
         /// <summary>The rows of a game data table (src/GameData/config, beside the resources), or none.</summary>

@@ -1,6 +1,6 @@
 // Stand-in prefabs for the mission and phone area (see Prefabs.cs): the phone call modal (caller and line texts, an
 // answers list of blank answer buttons), the phone modal (one blank panel per screen), the options modal (the sound
-// and music toggles) and the conversation answer rows (text; text with cost and reward boxes).
+// and music toggles), the conversation answer rows (text; text with cost and reward boxes) and the task picker.
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
@@ -53,6 +53,16 @@ namespace Player
             answer.reward = Child<RewardBoxView>(p, "Reward");
             answer.cost = Child<CostBoxView>(p, "Cost");
             answer.cost.amountTxt = Child<Text>(answer.cost.gameObject, "Amount");
+        }
+
+        /// <summary>The picker of a scene's tasks that a scene button shows: its list and a button row with the task's name.</summary>
+        private static void BuildTaskSelectionPanel()
+        {
+            var view = Prefab("Map/TaskSelectionPanel", typeof(RectTransform), typeof(TaskSelectionView)).GetComponent<TaskSelectionView>();
+            view.jobListView = Child<TaskSelectionListView>(view.gameObject, "Tasks");
+            var button = new GameObject("Task", typeof(TaskSelectionButtonView), typeof(Button));
+            button.GetComponent<TaskSelectionButtonView>().uiJobName = Child<Text>(button, "Name");
+            view.jobListView.prefabData.itemPrefab = button;
         }
     }
 }

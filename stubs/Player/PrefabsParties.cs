@@ -28,5 +28,28 @@ namespace Player
             view.rewardsList = Child<RewardBoxesListView>(p, "Rewards");
             view.rewardsList.prefabData.itemPrefab = RewardBoxItem();
         }
+
+        /// <summary>The suggested outfit pack's panel: its texts, close button, popup and a row for each of a pack's three items.</summary>
+        private static void BuildSuggestedOutfitPanel()
+        {
+            var p = Prefab("Party/SuggestedOutfitPanel", typeof(UnityEngine.RectTransform), typeof(InnerPopUpOpenClose), typeof(SuggestedOutfitView));
+            var view = p.GetComponent<SuggestedOutfitView>();
+            view.popUp = p.GetComponent<InnerPopUpOpenClose>();
+            view.uiBuyButtonText = Child<Text>(p, "BuyText");
+            view.uiPartyName = Child<Text>(p, "PartyName");
+            view.uiPriceBeforeDiscount = Child<Text>(p, "PriceBefore");
+            view.uiPriceAfterDiscount = Child<Text>(p, "PriceAfter");
+            view.uiDiscountPercent = Child<Text>(p, "Discount");
+            view.closeButton = Child<Button>(p, "Close");
+            for (int i = 0; i < 3; ++i)
+            {
+                var item = Child<SuggestedOutfitItemView>(p, "Item" + i);
+                item.uiStylePoints = Child<Text>(item.gameObject, "Style");
+                item.uiName = Child<Text>(item.gameObject, "Name");
+                item.uiPrice = Child<Text>(item.gameObject, "Price");
+                item.image = Child<ChildGoLoader>(item.gameObject, "Image");
+                view.itemViews.Add(item);
+            }
+        }
     }
 }

@@ -76,11 +76,5 @@ namespace Player
             view.rewardBoxList.prefabData.itemPrefab = RewardBoxItem();
             return view;
         }
-
-        /// <summary>The thumbnail the expired-borrow modal shows of the item a visit's test borrows (no art).</summary>
-        private static void BuildBorrowedItemThumbnail()
-        {
-            Prefab(TabTale.CityGirl.ItemPropertyData.GetAssetThumb("OutfitItems/Torso/CropTop/CropTop"));
-        }
     }
 }
