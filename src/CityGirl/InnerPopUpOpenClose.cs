@@ -7,12 +7,16 @@ namespace TabTale.CityGirl
 	/// <summary>
 	/// Opens and closes an in-scene panel (closet, shop tag, suggested outfit) together with its
 	/// mask, and tells the HUD to hide while the panel is open unless hideHudElements is off.
-	/// Start events come before the change, complete events after it, with true for open.
+	/// Start events come before the change, complete events after it, with true for open; each
+	/// change is also sent as InnerPopupToggleSignal (open, the panel's position) before completing.
 	/// </summary>
 	public class InnerPopUpOpenClose : GameView
 	{
 		[Inject]
 		public InnerPopUpHideHudElementsSignal innerPopUpHideHudElementsSignal { get; set; }
+
+		[Inject]
+		public InnerPopupToggleSignal innerPopupToggleSignal { get; set; }
 
 		public bool hideHudElements = true;
 		public GameObject maskGameObject;
@@ -51,6 +55,8 @@ namespace TabTale.CityGirl
 				maskGameObject.SetActive(open);
 			if (_hidHud && innerPopUpHideHudElementsSignal != null)
 				innerPopUpHideHudElementsSignal.Dispatch(open, gameObject.name);
+			if (innerPopupToggleSignal != null)
+				innerPopupToggleSignal.Dispatch(open, transform.position);
 			OnToggleAnimCompleteEvent(open);
 		}
 	}
