@@ -25,21 +25,20 @@ namespace TabTale.CityGirl
         public ConversationConfigData templateEndConv;
        
         /// <summary>
-        /// A template part that is null passes; only a part that is present with an empty id fails.
-        /// templateEndConv is not checked.
+        /// A template part that is missing or has an empty id fails. templateEndConv is not checked.
         /// </summary>
         public bool HasLegalIds()
         {
-            if (templateMissionConfig != null && templateMissionConfig.id.IsNullOrEmpty())
+            if (templateMissionConfig == null || templateMissionConfig.id.IsNullOrEmpty())
                 return false;
 
-            if (templateJobConfig != null && templateJobConfig.id.IsNullOrEmpty())
+            if (templateJobConfig == null || templateJobConfig.id.IsNullOrEmpty())
                 return false;
 
-            if (templateMissionReward != null && templateMissionReward.id.IsNullOrEmpty())
+            if (templateMissionReward == null || templateMissionReward.id.IsNullOrEmpty())
                 return false;
 
-            if (templateStartConv != null && templateStartConv.id.IsNullOrEmpty())
+            if (templateStartConv == null || templateStartConv.id.IsNullOrEmpty())
                 return false;
 
             return true;
