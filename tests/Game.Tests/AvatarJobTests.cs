@@ -4,6 +4,7 @@ using TabTale;
 using TabTale.CityGirl;
 using TabTale.SceneManager;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -13,14 +14,33 @@ namespace Game.Tests
     public class AvatarJobTests
     {
         [Fact]
-        public void U3_SelectingAnItemReplacesItsTargetIsThereAfterARestartAndUndressAllTakesAllOff()
+        public void U3_TheClosetListsItsCategoriesAndOwnedItemsATapOnACellWearsItItIsThereAfterARestartAndUndressAllTakesAllOff()
         {
             using (var run = new GameRun())
             {
                 var outfit = run.Get<OutfitStateModel>();
-                Assert.True(outfit.IsWearingItem("BasicSneakers"));
+                run.Get<InventoryStateModel>().AddItemToInventory(run.Get<OutfitItemConfigModel>().GetConfig("CanvasShoes"));
+                // Home's pieces the closet reads: her avatar's holder, the UI root, the mask, the rotate control and the camera.
+                var home = new GameObject("Home");
+                JobScenes.Part<TabTale.CityGirl.AvatarSystem.LocalAvatarZone>(home, "AvatarHolder").gameObject.tag = "AvatarHolder";
+                JobScenes.Part<RectTransform>(home, "UI").gameObject.tag = "OverlayUIRoot";
+                JobScenes.Part<MaskHolder>(home, "MaskHolder").mask = JobScenes.Part<RectTransform>(home, "Mask").gameObject;
+                JobScenes.Part<AvatarRotateController>(home, "Rotate").gameObject.AddComponent<TouchToRotate>();
+                JobScenes.Part<Camera>(home, "Camera").gameObject.tag = "MainCamera";
 
-                run.Get<InventoryItemSelectedSignal>().Dispatch("CanvasShoes", false);
+                // The closet (the scene holds none: the command makes it from its prefab); the closet door's animation opens it.
+                run.Get<OpenClosetSignal>().Dispatch();
+                var closet = Object.FindObjectOfType<InventoryPanelView>();
+                var door = home.AddComponent<HomeClosetAnimationListener>();
+                door.openClosePanel = closet.GetComponent<InnerPopUpOpenClose>();
+                door.OnAnimationEnd();
+                var cells = closet.GetComponent<LocalInventoryIdentityView>().inventoryItemList;
+                // Her clothing's categories, shoes first, and her shoes, each cell with its thumbnail.
+                Assert.True(GameRun.RunUntil(() => cells.ItemList.Count == 2 && cells.ItemList.All(c => c.thumbnailHolder.transform.childCount == 1), 100));
+                Assert.Equal(new[] { "Feet", "Legs", "Skirt", "Torso", "Body" }, closet.categoriesList.ItemList.Select(c => c.GetId()));
+                Assert.Equal(new[] { "BasicSneakers", "CanvasShoes" }, cells.ItemList.Select(c => c.GetId()).OrderBy(id => id));
+
+                cells.ItemList.Single(c => c.GetId() == "CanvasShoes").GetComponent<Toggle>().OnPointerClick(null);
 
                 Assert.True(outfit.IsWearingItem("CanvasShoes"));
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
@@ -67,31 +87,55 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U5_TryingOnOwnsNothingAndBuyingLowersCashByItsCostAndOwnsIt()
+        public void U5_ATapOnAShopItemTriesItOnAndOwnsNothingAndTheTagsBuyLowersCashByItsCostAndOwnsIt()
         {
             using (var run = new GameRun())
             {
                 var currency = run.Get<CurrencyStateModel>();
                 var inventory = run.Get<InventoryStateModel>();
                 int cash = currency.GetQuantity("Cash");
-                Assert.False(inventory.HasOwnedItem("CanvasShoes"));
                 var outfit = run.Get<OutfitStateModel>();
+                // The shop's pieces: her avatar on its stand, the canvas shoes on display and the price tag.
+                var shop = new GameObject("Shop");
+                shop.SetActive(false);
+                JobScenes.Part<TabTale.CityGirl.AvatarSystem.LocalAvatarZone>(shop, "Avatar").gameObject.AddComponent<TabTale.CityGirl.AvatarSystem.AvatarStand>();
+                var item = JobScenes.Part<ShopItemView>(shop, "CanvasShoes");
+                item.placeHolderId = "CanvasShoes";
+                var tag = JobScenes.Part<InnerPopUpOpenClose>(shop, "Tag").gameObject.AddComponent<ShopTagView>();
+                tag.nameTxt = JobScenes.Part<Text>(tag.gameObject, "Name");
+                tag.icon = JobScenes.Part<RectTransform>(tag.gameObject, "Icon").gameObject;
+                tag.buyBtn = JobScenes.Part<Button>(tag.gameObject, "Buy");
+                tag.buyBtn.onClick.AddListener(tag.OnBuyClick);
+                tag.discountBtn = JobScenes.Part<Button>(tag.gameObject, "Discount");
+                tag.soldout = JobScenes.Part<RectTransform>(tag.gameObject, "SoldOut").gameObject;
+                tag.price = JobScenes.Part<PriceUI>(tag.gameObject, "Price");
+                tag.price.amountTxt = JobScenes.Part<Text>(tag.price.gameObject, "Amount");
+                tag.price.currencyIcon = JobScenes.Part<GoToggle>(tag.price.gameObject, "Currency");
+                tag.stylePointsTxt = JobScenes.Part<Text>(tag.gameObject, "Style");
+                tag.lockedPanel = JobScenes.Part<RectTransform>(tag.gameObject, "Locked").gameObject;
+                tag.lockedTxt = JobScenes.Part<Text>(tag.lockedPanel, "Text");
+                tag.loading = JobScenes.Part<RectTransform>(tag.gameObject, "Loading").gameObject;
+                shop.SetActive(true);
+                System.Action tap = () => typeof(ShopItemView).GetMethod("OnMouseUpAsButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(item, null);
 
-                run.Get<OutfitItemPreviewSignal>().Dispatch(new[] { "CanvasShoes" });
-
+                // The tag opens on her in the shoes, with their icon and price; Buy waits for both.
+                tap();
+                Assert.True(GameRun.RunUntil(() => tag.buyBtn.interactable, 200));
+                Assert.Equal("100", tag.price.amountTxt.text);
+                Assert.Equal(1, tag.icon.transform.childCount);
                 Assert.True(outfit.IsWearingItem("CanvasShoes"));
                 Assert.False(inventory.HasOwnedItem("CanvasShoes"));
                 Assert.Equal(cash, currency.GetQuantity("Cash"));
-                run.Get<BackToCurrentOutfitSignal>().Dispatch();
-                Assert.True(outfit.IsWearingItem("BasicSneakers"));
 
-                run.Get<OutfitItemBuySignal>().Dispatch("CanvasShoes");
+                tag.buyBtn.OnPointerClick(null);
 
                 Assert.Equal(cash - 100, currency.GetQuantity("Cash"));
                 Assert.True(inventory.HasOwnedItem("CanvasShoes"));
-
-                run.Get<OutfitItemBuySignal>().Dispatch("CanvasShoes");
-
+                // Tapped again, the tag shows them sold out, with no Buy.
+                GameRun.RunUntil(() => false, 5);
+                tap();
+                Assert.True(tag.soldout.activeSelf);
+                Assert.False(tag.buyBtn.gameObject.activeSelf);
                 Assert.Equal(cash - 100, currency.GetQuantity("Cash"));
             }
         }

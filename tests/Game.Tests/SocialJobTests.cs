@@ -64,31 +64,39 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void BuyingTheSuggestedOutfitPackTakesItsDiscountedPriceAndOwnsEveryItem()
+        public void ThePartyClosetOffersThePackOfItsDressCodeOnHerAndItsBuyChargesItsDiscountedPriceOnceAndDressesTheParty()
         {
             using (var run = new GameRun())
             {
                 var currency = run.Get<CurrencyStateModel>();
                 var inventory = run.Get<InventoryStateModel>();
-                var pack = run.Get<OutfitPackConfigModel>().SelectPack("HouseParty", "Sporty", 1, 0);
-                Assert.Equal("SportyPack", pack.id);
-                Assert.NotEmpty(pack.itemsIds);
+                var outfit = run.Get<OutfitStateModel>();
                 currency.IncreaseCash(1000);
+                ClosetScene();
+                CreateParty(run, "Sporty");
+
+                // The closet offers the Sporty pack: its panel opens once she wears it.
+                SuggestedOutfitView offer = null;
+                Assert.True(GameRun.RunUntil(() => (offer = Object.FindObjectOfType<SuggestedOutfitView>()) != null, 400));
+                var pack = run.Get<PartyCreateService>().suggestedOutfitData;
+                Assert.Equal("SportyPack", pack.id);
+                Assert.Equal("Sporty", offer.uiPartyName.text);
+                Assert.Equal(pack.costsAfterDiscount[0].value.ToString(), offer.uiPriceAfterDiscount.text);
+                Assert.True(pack.costsAfterDiscount.Sum(c => c.value) < pack.costsBeforeDiscount.Sum(c => c.value));
+                Assert.All(pack.itemsIds, id => Assert.True(outfit.IsWearingItem(id), id));
                 int cash = currency.GetState().cash, diamonds = currency.GetState().diamonds;
-                bool? response = null;
-                run.Get<BuySuggestedOutfitResponse>().AddListener(ok => response = ok);
 
-                run.Get<BuySuggestedOutfitSignal>().Dispatch(pack);
-                GameRun.RunUntil(() => response != null, 100);
+                offer.BuySuggestedOutfit();
 
-                Assert.True(response);
+                var invitations = run.Get<PartyInvitationSharedModel>();
+                Assert.True(GameRun.RunUntil(() => invitations.GetOwnedParties().Any(), 2000));
                 Assert.Equal(cash - pack.costsAfterDiscount.Where(c => c.type == "Cash").Sum(c => c.value), currency.GetState().cash);
                 Assert.Equal(diamonds - pack.costsAfterDiscount.Where(c => c.type == "Diamonds").Sum(c => c.value), currency.GetState().diamonds);
-                Assert.True(pack.costsAfterDiscount.Sum(c => c.value) < pack.costsBeforeDiscount.Sum(c => c.value));
-                Assert.All(pack.itemsIds, id => Assert.True(inventory.HasItem(id), id));
+                Assert.All(pack.itemsIds, id => Assert.True(inventory.HasOwnedItem(id), id));
+                Assert.Equal(pack.itemsIds.OrderBy(id => id), invitations.GetOwnedParties().Single().guestData.outfitItems.Select(i => i.id).OrderBy(id => id));
             }
         }
-    
+
         [Fact]
         public void PlanningAPartyPaysItsCostsOnceTheServerGivesItAnIdAndItTakesASlot()
         {
@@ -241,28 +249,9 @@ namespace Game.Tests
         /// </summary>
         static PartyInvitationSharedData PlanParty(GameRun run)
         {
-            var currency = run.Get<CurrencyStateModel>();
             run.Get<InventoryStateModel>().AddItemToInventory(run.Get<OutfitItemConfigModel>().GetConfig("CanvasShoes"));
-            var checklist = SceneView<PartyStepChecklistView>();
-            SceneView<PartyPreviewView>();
             var closet = ClosetScene();
-            int cash = currency.GetState().cash;
-
-            // The party button starts the setup; the step buttons end the theme, catering and dress code steps.
-            run.Get<StartPartySetupSignal>().Dispatch(false);
-            var stepEnded = run.Get<PartySetupStepEndedSignal>();
-            stepEnded.Dispatch(PartyStepType.Theme, "Garden", new CostData("Cash", 50));
-            stepEnded.Dispatch(PartyStepType.Catering, "Pizza", new CostData("Cash", 30));
-            stepEnded.Dispatch(PartyStepType.DressCode, "Casual", new CostData());
-            checklist.OnCreatePartyClicked();
-            Assert.Equal(cash, currency.GetState().cash);
-
-            // The guests screen's start button: an open house party with random guests.
-            var service = run.Get<PartyCreateService>();
-            service.PartyData.InviteRandomGuests();
-            service.isGuestSelectionStepDone = true;
-            stepEnded.Dispatch(PartyStepType.Guests, "ok", new CostData());
-            checklist.OnCreatePartyClicked();
+            CreateParty(run, "Casual");
 
             // The closet opens in party mode; she picks the canvas shoes and closes it.
             Assert.True(GameRun.RunUntil(() => closet.gameObject.activeSelf, 100));
@@ -273,13 +262,40 @@ namespace Game.Tests
             return invitations.GetOwnedParties().Single();
         }
 
-        /// <summary>The Home scene's avatar holder and closet panel.</summary>
+        /// <summary>From Home, the party button and the checklist: Garden, Pizza, the dress code, open house; then the party's outfit is asked for.</summary>
+        static void CreateParty(GameRun run, string dressCode)
+        {
+            var currency = run.Get<CurrencyStateModel>();
+            var checklist = SceneView<PartyStepChecklistView>();
+            SceneView<PartyPreviewView>();
+            int cash = currency.GetState().cash;
+
+            // The party button starts the setup; the step buttons end the theme, catering and dress code steps.
+            run.Get<StartPartySetupSignal>().Dispatch(false);
+            var stepEnded = run.Get<PartySetupStepEndedSignal>();
+            stepEnded.Dispatch(PartyStepType.Theme, "Garden", new CostData("Cash", 50));
+            stepEnded.Dispatch(PartyStepType.Catering, "Pizza", new CostData("Cash", 30));
+            stepEnded.Dispatch(PartyStepType.DressCode, dressCode, new CostData());
+            checklist.OnCreatePartyClicked();
+            Assert.Equal(cash, currency.GetState().cash);
+
+            // The guests screen's start button: an open house party with random guests.
+            var service = run.Get<PartyCreateService>();
+            service.PartyData.InviteRandomGuests();
+            service.isGuestSelectionStepDone = true;
+            stepEnded.Dispatch(PartyStepType.Guests, "ok", new CostData());
+            checklist.OnCreatePartyClicked();
+        }
+
+        /// <summary>The Home scene's avatar holder, closet panel (its prefab), UI root and camera.</summary>
         static InnerPopUpOpenClose ClosetScene()
         {
             new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
-            var closet = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose)).GetComponent<InnerPopUpOpenClose>();
+            var closet = Object.Instantiate(Resources.Load<GameObject>("InventoryPanel/InventoryPanel")).GetComponent<InnerPopUpOpenClose>();
             SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
             SceneView<MaskHolder>();
+            new GameObject("UIRoot").tag = "OverlayUIRoot";
+            new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
             GameRun.RunUntil(() => false, 5);
             return closet;
         }
