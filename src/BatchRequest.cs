@@ -88,6 +88,7 @@ namespace TabTale
 				request.Cancel();
 			InvokeDone(null);
 		}
+		public bool Done { get { return _done; } }
 
 		private ICollection<Action<IBatchRequest<TKey, TValue>, IDictionary<TKey, TValue>>> _listeners = new List<Action<IBatchRequest<TKey, TValue>, IDictionary<TKey, TValue>>>();
 		private IEnumerable<IRequest<TKey, TValue>> _requests;

@@ -388,6 +388,10 @@ namespace TabTale {
 			public void Cancel() {
 			}
 
+			public bool Done {
+				get { return true; }
+			}
+
 		}
 
 		#endregion

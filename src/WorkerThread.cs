@@ -92,6 +92,8 @@ namespace TabTale {
 				InvokeListeners(null);
 			}
 
+			public bool Done { get { return _done; } }
+
 			void InvokeListeners(IDictionary<Func<TResult>, TResult> result) {
 				IEnumerable<Action<IBatchRequest<Func<TResult>, TResult>, IDictionary<Func<TResult>, TResult>>> copy = null;
 
@@ -194,6 +196,8 @@ namespace TabTale {
 				_cancel = true;
 				InvokeListeners(null);
 			}
+
+			public bool Done { get { return _done; } }
 
 			public void Run() {
 				if (_cancel) {

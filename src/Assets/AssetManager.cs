@@ -279,4 +279,15 @@ namespace TabTale
             }
         }
     }
+
+    public static class AssetManagerExtensions
+    {
+        /// <summary>
+        /// The asset of the name, delivered through a request, as RequestAsset delivers it.
+        /// </summary>
+        public static IRequest<string, T> GetResourceAsync<T>(this IAssetManager assetManager, string name) where T : Object
+        {
+            return assetManager.RequestAsset<T>(name);
+        }
+    }
 }

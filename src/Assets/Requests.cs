@@ -7,6 +7,11 @@ namespace TabTale
     public interface ICancellable
     {
         void Cancel();
+
+        /// <summary>
+        /// The request has delivered (or was cancelled).
+        /// </summary>
+        bool Done { get; }
     }
 
     /// <summary>

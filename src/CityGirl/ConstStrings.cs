@@ -1,15 +1,13 @@
 namespace TabTale.CityGirl
 {
 	/// <summary>
-	/// String values shared by the state models and the config data they compare against.
+	/// String values shared by the state models and the config data they compare against. Its
+	/// Currency and MissionType are the game's Currency and MissionType.
 	/// </summary>
 	public static class ConstStrings
 	{
-		public static class Currency
+		public class Currency : CityGirl.Currency
 		{
-			public const string Cash = "Cash";
-			public const string Diamonds = "Diamonds";
-			public const string Energy = "Energy";
 		}
 
 		public static class MeetupStages
@@ -20,11 +18,8 @@ namespace TabTale.CityGirl
 			public const string ChatEnded = MeetupStage.ChatEnded;
 		}
 
-		public static class MissionType
+		public class MissionType : CityGirl.MissionType
 		{
-			public const string Standard = "Standard";
-			public const string Selector = "Selector";
-			public const string Template = "Template";
 		}
 
 		public static class TaskStates

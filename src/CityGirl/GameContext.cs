@@ -353,8 +353,8 @@ namespace TabTale.CityGirl
 		{
 			injectionBinder.Bind<SfxChannel> ().ToSingleton ();
 			// The resource is loaded once here and the same object is injected everywhere; a
-			// missing asset at this path is bound as an empty set of sounds (the art isn't here).
-			GlobalSounds globalSounds = _container.AssetManager.GetResource<GlobalSounds>("Sounds/GlobalSounds") ?? ScriptableObject.CreateInstance<GlobalSounds>();
+			// missing asset at this path is bound as whatever GetResource returned.
+			GlobalSounds globalSounds = _container.AssetManager.GetResource<GlobalSounds>("Sounds/GlobalSounds");
 			injectionBinder.Bind<GlobalSounds> ().ToValue (globalSounds);
 
 			BgMusicChannel bgMusicChannel = ComponentUtils.GetSingleton<BgMusicChannel>();

@@ -81,7 +81,7 @@ namespace TabTale.CityGirl
 		public void CalculateMeterStyleMaxScores(int maxLevel)
 		{
 			// Resets the table, so every level from 1 to maxLevel starts at 0.
-			maxMakeupStyleScores = Enumerable.Range(1, maxLevel).ToDictionary(l => l, l => 0f);
+			maxMakeupStyleScores = Enumerable.Range(1, maxLevel).ToDictionary(level => level, level => 0f);
 			Dictionary<string, int> maxTargetRatePoints = CategoryConfigData.makeupRatedCategories.ToDictionary(target => target, target => 0);
 			
 			var level = 1;

@@ -3,6 +3,7 @@ namespace TabTale.CityGirl
     using System.Collections;
     using UnityEngine;
     using UnityEngine.UI;
+    using PlayerPrefs = TabTale.PlayerPrefs;
     
     /// <summary>
     /// Blinking arrow hint on the map. It toggles every 0.5 s, 20 times (about 10 s), then hides.
@@ -20,7 +21,7 @@ namespace TabTale.CityGirl
         public void Show()
         {
             // With showOnce set, the hint is skipped once Hide has stored the flag.
-            bool showHint = TabTale.PlayerPrefs.GetValue(prefKey, false);            
+            bool showHint = PlayerPrefs.GetValue(prefKey, false);            
             if (showOnce)
             {
                 if (showHint)
@@ -49,7 +50,7 @@ namespace TabTale.CityGirl
         {
             // The hint is marked as shown whether it finished blinking or was hidden early, for
             // example by a drag.
-            TabTale.PlayerPrefs.SetValue(prefKey, true);
+            PlayerPrefs.SetValue(prefKey, true);
             StopAllCoroutines();
             gameObject.SetActive(false);
         }

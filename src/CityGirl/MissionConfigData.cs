@@ -11,7 +11,7 @@ namespace TabTale.CityGirl
 	[Serializable]
 	public class MissionConfigData : IConfigData
 	{
-		public const string TypeTemplate = ConstStrings.MissionType.Template;
+		public const string TypeTemplate = MissionType.Template;
 		public string id;
 		public bool isLocal;
         public string rewardId = string.Empty;

@@ -970,7 +970,7 @@ namespace TabTale.CityGirl
             taskConfig.availabilityDelayTimeout = missionConfig.timeout;
             taskConfig.target = missionConfig.rewardDelayTaskDescription;
             taskConfig.step = mission.GetMaxStep() + 1;
-            taskConfig.index = mission.tasks.Max(t => t.index) + 10;
+            taskConfig.index = mission.tasks.Max(task => task.index) + 10;
             taskConfig.availabilityDelayTimeout = missionConfig.rewardDelayTimeout;
 
             mission.additionalTasks.Add(taskConfig);

@@ -1,4 +1,6 @@
 namespace TabTale.CityGirl {
+	using UnityEngine;
+	using PlayerPrefs = TabTale.PlayerPrefs;
 
 	public class NewDayUtil {
 		const string newDayStartKey = "lastStoredDayStart";

@@ -5,6 +5,7 @@ namespace TabTale.CityGirl
 	using strange.extensions.signal.impl;
 	using System.Linq;
 	using System.Collections.Generic;
+	using PurchaseResult = TabTale.PurchaseIAPResultCode;
 
 	/// <summary>
 	/// Owns player progress and energy refill: one energy point every _energyRegenerationTime
@@ -825,7 +826,7 @@ namespace TabTale.CityGirl
 
 		private void HandleOnPurchasedEvent(PurchaseIAPResult result)
 		{
-			if (result.result == PurchaseIAPResultCode.Success)
+			if (result.result == PurchaseResult.Success)
 			{
 				SetPayingUserFlag();
 			} 

@@ -1,3 +1,4 @@
+using RewardTypes = TabTale.CityGirl.RewardType;
 using System.Collections.Generic;
 using strange.extensions.command.impl;
 using UnityEngine;
@@ -38,7 +39,7 @@ namespace TabTale.CityGirl
 			// earn: the energy is granted once, as the pickup dispatched from origin on
 			// targetCanvas (credited when collected, as StoreBuyCashCommand's cash).
 			RewardItemData rewardItem = new RewardItemData();
-			rewardItem.type = RewardType.Energy;
+			rewardItem.type = RewardTypes.Energy;
 			rewardItem.value = energyDelta;
 			
 			givePickupRewardsSignal.Dispatch(new PickupRewardData(new List<RewardItemData>{rewardItem}, origin, true, targetCanvas) );

@@ -147,7 +147,7 @@ namespace TabTale.CityGirl
                 var cat = _inventory.categoriesList.ItemList[i];
                 if (i == selctedCat)
                 {
-                    _inventory.categoriesList.SelectItemByIndex(i);
+                    _inventory.categoriesList.SelectItemByIndex(i, true);
                 }
                 else
                 {

@@ -108,7 +108,7 @@ namespace TabTale.CityGirl
 					if(!hasFirst)
 					{
 						hasFirst = true;
-						_inventory.categoriesList.SelectItemByIndex(i);
+						_inventory.categoriesList.SelectItemByIndex(i,true);
 					}
 					else
 					{
@@ -134,7 +134,7 @@ namespace TabTale.CityGirl
 				// selected.
 				if(i == selctedCat)
 				{
-					_inventory.categoriesList.SelectItemByIndex(i);
+					_inventory.categoriesList.SelectItemByIndex(i,true);
 				}
 				else
 				{

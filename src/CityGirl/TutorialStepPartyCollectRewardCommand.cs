@@ -13,7 +13,7 @@ namespace TabTale.CityGirl
             base.DoExecute();
             // First throws if no side mission with this id is on screen, so the mission panel must
             // already be built.
-            var sideMissionView = Object.FindObjectsOfType<SideMissionView>().First(x => x.GetId() == "PlanFirstParty_WithoutMeetupNew");
+            var sideMissionView = FindObjectsOfType<SideMissionView>().First(x => x.GetId() == "PlanFirstParty_WithoutMeetupNew");
             // Any reward click ends the step; the mission id and position are ignored.
             sideMissionView.CollectRewardClickEvent += RewardButtonClicked;
             

@@ -22,7 +22,7 @@ namespace TabTale.CityGirl
         {
             base.DoExecute();
 
-            stepButtons = Object.FindObjectsOfType<PartyStepButtonView>().ToList();
+            stepButtons = FindObjectsOfType<PartyStepButtonView>().ToList();
             foreach (var btn in stepButtons)
             {
                 // Passing Guests as the tutorial state, so the step buttons steer the player to
@@ -51,7 +51,7 @@ namespace TabTale.CityGirl
 				{
 				    ShowHand(TutorialHand.Location.CreatePartyClickFriend, 1f);
 
-				    partyInvitationScreenView = Object.FindObjectOfType<PartyInvitationScreenView>();
+				    partyInvitationScreenView = FindObjectOfType<PartyInvitationScreenView>();
 
 				    partyInvitationScreenView.tutorialFriendsListView.OnClickedEvent += OnFriendClicked;
 

@@ -39,7 +39,7 @@ namespace TabTale.CityGirl
 
 			toggleTagSignal.AddListener (OnShopTagToggled);
 
-			_missionsSidePanelView = Object.FindObjectOfType<MissionsSidePanelView> ();
+			_missionsSidePanelView = FindObjectOfType<MissionsSidePanelView> ();
 			// Stops the mission panel reacting to the shop tag popups while this step runs.
 			_missionsSidePanelView.ToggleListenerForInnerPopupEvents (false);
 			WaitForScroll ();
@@ -162,7 +162,7 @@ namespace TabTale.CityGirl
 
 		private void ToggleDressesClickable(bool toggle)
 		{
-			var toggleClickables = Object.FindObjectOfType<TutorialToggleShopItems> ();
+			var toggleClickables = FindObjectOfType<TutorialToggleShopItems> ();
 			if (toggle) {
 				toggleClickables.EnableShopItems ();
 			} else {

@@ -44,11 +44,11 @@ namespace TabTale.CityGirl
 		{
 			base.DoExecute();
 
-			var visitSelfieController = GameObject.FindObjectOfType<VisitSelfieController> ();
-			var visitHandler = GameObject.FindObjectOfType<VisitHandler> ();
+			var visitSelfieController = FindObjectOfType<VisitSelfieController> ();
+			var visitHandler = FindObjectOfType<VisitHandler> ();
 
-			var localAvatarZone = GameObject.FindObjectOfType<LocalAvatarZone> ();
-			var npcAvatarZone = GameObject.FindObjectOfType<NpcAvatarZone> ();
+			var localAvatarZone = FindObjectOfType<LocalAvatarZone> ();
+			var npcAvatarZone = FindObjectOfType<NpcAvatarZone> ();
 
 			_conversationController.Hide (false);
 			visitHandler.ToggleClosetButton (false);
@@ -77,7 +77,7 @@ namespace TabTale.CityGirl
 		private void OnModalOpen(string modalId)
 		{
 			if (modalId.Equals (VisitMessage.pathToResource)) {
-				_selfiePanel = GameObject.FindObjectOfType<VisitSelfiePanel> ();
+				_selfiePanel = FindObjectOfType<VisitSelfiePanel> ();
 				_selfiePanel.PersonalMessageSelected += SelfiePanel_PersonalMessageSelected;
 
 				// The delay is bound to the panel object, so cancelling by that object and id
@@ -88,7 +88,7 @@ namespace TabTale.CityGirl
 
 					// This handler is never removed; each scroll after the first just hides the
 					// hand again.
-					GameObject.FindObjectOfType<VisitPersonalMessagesView> ().ScrollChangedEvent += v2 =>
+					FindObjectOfType<VisitPersonalMessagesView> ().ScrollChangedEvent += v2 =>
 					{
 						HideActiveHand ();
 					};

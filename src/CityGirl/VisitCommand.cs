@@ -122,7 +122,7 @@ namespace TabTale.CityGirl
 			gdd.title = title;
 			gdd.message = message;
 			gdd.buttons.Add (new BasicDialogButtonData ("OK"));
-			IGeneralDialogService.Show (gdd, isCloseOnOutSideTap: true);
+			IGeneralDialogService.Show (gdd, allowClickOutside: true);
 		}
 	}
 }

@@ -44,6 +44,6 @@ namespace TabTale
 
     public interface IGeneralDialogService : IService
     {
-        IModalHandle Show(GeneralDialogData data, bool isOverriding = true, bool isCloseOnOutSideTap = false, float delayClose = -1);
+        IModalHandle Show(GeneralDialogData data, bool isOverriding = true, bool allowClickOutside = false, float delayClose = -1);
     }
 }

@@ -42,13 +42,16 @@ namespace TabTale
             get { return _selectedIndex >= 0 && _selectedIndex < _itemList.Count ? _itemList[_selectedIndex] : null; }
         }
 
-        public void SelectItemByIndex(int index)
+        /// <summary>
+        /// Selects the item at the index, raising the selection events only if notify is true.
+        /// </summary>
+        public void SelectItemByIndex(int index, bool notify = true)
         {
             if (index < 0 || index >= _itemList.Count)
             {
                 return;
             }
-            Select(index, true);
+            Select(index, notify);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the app area's prefab assets (see Prefabs.cs): blank placeholders holding the views and the fields
-// their code reads.
+// their code reads, and the shared UI sounds asset, blank.
 using TabTale.CityGirl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,6 +63,12 @@ namespace Player
             // The thumbnails of the dress items the daily gift pool offers at level 1.
             foreach (var asset in new[] { "OutfitItems/Feet/CanvasShoes/CanvasShoes", "OutfitItems/Earings/Hoops/Hoops" })
                 Prefab(ItemPropertyData.GetAssetThumb(asset), typeof(RectTransform), typeof(Image));
+        }
+
+        /// <summary>The shared UI sounds that GameContext binds: blank, with no clips.</summary>
+        private static void BuildGlobalSounds()
+        {
+            Resources.Register("Sounds/GlobalSounds", ScriptableObject.CreateInstance<GlobalSounds>());
         }
 
         private static Sprite Icon()

@@ -296,7 +296,7 @@ namespace TabTale.CityGirl.AvatarSystem
 			// Only names not already in the prefab cache are requested; a failed load is logged
 			// and leaves the name uncached.
 			var cacheRequests = itemNames.Where(n => !_prefabCache.ContainsKey(n)).Select(delegate(string n) {
-				var r = _assetManager.RequestAsset<GameObject>(n);
+				var r = _assetManager.GetResourceAsync<GameObject>(n);
 				Action<IRequest<string, GameObject>, GameObject> listener = null;
 				listener = delegate(IRequest<string, GameObject> req, GameObject o) {
 					r.RemoveListener(listener);
@@ -309,7 +309,7 @@ namespace TabTale.CityGirl.AvatarSystem
 				r.AddListener(listener);
 
 				// The async request is used as ICancellable so the loop below can poll Done.
-				return r as ValueRequest<string, GameObject>;
+				return r as ICancellable;
 			}).ToList();
 
 			itemsCached = cacheRequests.Count;
@@ -535,6 +535,12 @@ namespace TabTale.CityGirl.AvatarSystem
 			{
 				if (_cacheRequest != null) {
 					_cacheRequest.Cancel ();
+				}
+			}
+
+			public bool Done {
+				get {
+					return _done;
 				}
 			}
 

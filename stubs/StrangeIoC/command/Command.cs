@@ -37,5 +37,17 @@ namespace strange.extensions.command.impl
 			if (done != null)
 				done();
 		}
+
+		/// <summary>The scene's first active object of the type, as the commands of the game look it up.</summary>
+		protected static T FindObjectOfType<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>The scene's active objects of the type.</summary>
+		protected static T[] FindObjectsOfType<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>();
+		}
 	}
 }

@@ -35,6 +35,14 @@ namespace strange.extensions.pool.api
 	}
 }
 
+namespace strange.extensions.pool.impl
+{
+	/// <summary>The pool type that IPooledCommandBinder.GetPool names; nothing in the game uses pools.</summary>
+	public class Pool<T>
+	{
+	}
+}
+
 namespace strange.extensions.dispatcher.eventdispatcher.api
 {
 	/// <summary>The type of IEvent.target; nothing in the game uses the event dispatcher.</summary>
