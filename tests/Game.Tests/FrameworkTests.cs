@@ -94,21 +94,13 @@ namespace Game.Tests
             return app;
         }
 
-        static void RunFrames(Func<bool> until, int max = 1000)
-        {
-            for (int i = 0; i < max && !until(); ++i)
-                EngineLoop.Frame(0.1f);
-        }
-
         [Fact]
         public void InitWalkedAsThePassiveSequenceInitialisesServicesThenModulesThenStartsThem()
         {
             var initializer = new GameObject("Init").AddComponent<WalkingInitializer>();
             initializer.app = MakeApplication();
 
-            RunFrames(() => initializer.Done);
-
-            Assert.True(initializer.Done);
+            Assert.True(GameRun.RunUntil(() => initializer.Done));
             Assert.Equal(new[] { "InitServices", "InitModules", "StartModules" }, initializer.blockers);
             Assert.Equal(new[] { "service A", "service B", "ack", "init M1", "init M2", "ack", "start M1", "start M2", "ack" }, s_steps);
             Assert.Same(initializer.app, GameApplication.Instance);

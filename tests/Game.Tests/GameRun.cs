@@ -8,6 +8,10 @@ using strange.extensions.injector.api;
 using TabTale;
 using TabTale.CityGirl;
 using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one single-threaded world: tests that drive it run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests
 {

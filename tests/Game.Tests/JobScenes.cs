@@ -10,11 +10,30 @@ namespace Game.Tests
     /// <summary>Scene pieces that the job tests place as the game's scenes hold them.</summary>
     public static class JobScenes
     {
-        public static T Part<T>(GameObject parent, string name) where T : Component
+        /// <summary>
+        /// A piece named name under parent (a scene root when parent is null), holding T and the other components
+        /// given. With blanks, each object field of theirs that is empty gets a blank child before the piece wakes.
+        /// </summary>
+        public static T Part<T>(GameObject parent, string name, bool blanks = false, params System.Type[] others) where T : Component
         {
             var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
+            foreach (var view in others.Prepend(typeof(T)).Select(type => go.GetComponent(type) ?? go.AddComponent(type)).ToList())
+            {
+                foreach (var field in view.GetType().GetFields().Where(f => blanks && (f.GetValue(view) == null || f.GetValue(view).Equals(null))))
+                {
+                    if (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType))
+                    {
+                        var child = new GameObject(field.Name, typeof(Animator));
+                        child.transform.SetParent(go.transform);
+                        var part = field.FieldType == typeof(GameObject) ? (object)child : field.FieldType == typeof(Transform) ? child.transform : (object)child.AddComponent(field.FieldType);
+                        field.SetValue(view, part);
+                    }
+                }
+            }
+            go.SetActive(true);
+            return go.GetComponent<T>();
         }
 
         /// <summary>The work scene's parts: the job's action buttons, the progress bar, pickups, the NPC's chat bubble and the job controller.</summary>

@@ -83,23 +83,16 @@ namespace Game.Tests
             return manager;
         }
 
-        static void RunUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 200 && !done(); i++)
-                EngineLoop.Frame(0.1f);
-            Assert.True(done(), string.Join(" | ", Log));
-        }
-
         [Fact]
         public void SwitchScene_RaisesTransitionAndLoadEventsInOrder()
         {
             ISceneManager manager = NewSceneManager();
             manager.SwitchScene("Home");
-            RunUntil(() => Log.Contains("in ended Home"));
+            Assert.True(GameRun.RunUntil(() => Log.Contains("in ended Home")));
             Log.Clear();
 
             manager.SwitchScene("Map");
-            RunUntil(() => Log.Contains("in ended Map"));
+            Assert.True(GameRun.RunUntil(() => Log.Contains("in ended Map")));
 
             Assert.Equal(new[]
             {
@@ -118,7 +111,7 @@ namespace Game.Tests
             manager.SwitchScene("Home");
             EngineLoop.Frame(0.1f);
             manager.SwitchScene("Map");
-            RunUntil(() => Log.Contains("in ended Map"));
+            Assert.True(GameRun.RunUntil(() => Log.Contains("in ended Map")));
 
             Assert.True(Log.IndexOf("in ended Home") < Log.IndexOf("out started Home"), string.Join(" | ", Log));
             Assert.Equal("Home", manager.PreviousScene);
@@ -129,7 +122,7 @@ namespace Game.Tests
         {
             ISceneManager manager = NewSceneManager();
             EngineScenes.LoadSceneAsync("Map");
-            RunUntil(() => Log.Contains("in ended Map"));
+            Assert.True(GameRun.RunUntil(() => Log.Contains("in ended Map")));
 
             Assert.Equal(new[] { "action done", "loaded Map", "started Map", "in started Map", "in ended Map" }, Log);
             Assert.Equal("Map", manager.CurrentScene);
@@ -158,13 +151,13 @@ namespace Game.Tests
             Assert.Same(second, modals.GetById("Dialogs/Second"));
 
             first.Close();
-            RunUntil(() => second.View != null);
+            Assert.True(GameRun.RunUntil(() => second.View != null));
             Assert.Equal(new[] { "closed Dialogs/First" }, Log);
             Assert.Null(modals.GetById("Dialogs/First"));
             Assert.True(modals.IsOpen);
 
             second.Close();
-            RunUntil(() => !modals.IsOpen);
+            Assert.True(GameRun.RunUntil(() => !modals.IsOpen));
         }
 
         [Fact]
@@ -187,7 +180,7 @@ namespace Game.Tests
             Assert.Null(modals.GetById("Dialogs/Waiting"));
 
             top.Close();
-            RunUntil(() => top.View == null);
+            Assert.True(GameRun.RunUntil(() => top.View == null));
             Assert.True(modals.IsOpen);
             Assert.NotNull(bottom.View);
         }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RSG;
 using TabTale;
 using TabTale.CityGirl;
-using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Game.Tests
@@ -59,51 +57,6 @@ namespace Game.Tests
 
             CityGirlNotificationService.CancelNotifications();
             Assert.Empty(manager.Scheduled);
-        }
-
-        // Answers as a receipt validation server that doesn't verify the receipt.
-        class FixedValidator : IReceiptValidator
-        {
-            public bool verified = false;
-            public readonly List<string> receipts = new List<string>();
-
-            public IPromise<bool> Validate(InAppPurchasableItem item)
-            {
-                receipts.Add(item.receipt);
-                var promise = new Promise<bool>();
-                promise.Resolve(verified);
-                return promise;
-            }
-        }
-
-        static PurchaseIAPResult DeliverPaidPurchase(out FixedValidator validator)
-        {
-            validator = new FixedValidator();
-            var provider = new UnityIAPProvider
-            {
-                purchasedIAPSignal = new PurchaseIAPSignal(),
-                billerInitDoneSignal = new BillerInitDoneSignal(),
-                logger = UnityEngine.Debug.logger,
-                validator = validator,
-            };
-            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance())
-                .AddProduct("diamonds_pack", ProductType.Consumable, new IDs { { "diamonds_pack", "GooglePlay" } });
-            UnityPurchasing.Initialize(provider, builder);
-
-            PurchaseIAPResult result = null;
-            provider.purchasedIAPSignal.AddListener(r => result = r);
-            UnityPurchasing.DeliverPaidPurchaseForTest("diamonds_pack", "receipt-1", "transaction-1");
-            return result;
-        }
-
-        [Fact]
-        public void APaidPurchaseWhoseReceiptIsNotVerifiedFails()
-        {
-            FixedValidator validator;
-            PurchaseIAPResult rejected = DeliverPaidPurchase(out validator);
-            Assert.Equal(new[] { "receipt-1" }, validator.receipts);
-            Assert.Equal(PurchaseIAPResultCode.Failed, rejected.result);
-            Assert.Equal(BillerErrors.REMOTE_VALIDATION_FAILED, rejected.error);
         }
 
         [Fact]

@@ -243,8 +243,8 @@ namespace Game.Tests
         {
             var currency = run.Get<CurrencyStateModel>();
             run.Get<InventoryStateModel>().AddItemToInventory(run.Get<OutfitItemConfigModel>().GetConfig("CanvasShoes"));
-            var checklist = SceneView<PartyStepChecklistView>();
-            SceneView<PartyPreviewView>();
+            var checklist = JobScenes.Part<PartyStepChecklistView>(null, "Checklist", true, typeof(CanvasGroup));
+            JobScenes.Part<PartyPreviewView>(null, "Preview", true);
             var closet = ClosetScene();
             int cash = currency.GetState().cash;
 
@@ -277,9 +277,9 @@ namespace Game.Tests
         static InnerPopUpOpenClose ClosetScene()
         {
             new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
-            var closet = SceneView<InventoryPanelView>(typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose)).GetComponent<InnerPopUpOpenClose>();
-            SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
-            SceneView<MaskHolder>();
+            var closet = JobScenes.Part<InventoryPanelView>(null, "Closet", true, typeof(LocalInventoryIdentityView), typeof(InnerPopUpOpenClose)).GetComponent<InnerPopUpOpenClose>();
+            JobScenes.Part<AvatarRotateController>(null, "Rotate", true, typeof(TabTale.TouchToRotate));
+            JobScenes.Part<MaskHolder>(null, "Mask", true);
             GameRun.RunUntil(() => false, 5);
             return closet;
         }
@@ -290,9 +290,9 @@ namespace Game.Tests
             using (var run = new GameRun())
             {
                 var currency = run.Get<CurrencyStateModel>();
-                SceneView<PartyStepChecklistView>();
-                SceneView<PartyPreviewView>();
-                var cancel = SceneView<PartySetupCancelButtonView>();
+                JobScenes.Part<PartyStepChecklistView>(null, "Checklist", true, typeof(CanvasGroup));
+                JobScenes.Part<PartyPreviewView>(null, "Preview", true);
+                var cancel = JobScenes.Part<PartySetupCancelButtonView>(null, "Cancel", true);
                 GameRun.RunUntil(() => false, 5);
                 var cost = run.Get<EventFeatureStateModel>().GetExtraEventCost();
                 int diamonds = currency.GetState().diamonds;
@@ -327,8 +327,8 @@ namespace Game.Tests
                 Assert.True(GameRun.RunUntil(() => invitations.GetInvitedParties().Count() == 2, 2000));
                 var parties = invitations.GetInvitedParties().ToList();
 
-                var panel = SceneView<PartyInvitationsPanelView>();
-                panel.invitationsListView.prefabData.itemPrefab = SceneView<PartyInvitationCellView>().gameObject;
+                var panel = JobScenes.Part<PartyInvitationsPanelView>(null, "Invitations", true);
+                panel.invitationsListView.prefabData.itemPrefab = JobScenes.Part<PartyInvitationCellView>(null, "Invitation", true).gameObject;
                 var closet = ClosetScene();
                 panel.OpenPanel();
                 panel.invitationsListView.ItemList[0].OnClickAccept();
@@ -453,28 +453,6 @@ namespace Game.Tests
                 request.Headers.Add("token", token ?? "");
                 return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
             }
-        }
-
-        /// <summary>A view placed in the scene with a blank child for each of its object fields.</summary>
-        static T SceneView<T>(params System.Type[] others) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(CanvasGroup));
-            go.SetActive(false);
-            foreach (var view in others.Prepend(typeof(T)).Select(go.AddComponent))
-            {
-                foreach (var field in view.GetType().GetFields().Where(f => f.GetValue(view) == null || f.GetValue(view).Equals(null)))
-                {
-                    if (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType))
-                    {
-                        var child = new GameObject(field.Name, typeof(Animator));
-                        child.transform.SetParent(go.transform);
-                        var part = field.FieldType == typeof(GameObject) ? (object)child : field.FieldType == typeof(Transform) ? child.transform : (object)child.AddComponent(field.FieldType);
-                        field.SetValue(view, part);
-                    }
-                }
-            }
-            go.SetActive(true);
-            return go.GetComponent<T>();
         }
 
         [Fact]
