@@ -20,25 +20,14 @@ namespace UnityEngine
             return routine == null ? null : Scheduler.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.m_routine == routine); }
-
-        public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
-
         public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.m_methodName == methodName); }
 
         public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Scheduler.Invoke(this, methodName, time, repeatRate);
-        }
+        public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time); }
 
         public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
     }
 }

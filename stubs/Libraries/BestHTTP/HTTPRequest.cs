@@ -14,17 +14,12 @@ namespace BestHTTP
         Post
     }
 
+    /// <summary>An answer came; the game's callback reads nothing of it.</summary>
     public class HTTPResponse
     {
-        internal HTTPResponse(int statusCode, byte[] data)
+        internal HTTPResponse()
         {
-            StatusCode = statusCode;
-            Data = data;
         }
-
-        public int StatusCode { get; private set; }
-
-        public byte[] Data { get; private set; }
     }
 
     public class HTTPRequest
@@ -70,9 +65,9 @@ namespace BestHTTP
                             message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
                     }
                     using (var timeout = new System.Threading.CancellationTokenSource(ConnectTimeout))
-                    using (var answer = await http.SendAsync(message, timeout.Token))
+                    using (await http.SendAsync(message, timeout.Token))
                     {
-                        response = new HTTPResponse((int)answer.StatusCode, await answer.Content.ReadAsByteArrayAsync(timeout.Token));
+                        response = new HTTPResponse();
                     }
                 }
                 catch (Exception)

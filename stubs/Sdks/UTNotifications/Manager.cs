@@ -25,7 +25,7 @@ namespace UTNotifications
         public void ScheduleNotification(DateTime triggerDateTime, string title, string text, int id, string notificationProfile)
         {
             CancelNotification(id);
-            scheduled.Add(new ScheduledNotification(triggerDateTime, title, text, id, notificationProfile));
+            scheduled.Add(new ScheduledNotification(triggerDateTime, text, id, notificationProfile));
         }
 
         public void CancelNotification(int id)
@@ -41,18 +41,15 @@ namespace UTNotifications
 
     public class ScheduledNotification
     {
-        internal ScheduledNotification(DateTime triggerDateTime, string title, string text, int id, string profile)
+        internal ScheduledNotification(DateTime triggerDateTime, string text, int id, string profile)
         {
             TriggerDateTime = triggerDateTime;
-            Title = title;
             Text = text;
             Id = id;
             Profile = profile;
         }
 
         public DateTime TriggerDateTime { get; private set; }
-
-        public string Title { get; private set; }
 
         public string Text { get; private set; }
 

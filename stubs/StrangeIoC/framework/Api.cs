@@ -1,12 +1,10 @@
 // Stand-in for the StrangeIoC interfaces that the api files in src/strange name (framework, pool, event dispatcher), written from those files and from the callers.
-using System;
 
 namespace strange.framework.api
 {
-	/// <summary>A binding is found by its key: the bound type.</summary>
+	/// <summary>Base of the api's bindings.</summary>
 	public interface IBinding
 	{
-		object key { get; }
 	}
 
 	/// <summary>A set of bindings; a key's binding can be taken out.</summary>
@@ -18,7 +16,6 @@ namespace strange.framework.api
 	public interface IInstanceProvider
 	{
 		T GetInstance<T>();
-		object GetInstance(Type key);
 	}
 
 	/// <summary>Base of the api's IPool&lt;T&gt;; nothing in the game uses pools.</summary>

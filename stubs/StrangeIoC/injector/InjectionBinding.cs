@@ -10,7 +10,6 @@ namespace strange.extensions.injector.impl
 		InjectionBinder _owner;
 		internal Type concrete;
 		internal InjectionBindingType type = InjectionBindingType.DEFAULT;
-		internal InjectionBindingScope scope = InjectionBindingScope.SINGLE_CONTEXT;
 		/// <summary>The value, or the singleton once it is made.</summary>
 		internal object value;
 		internal bool toInject = true;
@@ -22,8 +21,6 @@ namespace strange.extensions.injector.impl
 			_owner = owner;
 			concrete = key;
 		}
-
-		public object key { get { return _key; } }
 
 		public IInjectionBinding To<T>()
 		{
@@ -73,7 +70,6 @@ namespace strange.extensions.injector.impl
 			if (cross == null || cross == _owner)
 				return this;
 			_owner.Remove(_key, this);
-			scope = InjectionBindingScope.CROSS_CONTEXT;
 			_owner = cross;
 			return cross.Add(_key, this);
 		}

@@ -108,7 +108,6 @@ namespace strange.extensions.signal.impl
 	public class Signal<T, U, V> : BaseSignal
 	{
 		public void AddListener(Action<T, U, V> callback) { Add(callback, false); }
-		public void AddOnce(Action<T, U, V> callback) { Add(callback, true); }
 		public void RemoveListener(Action<T, U, V> callback) { Remove(callback); }
 		public void Dispatch(T a, U b, V c) { base.Dispatch(new object[] { a, b, c }); }
 
@@ -121,7 +120,6 @@ namespace strange.extensions.signal.impl
 	public class Signal<T, U, V, W> : BaseSignal
 	{
 		public void AddListener(Action<T, U, V, W> callback) { Add(callback, false); }
-		public void AddOnce(Action<T, U, V, W> callback) { Add(callback, true); }
 		public void RemoveListener(Action<T, U, V, W> callback) { Remove(callback); }
 		public void Dispatch(T a, U b, V c, W d) { base.Dispatch(new object[] { a, b, c, d }); }
 

@@ -1,23 +1,7 @@
-// Stand-in for Unity's UnityEngine.Assertions (checks that throw AssertionException when they fail).
-using System;
-
+// Stand-in for Unity's UnityEngine.Assertions, which three of the game's files name; nothing in them asserts.
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message) : base(message) { }
-    }
-
     public static class Assert
     {
-        public static void IsTrue(bool condition)
-        {
-            IsTrue(condition, null);
-        }
-
-        public static void IsTrue(bool condition, string message)
-        {
-            if (!condition) throw new AssertionException("Assertion failure. Value was False" + (message != null ? ": " + message : ""));
-        }
     }
 }

@@ -91,8 +91,6 @@ namespace UnityEngine
         public static void LoadLevel(string name) { SceneManager.LoadScene(name, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Additive); }
-
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return SceneManager.LoadSceneAsync(index, LoadSceneMode.Additive); }
     }
 
     public static class Screen

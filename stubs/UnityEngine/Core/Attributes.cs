@@ -11,13 +11,6 @@ namespace UnityEngine
     {
         public RequireComponent(Type requiredComponent) { Types = new[] { requiredComponent }; }
 
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { Types = new[] { requiredComponent, requiredComponent2 }; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            Types = new[] { requiredComponent, requiredComponent2, requiredComponent3 };
-        }
-
         internal Type[] Types { get; private set; }
     }
 

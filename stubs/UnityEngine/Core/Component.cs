@@ -11,17 +11,9 @@ namespace UnityEngine
 
         public Transform transform { get { return (object)m_go == null ? null : m_go.transform; } }
 
-        public string tag
-        {
-            get { return m_go.tag; }
-            set { m_go.tag = value; }
-        }
-
         public bool CompareTag(string tag) { return m_go.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 
         public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 

@@ -36,11 +36,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Has(Object target, string name)
-        {
-            return Find(target.GetType(), name, null) != null;
-        }
-
         internal static object Send(Object target, string name)
         {
             var method = Find(target.GetType(), name, null);

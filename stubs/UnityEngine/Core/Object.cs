@@ -72,8 +72,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
 
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-
         public static void DestroyObject(Object obj) { Engine.DestroyLater(obj); }
 
         public static void DontDestroyOnLoad(Object target) { SceneManagement.SceneManager.KeepOnLoad(target); }
@@ -124,7 +122,6 @@ namespace UnityEngine
 
     internal class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 }

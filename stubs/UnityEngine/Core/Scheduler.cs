@@ -16,7 +16,6 @@ namespace UnityEngine
             internal string name;
             internal MethodInfo method;
             internal float time;
-            internal float repeat;
             internal bool cancelled;
         }
 
@@ -200,7 +199,7 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string name, float time)
         {
             var method = Messages.Find(owner.GetType(), name, null);
             if (method == null)
@@ -208,7 +207,7 @@ namespace UnityEngine
                 Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called.");
                 return;
             }
-            s_invokes.Add(new InvokeCall { owner = owner, name = name, method = method, time = Time.time + time, repeat = repeat });
+            s_invokes.Add(new InvokeCall { owner = owner, name = name, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string name)
@@ -220,26 +219,13 @@ namespace UnityEngine
             }
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var call in s_invokes)
-            {
-                if (!call.cancelled && call.owner == (object)owner && (name == null || call.name == name))
-                    return true;
-            }
-            return false;
-        }
-
         internal static void RunInvokes()
         {
             foreach (var call in s_invokes.ToArray())
             {
                 if (call.cancelled || call.owner.m_destroyed || Time.time < call.time)
                     continue;
-                if (call.repeat > 0f)
-                    call.time += call.repeat;
-                else
-                    call.cancelled = true;
+                call.cancelled = true;
                 Messages.Call(call.owner, call.method, null);
             }
             s_invokes.RemoveAll(c => c.cancelled);

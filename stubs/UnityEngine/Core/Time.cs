@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_timeScale = 1f;
-
         public static float time { get; private set; }
 
         public static float deltaTime { get; private set; }
@@ -13,19 +11,13 @@ namespace UnityEngine
 
         public static int frameCount { get; private set; }
 
-        public static float timeScale
-        {
-            get { return s_timeScale; }
-            set { s_timeScale = value < 0f ? 0f : value; }
-        }
-
         internal static void Advance(float realDelta)
         {
             if (realDelta < 0f)
                 realDelta = 0f;
             frameCount++;
             realtimeSinceStartup += realDelta;
-            deltaTime = realDelta * s_timeScale;
+            deltaTime = realDelta;
             time += deltaTime;
         }
 
@@ -35,7 +27,6 @@ namespace UnityEngine
             deltaTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
-            s_timeScale = 1f;
         }
     }
 }

@@ -11,14 +11,10 @@ namespace UnityEngine
     {
         private readonly MultipartFormDataContent m_content = new MultipartFormDataContent();
 
-        public void AddField(string fieldName, string value) { m_content.Add(new StringContent(value ?? string.Empty), fieldName); }
-
         public void AddBinaryData(string fieldName, byte[] contents, string fileName)
         {
             m_content.Add(new ByteArrayContent(contents ?? new byte[0]), fieldName, fileName);
         }
-
-        internal HttpContent Content { get { return m_content; } }
     }
 
     public sealed class WWW : CustomYieldInstruction, IDisposable
@@ -31,8 +27,6 @@ namespace UnityEngine
         private Texture2D m_texture;
 
         public WWW(string url) : this(url, null, null, true) { }
-
-        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.Content, null, true) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
             : this(url, postData == null ? null : new ByteArrayContent(postData), headers, true)
@@ -50,8 +44,6 @@ namespace UnityEngine
         public bool isDone { get { return m_task.IsCompleted; } }
 
         public override bool keepWaiting { get { return !isDone; } }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         public string error { get { return isDone ? m_error : null; } }
 

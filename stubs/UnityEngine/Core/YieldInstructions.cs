@@ -10,7 +10,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_routine;
         internal readonly string m_methodName;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal readonly List<Coroutine> m_waiters = new List<Coroutine>();
@@ -23,7 +22,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             m_owner = owner;
-            m_routine = routine;
             m_methodName = methodName;
             m_stack.Push(routine);
         }
@@ -47,15 +45,6 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
 
         public void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float m_until;
-
-        public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
     }
 
     public class AsyncOperation : YieldInstruction

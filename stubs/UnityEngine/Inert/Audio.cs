@@ -14,7 +14,6 @@ namespace UnityEngine
         private float _volume = 1f;
 
         public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
 
         public float volume
         {
@@ -22,7 +21,7 @@ namespace UnityEngine
             set { _volume = Mathf.Clamp01(value); }
         }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }

@@ -14,9 +14,8 @@ namespace UnityEngine
     {
         public float startDelay { get; set; }
         public int particleCount { get { return 0; } }
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
+        public void Play() { }
         public void Clear() { }
     }
 }

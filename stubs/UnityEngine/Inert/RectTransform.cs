@@ -33,12 +33,6 @@ namespace UnityEngine
             set { Vector2 p = anchoredPosition; _pivot = value; anchoredPosition = p; }
         }
 
-        public Vector2 sizeDelta
-        {
-            get { return _sizeDelta; }
-            set { _sizeDelta = value; }
-        }
-
         // The pivot's position relative to the anchor reference point in the parent's rect.
         public Vector2 anchoredPosition
         {

@@ -92,22 +92,17 @@ namespace UnityEngine
         public void Release() { }
     }
 
+    // Nothing reads a sprite's picture here: a sprite is a blank object.
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        // pivot is given normalised (0..1) and kept in pixels, as the engine reports it.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+            return new Sprite();
         }
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material[] materials { get; set; } = new Material[0];
         public Bounds bounds { get; set; }
     }

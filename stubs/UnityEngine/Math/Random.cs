@@ -6,11 +6,6 @@ namespace UnityEngine
         private static System.Random _rng = new System.Random();
         private static readonly object Gate = new object();
 
-        public static void InitState(int seed)
-        {
-            lock (Gate) _rng = new System.Random(seed);
-        }
-
         // Integer range: min inclusive, max exclusive; max <= min gives min.
         public static int Range(int min, int max)
         {

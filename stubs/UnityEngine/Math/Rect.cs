@@ -18,24 +18,16 @@ namespace UnityEngine
             _height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-
-        public float x { get { return _x; } set { _x = value; } }
-        public float y { get { return _y; } set { _y = value; } }
         public float width { get { return _width; } set { _width = value; } }
         public float height { get { return _height; } set { _height = value; } }
 
         public Vector2 position { get { return new Vector2(_x, _y); } set { _x = value.x; _y = value.y; } }
         public Vector2 size { get { return new Vector2(_width, _height); } set { _width = value.x; _height = value.y; } }
-        public Vector2 center { get { return new Vector2(_x + _width / 2f, _y + _height / 2f); } }
 
         public float xMin { get { return Math.Min(_x, _x + _width); } }
         public float xMax { get { return Math.Max(_x, _x + _width); } }
         public float yMin { get { return Math.Min(_y, _y + _height); } }
         public float yMax { get { return Math.Max(_y, _y + _height); } }
-
-        public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
         // Max edges are exclusive, as in the engine.
         public bool Contains(Vector2 point)
@@ -44,9 +36,6 @@ namespace UnityEngine
         }
 
         public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
-
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 
         public bool Equals(Rect other)
         {

@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
         internal readonly int handle = ++s_nextHandle;
         internal string name;
         internal int buildIndex;
-        internal bool isLoaded;
     }
 
     public struct Scene
@@ -26,10 +25,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_data = data; }
 
         public string name { get { return m_data == null ? null : m_data.name; } }
-
-        public int buildIndex { get { return m_data == null ? -1 : m_data.buildIndex; } }
-
-        public bool isLoaded { get { return m_data != null && m_data.isLoaded; } }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_data == b.m_data; }
 
@@ -67,16 +62,14 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            foreach (var s in s_loaded)
-                s.isLoaded = false;
             s_loaded.Clear();
             s_requests.Clear();
             BuildScenes.Clear();
             SceneBuilders.Clear();
             sceneLoaded = null;
             s_building = null;
-            s_keep = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
-            s_active = new SceneData { name = string.Empty, buildIndex = -1, isLoaded = true };
+            s_keep = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
+            s_active = new SceneData { name = string.Empty, buildIndex = -1 };
             s_loaded.Add(s_active);
         }
 
@@ -99,18 +92,6 @@ namespace UnityEngine.SceneManagement
             var request = new LoadRequest { name = sceneName, mode = mode, operation = new AsyncOperation() };
             s_requests.Add(request);
             return request.operation;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            return LoadSceneAsync(NameOf(sceneBuildIndex), mode);
-        }
-
-        internal static string NameOf(int buildIndex)
-        {
-            if (buildIndex < 0 || buildIndex >= BuildScenes.Count)
-                throw new ArgumentException("Scene with build index " + buildIndex + " is not in the build list (SceneManager.BuildScenes).");
-            return BuildScenes[buildIndex];
         }
 
         private static int CountImmediate()
@@ -181,12 +162,9 @@ namespace UnityEngine.SceneManagement
                     if (go.m_scene != s_keep && (object)go.m_transform.m_parent == null)
                         Engine.DestroyNow(go);
                 }
-                foreach (var old in s_loaded)
-                    old.isLoaded = false;
                 s_loaded.Clear();
                 s_active = scene;
             }
-            scene.isLoaded = true;
             s_loaded.Add(scene);
 
             s_building = scene;

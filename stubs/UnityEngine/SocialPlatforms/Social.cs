@@ -1,11 +1,10 @@
-// Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms, GameCenterPlatform): a local platform without network; sign-in answers as a local user whose id and name come from SOCIAL_USER_ID and SOCIAL_USER_NAME.
+// Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms, GameCenterPlatform): a local platform without network; sign-in answers as a local user whose id comes from SOCIAL_USER_ID.
 using System;
 
 namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
         string id { get; }
     }
 
@@ -27,17 +26,14 @@ namespace UnityEngine.SocialPlatforms
     public class LocalUser : ILocalUser
     {
         public const string DefaultId = "local-player";
-        public const string DefaultName = "Player";
 
         public string id { get; private set; }
-        public string userName { get; private set; }
         public bool authenticated { get; private set; }
 
-        // Signs in at once; id and name are read from the environment at that moment.
+        // Signs in at once; the id is read from the environment at that moment.
         public void Authenticate(Action<bool> callback)
         {
             id = Setting("SOCIAL_USER_ID", DefaultId);
-            userName = Setting("SOCIAL_USER_NAME", DefaultName);
             authenticated = true;
             if (callback != null) callback(true);
         }

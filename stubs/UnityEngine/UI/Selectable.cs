@@ -1,6 +1,5 @@
 // Stand-in for Unity's uGUI controls (Selectable, Button, Toggle, ToggleGroup, Slider, InputField): values and events work; there is no input device.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -58,35 +57,17 @@ namespace UnityEngine.UI
         }
 
         private bool _isOn;
-        private ToggleGroup _group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        public ToggleGroup group
-        {
-            get { return _group; }
-            set
-            {
-                if (_group != null) _group.UnregisterToggle(this);
-                _group = value;
-                if (_group != null && IsActive())
-                {
-                    _group.RegisterToggle(this);
-                    if (_isOn) _group.NotifyToggleOn(this);
-                }
-            }
-        }
-
-        // Setting a new value raises onValueChanged; turning on switches the rest of the group off.
+        // Setting a new value raises onValueChanged.
         public bool isOn
         {
             get { return _isOn; }
             set
             {
                 if (_isOn == value) return;
-                if (!value && _group != null && !_group.allowSwitchOff && !_group.IsSwitchingOff && _group.IsOnlyOn(this)) return;
                 _isOn = value;
-                if (_isOn && _group != null) _group.NotifyToggleOn(this);
                 onValueChanged.Invoke(_isOn);
             }
         }
@@ -95,73 +76,13 @@ namespace UnityEngine.UI
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
         }
-
-        // A group counts only its active toggles.
-        private void OnEnable()
-        {
-            if (_group != null)
-            {
-                _group.RegisterToggle(this);
-                if (_isOn) _group.NotifyToggleOn(this);
-            }
-        }
-
-        private void OnDisable()
-        {
-            if (_group != null) _group.UnregisterToggle(this);
-        }
     }
 
+    // No toggle joins a group here (nothing sets a toggle's group), so a group has none to switch off.
     public class ToggleGroup : UIBehaviour
     {
-        private readonly List<Toggle> _toggles = new List<Toggle>();
-
-        public bool allowSwitchOff;
-
-        internal bool IsSwitchingOff { get; private set; }
-
-        internal void RegisterToggle(Toggle toggle)
-        {
-            if (!_toggles.Contains(toggle)) _toggles.Add(toggle);
-        }
-
-        internal void UnregisterToggle(Toggle toggle)
-        {
-            _toggles.Remove(toggle);
-        }
-
-        internal bool IsOnlyOn(Toggle toggle)
-        {
-            foreach (Toggle t in _toggles)
-                if (t != toggle && t.isOn) return false;
-            return true;
-        }
-
-        internal void NotifyToggleOn(Toggle toggle)
-        {
-            IsSwitchingOff = true;
-            try
-            {
-                foreach (Toggle t in _toggles.ToArray())
-                    if (t != toggle) t.isOn = false;
-            }
-            finally
-            {
-                IsSwitchingOff = false;
-            }
-        }
-
         public void SetAllTogglesOff()
         {
-            IsSwitchingOff = true;
-            try
-            {
-                foreach (Toggle t in _toggles.ToArray()) t.isOn = false;
-            }
-            finally
-            {
-                IsSwitchingOff = false;
-            }
         }
     }
 
@@ -209,33 +130,15 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
         }
 
         private string _text = "";
-        private int _characterLimit;
 
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         public bool shouldHideMobileInput { get; set; }
-
-        // 0 means no limit; a positive limit cuts the text.
-        public int characterLimit
-        {
-            get { return _characterLimit; }
-            set
-            {
-                _characterLimit = Math.Max(0, value);
-                text = _text;
-            }
-        }
 
         // A change raises onValueChanged, as when the player types.
         public string text
@@ -244,7 +147,6 @@ namespace UnityEngine.UI
             set
             {
                 string v = value ?? "";
-                if (_characterLimit > 0 && v.Length > _characterLimit) v = v.Substring(0, _characterLimit);
                 if (v == _text) return;
                 _text = v;
                 onValueChanged.Invoke(v);
