@@ -11,7 +11,7 @@ namespace TabTale.CityGirl
 	[Serializable]
 	public class MissionConfigData : IConfigData
 	{
-		public static string TypeTemplate { get { return ConstStrings.MissionType.Template; } }
+		public static string TypeTemplate { get { return MissionType.Template; } }
 		public string id;
 		public bool isLocal;
         public string rewardId = string.Empty;

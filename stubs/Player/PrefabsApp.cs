@@ -1,5 +1,5 @@
 // Stand-in for the app area's prefab assets (see Prefabs.cs): blank placeholders holding the views and the fields
-// their code reads.
+// their code reads, and the shared UI sounds asset, blank.
 using TabTale.CityGirl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -66,6 +66,12 @@ namespace Player
         {
             var p = Prefab("RateUs/RateUsPanel", typeof(RateUsPanelView));
             p.GetComponent<RateUsPanelView>().dontShowAgainToggle = Child<Toggle>(p, "DontShowAgain");
+        }
+
+        /// <summary>The shared UI sounds that GameContext binds: blank, with no clips.</summary>
+        private static void BuildGlobalSounds()
+        {
+            Resources.Register("Sounds/GlobalSounds", ScriptableObject.CreateInstance<GlobalSounds>());
         }
 
         private static Sprite Icon()

@@ -266,8 +266,8 @@ namespace Game.Tests
         static void CreateParty(GameRun run, string dressCode)
         {
             var currency = run.Get<CurrencyStateModel>();
-            var checklist = SceneView<PartyStepChecklistView>();
-            SceneView<PartyPreviewView>();
+            var checklist = JobScenes.Part<PartyStepChecklistView>(null, "Checklist", true, typeof(CanvasGroup));
+            JobScenes.Part<PartyPreviewView>(null, "Preview", true);
             int cash = currency.GetState().cash;
 
             // The party button starts the setup; the step buttons end the theme, catering and dress code steps.
@@ -292,8 +292,8 @@ namespace Game.Tests
         {
             new GameObject("AvatarHolder", typeof(TabTale.CityGirl.AvatarSystem.LocalAvatarZone)).tag = "AvatarHolder";
             var closet = Object.Instantiate(Resources.Load<GameObject>("InventoryPanel/InventoryPanel")).GetComponent<InnerPopUpOpenClose>();
-            SceneView<AvatarRotateController>(typeof(TabTale.TouchToRotate));
-            SceneView<MaskHolder>();
+            JobScenes.Part<AvatarRotateController>(null, "Rotate", true, typeof(TabTale.TouchToRotate));
+            JobScenes.Part<MaskHolder>(null, "Mask", true);
             new GameObject("UIRoot").tag = "OverlayUIRoot";
             new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
             GameRun.RunUntil(() => false, 5);
@@ -306,9 +306,9 @@ namespace Game.Tests
             using (var run = new GameRun())
             {
                 var currency = run.Get<CurrencyStateModel>();
-                SceneView<PartyStepChecklistView>();
-                SceneView<PartyPreviewView>();
-                var cancel = SceneView<PartySetupCancelButtonView>();
+                JobScenes.Part<PartyStepChecklistView>(null, "Checklist", true, typeof(CanvasGroup));
+                JobScenes.Part<PartyPreviewView>(null, "Preview", true);
+                var cancel = JobScenes.Part<PartySetupCancelButtonView>(null, "Cancel", true);
                 GameRun.RunUntil(() => false, 5);
                 var cost = run.Get<EventFeatureStateModel>().GetExtraEventCost();
                 int diamonds = currency.GetState().diamonds;
@@ -343,8 +343,8 @@ namespace Game.Tests
                 Assert.True(GameRun.RunUntil(() => invitations.GetInvitedParties().Count() == 2, 2000));
                 var parties = invitations.GetInvitedParties().ToList();
 
-                var panel = SceneView<PartyInvitationsPanelView>();
-                panel.invitationsListView.prefabData.itemPrefab = SceneView<PartyInvitationCellView>().gameObject;
+                var panel = JobScenes.Part<PartyInvitationsPanelView>(null, "Invitations", true);
+                panel.invitationsListView.prefabData.itemPrefab = JobScenes.Part<PartyInvitationCellView>(null, "Invitation", true).gameObject;
                 var closet = ClosetScene();
                 panel.OpenPanel();
                 panel.invitationsListView.ItemList[0].OnClickAccept();
@@ -469,28 +469,6 @@ namespace Game.Tests
                 request.Headers.Add("token", token ?? "");
                 return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
             }
-        }
-
-        /// <summary>A view placed in the scene with a blank child for each of its object fields.</summary>
-        static T SceneView<T>(params System.Type[] others) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(CanvasGroup));
-            go.SetActive(false);
-            foreach (var view in others.Prepend(typeof(T)).Select(go.AddComponent))
-            {
-                foreach (var field in view.GetType().GetFields().Where(f => f.GetValue(view) == null || f.GetValue(view).Equals(null)))
-                {
-                    if (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType))
-                    {
-                        var child = new GameObject(field.Name, typeof(Animator));
-                        child.transform.SetParent(go.transform);
-                        var part = field.FieldType == typeof(GameObject) ? (object)child : field.FieldType == typeof(Transform) ? child.transform : (object)child.AddComponent(field.FieldType);
-                        field.SetValue(view, part);
-                    }
-                }
-            }
-            go.SetActive(true);
-            return go.GetComponent<T>();
         }
 
         [Fact]
