@@ -321,12 +321,7 @@ namespace Game.Tests
             scene.pickUpPrefab = new GameObject("Pickup", typeof(RewardItemView));
             var controller = Part<SkillControllerView>(root, "Controller");
             controller.skillSceneView = scene;
-            var bubble = Part<ConversationView>(root, "Bubble");
-            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
-            bubble.answersList = Part<AnswersListView>(bubble.gameObject, "Answers");
-            var chat = controller.conversationController = Part<ConversationController>(root, "Chat");
-            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = "Coach", view = bubble } };
-            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            var bubble = JobScenes.Chat(root, Part<Transform>(root, "Chat").gameObject, "Coach", out controller.conversationController);
             root.SetActive(true);
             return bubble;
         }

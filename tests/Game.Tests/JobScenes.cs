@@ -36,6 +36,18 @@ namespace Game.Tests
             return go.GetComponent<T>();
         }
 
+        /// <summary>An NPC's chat: her bubble (with its answers list) under parent, and the conversation controller on holder that shows her lines in it.</summary>
+        public static ConversationView Chat(GameObject parent, GameObject holder, string npcId, out ConversationController chat)
+        {
+            var bubble = Part<ConversationView>(parent, "Bubble");
+            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
+            bubble.answersList = Part<AnswersListView>(bubble.gameObject, "Answers");
+            chat = holder.AddComponent<ConversationController>();
+            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = npcId, view = bubble } };
+            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            return bubble;
+        }
+
         /// <summary>The work scene's parts: the job's action buttons, the progress bar, pickups, the NPC's chat bubble and the job controller.</summary>
         public static ConversationView WorkScene(JobConfigData job)
         {
@@ -53,12 +65,8 @@ namespace Game.Tests
             bar.timerPropertyView = Part<HudPropertyView>(bar.gameObject, "Timer");
             bar.timerPropertyView.animValue = bar.timerPropertyView.gameObject.AddComponent<UIAnimtedInt>();
             bar.icon = Part<Transform>(bar.gameObject, "Icon").gameObject;
-            var bubble = Part<ConversationView>(root, "Bubble");
-            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
-            bubble.answersList = Part<AnswersListView>(bubble.gameObject, "Answers");
-            var chat = Part<ConversationController>(root, "Chat");
-            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = job.npcId, view = bubble } };
-            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            ConversationController chat;
+            var bubble = Chat(root, Part<Transform>(root, "Chat").gameObject, job.npcId, out chat);
             var work = Part<WorkControllerView>(root, "Work");
             work.actionNameOnProgressBar = Part<Text>(root, "JobName");
             work.countDownView = Part<JobCountDownView>(root, "CountDown");

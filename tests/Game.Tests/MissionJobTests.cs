@@ -216,14 +216,8 @@ namespace Game.Tests
             var meetupGo = new GameObject("Meetup");
             meetupGo.transform.SetParent(root.transform);
             meetupGo.SetActive(false);
-            var bubble = new GameObject("Bubble").AddComponent<ConversationView>();
-            bubble.transform.SetParent(meetupGo.transform);
-            bubble.layoutView = bubble.gameObject.AddComponent<ConversationLayoutView>();
-            bubble.answersList = new GameObject("Answers").AddComponent<AnswersListView>();
-            bubble.answersList.transform.SetParent(bubble.transform);
-            var chat = meetupGo.AddComponent<ConversationController>();
-            chat.originalViews = new List<ConversationController.ConversationViewById> { new ConversationController.ConversationViewById { id = npcId, view = bubble } };
-            chat.npcsList = new List<TabTale.CityGirl.AvatarSystem.NpcAvatarZone>();
+            ConversationController chat;
+            var bubble = JobScenes.Chat(meetupGo, meetupGo, npcId, out chat);
             var meetup = meetupGo.AddComponent<MeetupControllerView>();
             meetup.conversationController = chat;
             meetup.avatrsHolder = new GameObject("Avatars");
