@@ -62,11 +62,15 @@ namespace TabTale.CityGirl
         public List<SkillConfigData> GetBuyableSkills(SkillStateData skillsState)
         {            
             var buyableSkills = new List<SkillConfigData>();
-            // The skills of the player's state, as their configs (copies), in the configs' order.
-            buyableSkills.AddRange(_configs
-                .Where(config => skillsState.skills.Any(skill => skill.id == config.id))
-                .OrderBy(config => config.index)
-                .Select(config => config.Clone() as SkillConfigData));
+            // The skills of the player's state, as their configs (copies) carrying the player's level, in the configs' order.
+            foreach (var config in _configs.OrderBy(config => config.index))
+            {
+                var skill = skillsState.skills.FirstOrDefault(s => s.id == config.id);
+                if (skill == null) continue;
+                var copy = config.Clone() as SkillConfigData;
+                copy.level = skill.level;
+                buyableSkills.Add(copy);
+            }
             return buyableSkills;
         }
 

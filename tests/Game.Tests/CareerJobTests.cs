@@ -346,6 +346,7 @@ namespace Game.Tests
 
                 Assert.Equal(level + 1, skills.GetLevelOfSkill("Fitness"));
                 Assert.Equal(cash - config.costs[0].value, currency.GetQuantity(RewardType.Cash));
+                Assert.Equal("Level " + (level + 1), list.ItemList.First().uiLevel.text);
 
                 currency.DecreaseCosts(new List<CostData> { new CostData(RewardType.Diamonds, currency.GetQuantity(RewardType.Diamonds) - 1) });
                 var general = (GeneralDialogService)run.Get<IGeneralDialogService>();

@@ -143,7 +143,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { true, false }, answers);   // one item a day from a friend (BorrowMaxItemsFromUser)
                 var borrowed = inventory.GetItem("CropTop");
                 Assert.Equal(hostId, borrowed.owner);
-                Assert.Equal(48, (int)System.Math.Round(time.TimeLeft(borrowed.expiry).TotalHours));
+                Assert.Equal(24, (int)System.Math.Round(time.TimeLeft(borrowed.expiry).TotalHours));
                 Assert.True(outfit.IsWearingItem("CropTop"));
                 Assert.Null(inventory.GetItem("DenimSkirt"));
 
