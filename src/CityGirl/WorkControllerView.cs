@@ -571,6 +571,8 @@ namespace TabTale.CityGirl
         private void OnActionFill(ActionButtonView action)
         {
             jobStateModel.ClickAction(action.id, action);
+            // A finished action rotated out of view closes; ShowActiveActionButtons opens the new one.
+            action.gameObject.SetActive(jobStateModel.currentJob.currentActions.Any(item => item.id == action.id && item.isActive));
         }
 
         private void OnActionComplete(ActionButtonView action)

@@ -48,6 +48,7 @@ namespace Game.Tests
                 var pending = run.Get<PendingRewardsStateModel>();
                 var task = Mission2JobInItsScene(run);
                 var bubble = WorkScene(jobs.currentJob.GetConfig());
+                jobs.currentJob.GetConfig().actionsInView = 2; // as TutorialJob, more actions than in view: a finished one rotates out
                 var modals = run.Get<IModalityManager>();
                 // The start-bonus video is declined and the controller starts the job.
                 Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoJobPanel") != null, 60));
@@ -59,7 +60,9 @@ namespace Game.Tests
                 while (modals.GetById("Work/JobFinishedPanel") == null && clicks < 100)
                 {
                     int energy = player.GetState().energy, progress = jobs.currentJob.progress;
-                    var button = Object.FindObjectsOfType<EnergyActionButtonView>().First(b => b.isActiveAndEnabled);
+                    var shown = Object.FindObjectsOfType<EnergyActionButtonView>().Where(b => b.isActiveAndEnabled).ToList();
+                    Assert.Equal(jobs.currentJob.currentActions.Where(a => a.isActive).Select(a => a.id).OrderBy(id => id), shown.Select(b => b.id).OrderBy(id => id));
+                    var button = shown.First();
                     bool fills = button.CurrentFill + 1 == button.numOfClicksToFill;
                     button.OnClick();
                     clicks++;
