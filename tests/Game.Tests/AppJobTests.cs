@@ -120,23 +120,44 @@ namespace Game.Tests
                 Assert.Equal(1, state.tutorialStep);
                 Assert.False(map.IsBuildingLocked("College"));
 
+                // Step 1 waits on the Map for the tap on the Gym; its zoom ends the step and leads into the Gym.
+                MapStructureView gym = null;
+                UnityEngine.SceneManagement.SceneManager.SceneBuilders["Map"] = s => gym = MapScene("Gym");
+                UnityEngine.SceneManagement.SceneManager.SceneBuilders["Gym"] = s => JobScenes.SkillScene(new[] { "Treadmill" });
                 scenes.SwitchScene("Map");
                 GameRun.RunUntil(() => scenes.CurrentScene == "Map" && scenes.IsCurrentSceneReady);
                 Assert.Contains("Skills", state.startedTutorials);
-
-                // Each step's command ends its step with this signal.
-                var stepEnded = run.Get<TutorialStepEndedSignal>();
-                stepEnded.Dispatch(1, 0f);
+                gym.OnClick();
                 Assert.Equal(2, state.tutorialStep);
-                stepEnded.Dispatch(1, 0f);
-                Assert.Equal(2, state.tutorialStep);
-                stepEnded.Dispatch(2, 0f);
+                Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Gym" && scenes.IsCurrentSceneReady, 400));
+                // Step 2 opens the Fitness skill's Treadmill button; its taps fill the bar and end the tutorial.
+                var treadmill = Object.FindObjectsOfType<CostActionButtonView>().Single();
+                Assert.True(GameRun.RunUntil(() => treadmill.isActiveAndEnabled, 100));
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Equal("Skills", state.activeTutorial);
+                    treadmill.OnClick();
+                    GameRun.RunUntil(() => false, 40);
+                }
                 Assert.Equal(string.Empty, state.activeTutorial);
                 Assert.Equal(new[] { "Skills" }, state.finishedTutorials);
 
                 run.Get<StartTutorialByTriggerSignal>().Dispatch(jobComplete);
                 Assert.Equal(string.Empty, state.activeTutorial);
             }
+        }
+
+        /// <summary>The Map's parts a building tap reads: the map view with the building, and the camera's zoom.</summary>
+        private static MapStructureView MapScene(string buildingId)
+        {
+            var root = new GameObject("Map");
+            root.SetActive(false);
+            var building = JobScenes.Part<MapStructureView>(root, buildingId);
+            building.id = buildingId;
+            root.AddComponent<MapView>().mapArrowHint = JobScenes.Part<MapArrowHintView>(root, "Hint");
+            JobScenes.Part<AnimatedZoom>(root, "Camera", true, typeof(Camera));
+            root.SetActive(true);
+            return building;
         }
 
         [Fact]

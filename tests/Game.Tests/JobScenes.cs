@@ -77,6 +77,46 @@ namespace Game.Tests
             return bubble;
         }
 
+        /// <summary>The Gym scene's parts: camera, action buttons, progress bar, pickups, the coach's chat bubble and the skill controller.</summary>
+        public static ConversationView SkillScene(IEnumerable<string> actionIds)
+        {
+            var root = new GameObject("Gym");
+            root.SetActive(false);
+            var camera = Part<Camera>(root, "Camera");
+            var cameraData = Part<CameraMovementData>(root, "CameraData");
+            cameraData.contentCamera = camera;
+            cameraData.cameraTransform = camera.transform;
+            var bounds = Part<FixCameraToBoundaries>(root, "Bounds");
+            bounds.movementData = cameraData;
+            bounds.leftEdge = Part<Transform>(root, "Left");
+            bounds.rightEdge = Part<Transform>(root, "Right");
+            bounds.topEdge = Part<Transform>(root, "Top");
+            bounds.bottomEdge = Part<Transform>(root, "Bottom");
+            foreach (var id in actionIds) Part<CostActionButtonView>(root, id).id = id;
+            var bar = Part<SkillProgressBarView>(root, "Bar");
+            var animated = Part<UIAnimtedBar>(bar.gameObject, "Value");
+            animated.slider = animated.gameObject.AddComponent<Slider>();
+            animated.valueTxt = animated.gameObject.AddComponent<Text>();
+            bar.animValue = animated;
+            bar.animator = bar.gameObject.AddComponent<Animator>();
+            bar.icon = Part<Transform>(bar.gameObject, "Icon").gameObject;
+            bar.skillIcon = Part<Image>(bar.gameObject, "SkillIcon");
+            bar.uiSkillLevelText = Part<Text>(bar.gameObject, "Level");
+            bar.uiSkillNameText = Part<Text>(bar.gameObject, "Name");
+            var scene = Part<SkillSceneView>(root, "Scene");
+            scene.progressBar = bar;
+            scene.moveCameraToPoint = Part<MoveCameraToPoint>(root, "CameraMove");
+            scene.moveCameraToPoint.cameraMoveData = cameraData;
+            scene.centerPoint = Part<Transform>(root, "Center").gameObject;
+            scene.rewardPickupsView = Part<RewardPickupsView>(root, "Pickups");
+            scene.pickUpPrefab = new GameObject("Pickup", typeof(RewardItemView));
+            var controller = Part<SkillControllerView>(root, "Controller");
+            controller.skillSceneView = scene;
+            var bubble = Chat(root, Part<Transform>(root, "Chat").gameObject, "Coach", out controller.conversationController);
+            root.SetActive(true);
+            return bubble;
+        }
+
         /// <summary>The HUD: its view and its cash, diamonds, energy and level counters.</summary>
         public static HudView Hud()
         {
