@@ -182,7 +182,10 @@ namespace Game.Tests
                 dialog.inputField.text = "Anna";
                 dialog.OnDoneButtonClicked();
                 Assert.Equal("Anna", player.GetState().name);
-                Assert.Equal(2, run.Get<TutorialStateModel>().GetState().tutorialStep);
+                // The name step is the tutorial's last: it ends with it.
+                var state = run.Get<TutorialStateModel>().GetState();
+                Assert.Equal(string.Empty, state.activeTutorial);
+                Assert.Equal(new[] { "ChooseName" }, state.finishedTutorials);
                 run.Get<ModelSyncService>().ForceImmediateSync();
                 var server = run.Server.Store.Players.Single();
                 Assert.True(GameRun.RunUntil(() => (string)server.State("playerState")["name"] == "Anna", 400));
