@@ -27,6 +27,8 @@ namespace Player
             view.rewardsList = Child<RewardBoxesListView>(p, "Rewards");
             view.unlockedItemsListView = Child<LevelUpUnlockedItemsListView>(p, "Unlocked");
             view.hand = Child<TutorialHand>(p, "Hand");
+            view.hand._anim = view.hand.gameObject.AddComponent<UnityEngine.Animator>();
+            view.hand.hand = Child<UnityEngine.Transform>(view.hand.gameObject, "Finger").gameObject;
             view.uiTitleTextFront = Child<Text>(p, "TitleFront");
             view.uiTitleTextBack = Child<Text>(p, "TitleBack");
             view.uiLevelText = Child<Text>(p, "Level");
