@@ -139,7 +139,7 @@ namespace Player
         }
     }
 
-    /// <summary>The console's lines as the device's messages, sent on the frame loop.</summary>
+    /// <summary>The console's lines as the device's messages, sent on the frame loop, which stops while paused.</summary>
     public class PlayerConsole : MonoBehaviour
     {
         public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
@@ -153,8 +153,11 @@ namespace Player
                 {
                     EngineLoop.SendApplicationFocus(false);
                     EngineLoop.SendApplicationPause(true);
+                    // A backgrounded app runs no frames: the loop stops here until "resume" or "quit" (or Ctrl+C).
+                    while (!EngineLoop.QuitRequested && !(Lines.TryDequeue(out line) && (line == "resume" || line == "quit")))
+                        Thread.Sleep(10);
                 }
-                else if (line == "resume")
+                if (line == "resume")
                 {
                     EngineLoop.SendApplicationPause(false);
                     EngineLoop.SendApplicationFocus(true);
