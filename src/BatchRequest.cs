@@ -11,6 +11,7 @@ namespace TabTale
 		{
 			_requests = requests;
 			_result = resultContainer;
+			_doneResult = resultContainer;
 			_numRequests = _requests.Count();
 			// With no requests the batch is done at once, so AddListener calls each new listener
 			// immediately.
@@ -25,11 +26,11 @@ namespace TabTale
 
 		private void OnRequest(IRequest<TKey, TValue> sender, TValue value)
 		{
-			bool error = false;
+			bool error = _error;
 			if (value != null)
 				_result[sender.Key] = value;
 			else
-				error = true;
+				error = _error = true;
 			++_requestsServed;
 			// Completion counts responses, not distinct keys; each served response adds one until
 			// the total reaches the request count.
@@ -45,6 +46,7 @@ namespace TabTale
 		private void InvokeDone(IDictionary<TKey, TValue> result)
 		{
 			_done = true;
+			_doneResult = result;
 			foreach (Action<IBatchRequest<TKey, TValue>, IDictionary<TKey, TValue>> listener in _listeners)
 			{
 				// A throwing listener is only logged, so the remaining listeners are still
@@ -69,7 +71,7 @@ namespace TabTale
 		public void AddListener(Action<IBatchRequest<TKey, TValue>, IDictionary<TKey, TValue>> listener)
 		{
 			if (_done)
-				listener(this, _result);
+				listener(this, _doneResult);
 			else
 				_listeners.Add(listener);
 		}
@@ -96,6 +98,8 @@ namespace TabTale
 		private bool _done = false;
 		private int _requestsServed = 0;
 		protected IDictionary<TKey, TValue> _result;
+		private IDictionary<TKey, TValue> _doneResult;
+		private bool _error = false;
 		#endregion
 		
 		#region ICancellable
