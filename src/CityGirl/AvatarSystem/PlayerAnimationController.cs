@@ -308,8 +308,12 @@ namespace TabTale.CityGirl.AvatarSystem
 
         public void UnlockPose()
         {
-            // Unlocking does not apply queued changes, which stay in the queue.
+            // Unlocking applies queued changes in order, stopping if a handler locks again.
             _poseLocked = false;
+            while (_pendingPoses.Count > 0 && !_poseLocked)
+            {
+                _pendingPoses.Dequeue().Apply(this);
+            }
         }
 
         public bool SetPose(AvatarPose pose, string newState)
