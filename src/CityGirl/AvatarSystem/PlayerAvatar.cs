@@ -284,6 +284,7 @@ namespace TabTale.CityGirl.AvatarSystem
 
 		void OnOutfitItemBindingDone(IDressupItemBinding binding, OutfitItemData itemData)
 		{
+			if (binding == null) return;
 			OutfitTarget target = itemData.GetAvatarTarget();
 
 			IDressupItemBinding currentAttachedItem = GetAttachmentByTarget(target);
@@ -333,6 +334,14 @@ namespace TabTale.CityGirl.AvatarSystem
 
 				// Record which targets this item obscures, then cover each one by one step. The
 				// same target can be listed under several keys, so cover counts stack.
+				var previousCoverups = _coverups[target];
+				if (previousCoverups != null)
+				{
+					foreach (var t in previousCoverups)
+					{
+						ExposeTarget(t);
+					}
+				}
 				_coverups[target] = itemData.GetObscuredTargets().ToList();
 
 				foreach (var t in _coverups[target])
@@ -373,7 +382,7 @@ namespace TabTale.CityGirl.AvatarSystem
 
 			var request = this.avatarEngine.RequestBinding(this._doll, itemData.GetConfig().itemProperty.asset);
 
-			new OutfitListener(itemData, this, request);
+			_outfitListeners.Add(new OutfitListener(itemData, this, request));
 
 			return request;
 		}
@@ -406,6 +415,11 @@ namespace TabTale.CityGirl.AvatarSystem
 			{
 				this._batchOutfitRequest.Cancel();
 				this._batchOutfitRequest = null;
+			}
+
+			if (additions == null)
+			{
+				additions = Enumerable.Empty<OutfitItemData>();
 			}
 
 			bool hasAdditions = additions != null && additions.Count() > 0;
