@@ -144,7 +144,7 @@ namespace TabTale.CityGirl
             else
             {
                 PlayerAvatar fieldAvatar = null;
-                if (avatarLeft == null)
+                if (avatarLeft == null || avatarRight == null)
                     fieldAvatar = Object.FindObjectOfType<PlayerAvatar>();
 
                 var playerAvatarPos = fieldAvatar.transform.position;
@@ -192,10 +192,10 @@ namespace TabTale.CityGirl
             // Cleared before the callback, so a handler may trigger a new capture.
             _captureFlag = false;
 
-            _callback(this.captureTexture);
-
             // The camera is turned off after capture so it stops rendering each frame.
             snapshotCamera.enabled = false;
+
+            _callback(this.captureTexture);
             
 
         }
