@@ -76,7 +76,7 @@ namespace TabTale.CityGirl
 
         public int GetMaxLevelOfSkill(string type)
         {
-            return _configs.Max(config => config.level);
+            return _configs.Where(config => config.type == type).Max(config => config.level);
         }
     }
 
