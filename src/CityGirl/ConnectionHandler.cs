@@ -446,7 +446,7 @@ namespace TabTale.CityGirl
             DebugLoadingView.SetText("sending upload visit request", Color.blue);
 
 			// {0} is the player id and {1} the grade.
-			_requestUrl = _applicationUrl + string.Format(_gradePlayerRequest, par.playerId, par.grade);
+			_requestUrl = _applicationUrl + string.Format(_gradePlayerRequest, par.playerId, par.grade).TrimStart('/');
             _requestInfo = new RequestInfo(_requestUrl).Post().SetToken().SetName("SendGradePlayerRequest");
 
             yield return _coroutineFactory.StartCoroutine(() => SendHttpRequest());
@@ -1207,9 +1207,7 @@ namespace TabTale.CityGirl
 				yield break;
 			}
 
-			// This replaces the status read above, so any non-empty reply without an error object
-			// counts as Ok.
-			_requestResult = ConnectionHandler.RequestResult.Ok;
+			// Any non-empty reply without an error object keeps the status read above.
         }
 
 		#endregion
