@@ -129,7 +129,7 @@ namespace TabTale.CityGirl
             {
                 // Rounds up, so the price never drops below the exact share: 10 at 25% off gives
                 // 7.5, stored as 8. A discount of 100 makes every value 0.
-                cost.value = (int)Math.Ceiling(cost.value * fraction);
+                cost.value = (int)Math.Ceiling(cost.value * (long)(100 - discount) / 100.0);
             }
         }
 
