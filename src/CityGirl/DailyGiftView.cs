@@ -75,6 +75,8 @@ namespace TabTale.CityGirl
         private List<DailyGiftPoolConfigData> _dailyItems;
         private List<DailyGiftPoolConfigData> _daySpecialItems;
         private bool _dailyPrizeOpened;
+        private bool _doneClicked;
+        private bool _collectAllStarted;
         private int _dayIndex;
         /// <summary>
         /// Pending id of the diamonds refunded when a paid "open another" is never used; -1 means
@@ -348,7 +350,7 @@ namespace TabTale.CityGirl
                 if (giftButtons[id] != null && giftButtons[id].ButtonAnimator != null)
                 {
                     giftButtons[id].ButtonAnimator.gameObject.SetActive(false);
-                    if (autoShowButtons && !isFake)
+                    if (autoShowButtons && !isFake && !_doneClicked)
                     {
                         UpdateAndShowOpenAnotherAndDoneButtons(true);
                     }
@@ -395,6 +397,7 @@ namespace TabTale.CityGirl
 
         public void OnImDoneButtonClicked()
         {
+            _doneClicked = true;
             boxContentHelpText.text = dailyBonusConfigModel.GetComeBackHelpText();
             collectButtons.PickMoreOrDoneButtonsTransform.gameObject.SetActive(false);
             collectButtons.CollectButtonTransform.gameObject.SetActive(true);
@@ -578,6 +581,11 @@ namespace TabTale.CityGirl
 
         public void OnCollectAllClicked()
         {
+            if (_collectAllStarted)
+            {
+                return;
+            }
+            _collectAllStarted = true;
             collectButtons.CollectAllButtonTransform.gameObject.SetActive(false);
             foreach (var btn in giftButtons.Where(btn => !_buttonRewardsOpened.Select(x => x.Key).Contains(btn.index)))
             {
