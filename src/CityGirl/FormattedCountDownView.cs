@@ -12,9 +12,9 @@ public class FormattedCountDownView : CountDownView
 		string[] items = timeFormat.Split(new char[] { '{' });
 		if (items.Length == 5)
 		{
-			// Over an hour shows hours and minutes, otherwise minutes and seconds. Hours is
-			// checked but TotalHours is printed, so 25h 10m shows as 25h 10m.
-			if (time.Hours > 0)
+			// Over an hour shows hours and minutes, otherwise minutes and seconds.
+			// TotalHours is checked and printed, so 25h 10m shows as 25h 10m.
+			if (time.TotalHours >= 1)
 			{
 				string txt = string.Format(timeFormat, (int)time.TotalHours, "h", time.Minutes, "m");
 				return txt;
