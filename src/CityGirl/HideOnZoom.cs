@@ -40,15 +40,17 @@ namespace TabTale.CityGirl
             {
                 _canvasGroup.interactable = false;
             }
-            // Always fades from 1 to 0 over 0.2 s, whatever the current alpha. The fade itself
-            // requires a CanvasGroup.
+            // Always fades from 1 to 0 over 0.2 s, whatever the current alpha.
             LeanTween.value(this.gameObject, ChangeAlpha, 1f, 0f, 0.2f);
 
         }
 
         private void ChangeAlpha(float value)
         {
-            _canvasGroup.alpha = value;
+            if (_canvasGroup != null)
+            {
+                _canvasGroup.alpha = value;
+            }
         }
     }
 }
