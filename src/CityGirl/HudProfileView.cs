@@ -99,7 +99,8 @@ namespace TabTale.CityGirl
 			// Shows the panel 2 seconds after the loss. Tying the call to this gameObject lets
 			// OnUnRegister cancel it.
 			LeanTween.delayedCall(gameObject, 2f, () => {
-				lostFollowersPanel.Show(amount, reason, timeout);
+				if (lostFollowersPanel != null)
+					lostFollowersPanel.Show(amount, reason, timeout);
 			});
 		}
 
