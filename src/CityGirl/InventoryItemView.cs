@@ -126,6 +126,11 @@ namespace TabTale.CityGirl
 
         private void HandleItemExpiredResult(string id, ExpiryResult result)
         {
+            if (!Identify(id))
+            {
+                return;
+            }
+
             itemExpiredResultSignal.RemoveListener(HandleItemExpiredResult);
 
             switch (result)
