@@ -63,8 +63,8 @@ namespace TabTale.CityGirl
         {
             topTabs.ToggleSelectedEvent += OnTopTabSelected;
             categoriesList.ToggleSelectedEvent += OnCategorySelected;
-            // AddOnce means only the first toggle after listeners are added triggers OnPanelOpen.
-            innerPopupToggleSignal.AddOnce(OnPanelOpen);
+            // Every toggle after listeners are added triggers OnPanelOpen.
+            innerPopupToggleSignal.AddListener(OnPanelOpen);
         }
 
         protected override void RemoveListeners()
