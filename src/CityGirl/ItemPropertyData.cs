@@ -60,7 +60,7 @@ namespace TabTale.CityGirl
 		
 		public override int GetHashCode()
 		{
-			return ToLogString().GetHashCode();
+			return ((categoryId ?? string.Empty) + "|" + (asset ?? string.Empty)).GetHashCode();
 		}
 
 		public ItemPropertyData Clone()
