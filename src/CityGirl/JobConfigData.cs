@@ -137,6 +137,7 @@ namespace TabTale.CityGirl
 			{
 				newData.actions = actions.Select(action => action.Clone()).ToList();
 			}
+			newData.actionFinishRewardId = this.actionFinishRewardId;
 			newData.jobCompleteRewardId = this.jobCompleteRewardId;
 			newData.startConversationId = this.startConversationId;
 			newData.midConversationId = this.midConversationId;
