@@ -944,9 +944,9 @@ namespace TabTale.CityGirl
 			}
 			bool saveSucceeded = Save();
 			float nextPercent  = currentJob.progress / (float)currentLevel.jobProgressBar;
-			// The 100% mission fires only when progress equals the bar exactly. Progress that
-			// jumps past the bar in one step does not fire it.
-			if (currentJob.progress == currentLevel.jobProgressBar)
+			// The 100% mission fires when progress first reaches or passes the bar, including
+			// progress that jumps past the bar in one step.
+			if (currentJob.progress >= currentLevel.jobProgressBar && prevPercent < 1.0f)
 			{
 				triggerMissionSignal.Dispatch("JobProgress100");	
 			}
@@ -1132,9 +1132,9 @@ namespace TabTale.CityGirl
 			string result = string.Empty;
 			foreach (var job in _data.activeJobs)
 			{
-				// Only an exact empty string is skipped here. A null timeout would go on to the
-				// ToLocal call.
-				if (job.timeout == string.Empty)
+				// Only an exact empty string or the placeholder timestamp is skipped here. A null
+				// timeout would go on to the ToLocal call.
+				if (job.timeout == string.Empty || job.timeout == "2015-01-01T00:00:00Z")
 				{
 					continue;
 				}
