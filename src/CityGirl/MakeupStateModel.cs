@@ -223,15 +223,19 @@ namespace TabTale.CityGirl
 
 		public bool SelectMakeUp(MakeupItemConfigData newConfig, bool save = true)
 		{
-			// Expects exactly one current item for the target; with none, the next line throws on
-			// null.
+			// Expects at most one current item for the target; with none, a new item is added.
 			MakeupItemData currConfig = _data.items.FirstOrDefault(item=> item.IsOfTarget(newConfig.itemProperty.target));
 
 
-			ItemPropertyData currProperty = currConfig.GetConfig().itemProperty;
+			ItemPropertyData currProperty;
 			// Cloned before the config is replaced, so the signal carries the old look and not the
 			// new one.
-			ItemPropertyData oldItemProperty = currProperty.Clone();
+			ItemPropertyData oldItemProperty = (currConfig != null) ? currConfig.GetConfig().itemProperty.Clone() : null;
+			if (currConfig == null)
+			{
+				currConfig = new MakeupItemData();
+				_data.items.Add(currConfig);
+			}
 
 			currConfig.id = newConfig.id;
 			currConfig.color = newConfig.itemProperty.color;
