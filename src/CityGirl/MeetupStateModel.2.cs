@@ -46,9 +46,8 @@ namespace TabTale.CityGirl
                 // config stays in the list with a null config.
                 item.SetConfig(config);
                 
-                // The null-config meetup is skipped here, but CountMeetupsForScene,
-                // GetMeetupsForScene and EnterMeetupForScene call GetConfig().buildingId on every
-                // entry and would throw on it.
+                // The null-config meetup is skipped here, and CountMeetupsForScene,
+                // GetMeetupsForScene and EnterMeetupForScene skip it as well.
                 if (config == null)
                     continue;
 
@@ -126,14 +125,13 @@ namespace TabTale.CityGirl
 
         public int CountMeetupsForScene(string scene)
         {
-            // Calls GetConfig() on every meetup in the list, so this throws if any meetup has a
-            // null config.
-            return _data.activeMeetups.Count(m => m.GetConfig().buildingId == scene);
+            // Meetups with a null config are not counted.
+            return _data.activeMeetups.Count(m => m.GetConfig() != null && m.GetConfig().buildingId == scene);
         }
         
         public List<MeetupData> GetMeetupsForScene(string scene)
         {
-            return _data.activeMeetups.Where(m => m.GetConfig().buildingId == scene).ToList();
+            return _data.activeMeetups.Where(m => m.GetConfig() != null && m.GetConfig().buildingId == scene).ToList();
         }
 
         public bool EnterMeetup(string meetupId)
@@ -152,7 +150,7 @@ namespace TabTale.CityGirl
 	
         public bool EnterMeetupForScene(string sceneId)
         {
-            currentMeetup = _data.activeMeetups.FirstOrDefault(m => m.GetConfig().buildingId == sceneId);
+            currentMeetup = _data.activeMeetups.FirstOrDefault(m => m.GetConfig() != null && m.GetConfig().buildingId == sceneId);
            
             if (currentMeetup == null)
             {
