@@ -121,8 +121,8 @@ namespace TabTale.CityGirl
             _templateJobMissionSelector = generalParameterConfigModel.GetString("TemplateJobMissionSelector", "Template_Job_Selector");
             _templateMissionDelayAfterDecline = generalParameterConfigModel.GetInt("TemplateMissionDelayAfterDecline", 5);
             _templateJobMissionsStartAfterXp = generalParameterConfigModel.GetInt("TemplateJobMissionsStartAfterXp", 100);
-            _skipTaskDelayParamA = float.Parse(generalParameterConfigModel.GetString("SkipTaskDelayParamA", "1.0"));
-            _skipTaskDelayParamB = float.Parse(generalParameterConfigModel.GetString("SkipTaskDelayParamB", "0.5"));
+            _skipTaskDelayParamA = float.Parse(generalParameterConfigModel.GetString("SkipTaskDelayParamA", "1.0"), System.Globalization.CultureInfo.InvariantCulture);
+            _skipTaskDelayParamB = float.Parse(generalParameterConfigModel.GetString("SkipTaskDelayParamB", "0.5"), System.Globalization.CultureInfo.InvariantCulture);
 
             // Saved state may lack any of these lists. They are created empty so the code below
             // can iterate without null checks.
@@ -747,7 +747,7 @@ namespace TabTale.CityGirl
                 updateData.updatedMissions.Add(mission);
                 missionHudUpdateSignal.Dispatch(updateData);
             } else {
-                UpdateTaskSuccess(mission, task);
+                UpdateTaskSuccess(mission, taskInstance);
             }
         }
 
