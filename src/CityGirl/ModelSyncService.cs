@@ -517,7 +517,7 @@ namespace TabTale.CityGirl
             }
             else
             {
-                if(_syncState == SyncLoopState.GetTime)
+                if(_syncState == SyncLoopState.WaitForResult)
                 {
                     ForceLogin();
                 }
