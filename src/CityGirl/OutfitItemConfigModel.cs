@@ -153,7 +153,7 @@ namespace TabTale.CityGirl
                             numItemsTaken++;
                         }
 
-                        maxClothingPartyStyleScores[lastLevel] = (float)clothingScore / numItemsTaken;
+                        maxClothingPartyStyleScores[lastLevel] = numItemsTaken > 0 ? (float)clothingScore / numItemsTaken : 0.0f;
                         // The job score is the party score scaled by clothingFormulaFactor.
                         maxClothingJobStyleScores[lastLevel] = (clothingFormulaFactor * maxClothingPartyStyleScores[lastLevel]);
                         first = false;
