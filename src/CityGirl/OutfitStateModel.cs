@@ -643,6 +643,7 @@ namespace TabTale.CityGirl
 			_replaceOutfitData.FillRemoveList(_data.items);
 
 			_data.items = _data.defaultItems.Select(item => item.Clone()).ToList();
+			_isWearingRobe = false;
 			SaveCurrentOutfit();
 
 			_replaceOutfitData.FillAddList(_data.items);
@@ -737,7 +738,7 @@ namespace TabTale.CityGirl
 			
 			// Body survives the change unless a Torso or Legs item is added, since AddOutfitItem
 			// then removes the Body.
-			bool isWearingBodyAfterChange = itemTarget == "Body" || (isWearingBody && itemTarget != "Legs" && itemTarget != "Torso");
+			bool isWearingBodyAfterChange = itemTarget == "Body" || (isWearingBody && !_isWearingRobe && itemTarget != "Legs" && itemTarget != "Torso");
 			
 			if(!isWearingFeetAfterChange)
 			{
@@ -871,9 +872,8 @@ namespace TabTale.CityGirl
 
 			if (restriction.type == "Specific Outfit")
 			{
-				// Select maps every item to a bool and keeps the count, so this count is zero only
-				// when no items are worn at all.
-				if (_data.items.Select(item => item.id == restriction.target).Count() == 0)		// Outfit requirement, player doesn't have restriction
+				// The requirement is met only when an item with the target id is worn.
+				if (!_data.items.Any(item => item.id == restriction.target))		// Outfit requirement, player doesn't have restriction
 				{
 					return false;
 				}
