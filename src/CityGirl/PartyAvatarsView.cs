@@ -172,11 +172,11 @@ namespace TabTale.CityGirl
 
             PartyGuestData guestToAdd;
             // When the local player owns the party, the first remaining guest takes the second
-            // spot. First throws if no other guest is invited. Otherwise the owner takes it, if
+            // spot, if any other guest is invited. Otherwise the owner takes it, if
             // present.
             if (localPlayerGuest.guestType == PartyGuestData.GuestType.Owner)
             {
-                guestToAdd = invitedGuests.First();
+                guestToAdd = invitedGuests.FirstOrDefault();
             }
             else
             {
