@@ -207,7 +207,7 @@ namespace TabTale.CityGirl
         public bool MarkPartyAttended(string partyId)
         {
 #if UNITY_EDITOR || UNITY_ANDROID || UNITY_IOS
-            if(Debug.isDebugBuild && PlayerPrefs.GetValue("DebugPartyForever", 0) == 1)
+            if(Debug.isDebugBuild && PlayerPrefs.GetInt("DebugPartyForever", 0) == 1)
             {
                 return true;
             }
@@ -220,7 +220,7 @@ namespace TabTale.CityGirl
 
         public bool IsReady(PartyInvitationSharedData partyInvitation)
         {
-            return serverTime.GetLocalTime().CompareTo(ServerTimeService.ToLocal(partyInvitation.dueDate)) <= 0;
+            return serverTime.GetLocalTime().CompareTo(ServerTimeService.ToLocal(partyInvitation.dueDate)) >= 0;
         }
 
         public int GetPendingInvitesCount()
