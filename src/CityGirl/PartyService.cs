@@ -7,6 +7,7 @@ namespace TabTale.CityGirl
 {
 
     using System;
+    using System.Globalization;
 	using TabTale;
     using System.Collections;
     using System.Collections.Generic;
@@ -278,9 +279,9 @@ namespace TabTale.CityGirl
             _partyScore.star2Threshold = generalParameterConfigModel.GetInt("PartyStar2Treshold", 50);
             _partyScore.star3Threshold = generalParameterConfigModel.GetInt("PartyStar3Treshold", 75);
 
-            // Parsed with the current culture's float rules; the R factor is the exponent used in
+            // Parsed with invariant float rules; the R factor is the exponent used in
             // GetStyleReward.
-            _partyScore.faceoffPrize_R_factor = float.Parse(generalParameterConfigModel.GetString("PartyFashionPrizeParameter_R_Factor","1.55"));
+            _partyScore.faceoffPrize_R_factor = float.Parse(generalParameterConfigModel.GetString("PartyFashionPrizeParameter_R_Factor","1.55"), CultureInfo.InvariantCulture);
 
             _partyScore.star0Text = textConfigModel.GetText("Party0Stars","Good!");
             _partyScore.star1Text = textConfigModel.GetText("Party1Stars","Good!");
@@ -289,7 +290,7 @@ namespace TabTale.CityGirl
 
             // Exponent applied to the summed guest style scores in CalculatePartyScore; 0.5 turns
             // a sum into its square root.
-            _partyScore.partyStyleMarginalContributionFactor = float.Parse(generalParameterConfigModel.GetString("PartyStyleMarginalContributionFactor","0.5"));
+            _partyScore.partyStyleMarginalContributionFactor = float.Parse(generalParameterConfigModel.GetString("PartyStyleMarginalContributionFactor","0.5"), CultureInfo.InvariantCulture);
 
             // The earned score keeps the config values above, so it is created only after they are
             // all set.
@@ -463,14 +464,14 @@ namespace TabTale.CityGirl
             {
                 didBuySuggestedOutfit = true;
             }
-            _selectedOutfit.Clear();
+            _selectedOutfit = new List<OutfitItemData>();
             if (suggestion != null)
             {
                 _selectedOutfit = suggestion.itemsInfo.Select(item => new OutfitItemData(item)).ToList();
             }
             else
             {
-                _selectedOutfit = outfitStateModel.GetState().items;
+                _selectedOutfit = outfitStateModel.GetState().items.ToList();
             }
             // The outfit state goes back to the player's current look after the selection is
             // copied, so this must run after the list above is taken.
@@ -779,9 +780,9 @@ namespace TabTale.CityGirl
             var invitedGuests = _partyData.guests.Where(x => x.invitationStatus == PartyGuestData.InvitationStatus.Accepted);
             var noOutfitGuests = invitedGuests.Where(x => x.outfitItems.IsNullOrEmpty());
             var noMakeUpGuests = invitedGuests.Where(x => x.makeupItems.IsNullOrEmpty());
-            var missingModelGuests = invitedGuests.Where(x => x.outfitItems.Any(y => y.id == "0"));
+            var missingModelGuests = invitedGuests.Where(x => x.outfitItems != null && x.outfitItems.Any(y => y.id == "0"));
             
-            var dressedForourdoorGuests = invitedGuests.Where(x => !outfitStateModel.IsDressedForOutside(x.outfitItems));
+            var dressedForourdoorGuests = invitedGuests.Where(x => x.outfitItems != null && !outfitStateModel.IsDressedForOutside(x.outfitItems));
 
             // for safety, removing guests who can't be displayed in party or popopulate it with other items
             List<PartyGuestData> badGuests = new List<PartyGuestData>();
