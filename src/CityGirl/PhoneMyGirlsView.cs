@@ -110,12 +110,8 @@ namespace TabTale.CityGirl
                 listItems.AddRange(relationSharedModel.GetInvites());
                 listItems.AddRange(relationSharedModel.GetPendingInvites(false));
 
-                // The threshold is 2, so a list of one row also counts as empty, such as the
-                // "Random" row alone. The empty view is never hidden again in this method.
-                if (listItems.Count < 2)
-                {
-                    ToggleEmptyList(true);
-                }
+                // A list holding only the "Random" placeholder row also counts as empty.
+                ToggleEmptyList(listItems.TrueForAll(item => item.status == RelationStatus.Random));
 
                 myGirlsList.AddItems(listItems);
 
