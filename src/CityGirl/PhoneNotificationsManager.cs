@@ -195,6 +195,7 @@ namespace TabTale.CityGirl
             }
             else
             {
+                _currentNotif = null;
                 animationDoneSignal.Dispatch();
             }
         }
