@@ -521,7 +521,8 @@ namespace TabTale.CityGirl
 
             // Starts the refill clock only when leaving full energy; while already below max the
             // running period keeps its start time.
-            if (previousEnergyAmount == levelConfig.GetLevelConfig(_data.level).maxEnergy)
+            int maxEnergy = levelConfig.GetLevelConfig(_data.level).maxEnergy;
+            if (previousEnergyAmount >= maxEnergy && _data.energy < maxEnergy)
 			{	
 				_data.energyTime = serverTime.GetAsServerString();
 				StartRegenerateEnergy();
