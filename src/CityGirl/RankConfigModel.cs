@@ -55,7 +55,7 @@ namespace TabTale.CityGirl
         public int GetFollowersDeltaForNextRank( int index )
         {
             RankConfigData current = GetRankConfig(index);
-            RankConfigData next = GetRankConfig(index + 1);
+            RankConfigData next = GetNextRankConfig(index);
             if ( current == null || next == null )
             {
                 return -1;
