@@ -335,6 +335,10 @@ namespace TabTale.CityGirl
 			if (shared.status == RelationStatus.RecentInteracted)
 			{
 				success = SetRelationStatus(shared, RelationStatus.Invite);
+				if (success)
+				{
+					relationInviteSignal.Dispatch(friendId);
+				}
 			}
 
 			return success;
