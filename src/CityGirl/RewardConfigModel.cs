@@ -53,15 +53,15 @@ namespace TabTale.CityGirl
                 }
             }
 
-            // Every collectible pick comes back typed "CollectibleItems", so all of them fall into
-            // one group.
-            var groupedRewards = rewardItems.GroupBy( rewardItem => rewardItem.type );
+            // Every collectible pick comes back typed "CollectibleItems", so collectible picks are
+            // also grouped by their chosen ids.
+            var groupedRewards = rewardItems.GroupBy( rewardItem => new { rewardItem.type, ids = (rewardItem.type == "CollectibleItems" && rewardItem.collectibleIds != null) ? string.Join(",", rewardItem.collectibleIds) : null } );
             var returnedRewards = new List<RewardItemData>();
             foreach(var group in groupedRewards)
             {
                 var sum = group.Sum( x => x.value );
-                // The first item of each group is reused with the summed value. Only its
-                // collectibleIds survive, so several collectible picks collapse into one entry.
+                // The first item of each group is reused with the summed value. Collectible picks
+                // in a group share the same collectibleIds, so none are lost.
                 var newItem = group.First();
                 newItem.value = sum;
                 returnedRewards.Add(newItem);
