@@ -21,8 +21,9 @@ namespace TabTale.CityGirl
 		void UpdateCamera()
 		{
 			var p = background != null ? background.transform.position : Vector3.zero;
+			var dir = normal;
 			if (background != null)
-				normal = background.transform.rotation * normal;
+				dir = background.transform.rotation * normal;
 			var cam = GetComponent<Camera> ();
 			var height = orthographicSize;
 			var width = cam.aspect * orthographicSize;
@@ -30,7 +31,7 @@ namespace TabTale.CityGirl
 			// Distance uses tan of the full field of view, taking the larger of half width and
 			// half height.
 			var dist = Mathf.Max(dim.x / 2 * Mathf.Tan(cam.fieldOfView*Mathf.PI/180), dim.y / 2 * Mathf.Tan(cam.fieldOfView*Mathf.PI/180));	
-			transform.position = p - normal * dist;
+			transform.position = p - dir * dist;
 		}
 	}
 }
