@@ -381,7 +381,10 @@ namespace TabTale.CityGirl
                 _currentIconPath = path;
                 // The previous asset goes back to the cache before the next one is requested.
                 if (_lastResult != null)
+                {
                     _cache.Release(_lastResult);
+                    _lastResult = null;
+                }
                 _iconRequest = _cache.RequestAsset<GameObject>(path);
                 _iconRequest.AddListener(OnIcon);
             }
