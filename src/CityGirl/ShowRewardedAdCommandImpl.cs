@@ -23,9 +23,10 @@ namespace TabTale.CityGirl
             if (!PSDKMgr.Instance.GetRewardedAdsService().IsAdReady())
             {
                 Logger.LogWarning("ShowRewardedAdCommandImpl: Video ad was not ready! returning false");
-                // No return follows, so ShowVideo still runs and a later close event may dispatch
-                // a second result.
+                // Report the failure once and release, so no ad is shown and no close event follows.
                 videoAdCompleteSignal.Dispatch(false);
+                Release();
+                return;
             }
 
             DebugLoadingView.SetWarning("trying to show rewarded video");
