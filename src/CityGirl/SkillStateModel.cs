@@ -48,7 +48,7 @@ namespace TabTale.CityGirl
 		private DefaultingDictionary<string, int> _maxActionButtonsPerActionType = new DefaultingDictionary<string, int>(0);
 		/// <summary>
 		/// Number of active buttons per cost type. It is held in memory only, not in _data, and is
-		/// set by SelectRandomActions and adjusted after each finished action.
+		/// set by SelectRandomActions or StartSkill and adjusted after each finished action.
 		/// </summary>
 		private DefaultingDictionary<string, int> _numActiveActionButtonsPerType = new DefaultingDictionary<string, int>(0);
 
@@ -238,6 +238,14 @@ namespace TabTale.CityGirl
 				// skill.
 				SelectRandomActionsForSkill(currentSkill);
 			}
+			else
+			{
+				List<ActionButtonStateData> savedActiveActions = GetActiveActions();
+				foreach (string costType in new string[] { "Energy", "Cash", "Diamonds" })
+				{
+					_numActiveActionButtonsPerType[costType] = savedActiveActions.Count(action => action.GetActionButtonType() == costType);
+				}
+			}
 
 			return Save();
 		}
@@ -364,7 +372,7 @@ namespace TabTale.CityGirl
 
 		/// <summary>
 		/// Makes up to 3 random draws among inactive buttons and takes the first whose type count
-		/// is at most its limit. Returns lastAction when no inactive button exists, no draw fits,
+		/// is below its limit. Returns lastAction when no inactive button exists, no draw fits,
 		/// or an exception occurs.
 		/// </summary>
 		ActionButtonStateData SelectNextAction(ActionButtonStateData lastAction)
@@ -384,7 +392,7 @@ namespace TabTale.CityGirl
 					}
 					
 					string actionButtonType = actionButton.GetActionButtonType();
-					if (_numActiveActionButtonsPerType [actionButtonType] <= _maxActionButtonsPerActionType [actionButtonType]) {
+					if (_numActiveActionButtonsPerType [actionButtonType] < _maxActionButtonsPerActionType [actionButtonType]) {
 						return actionButton;
 					}
 				}
