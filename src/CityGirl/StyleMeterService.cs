@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace TabTale.CityGirl
@@ -90,21 +91,21 @@ namespace TabTale.CityGirl
 			// Each parameter is parsed from config text with float.Parse, so a malformed value
 			// throws here and stops Init. These must be read before the multiplier below is
 			// derived.
-			_styleFormulaParameter_YesterdayFactor = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.YesterdayFactor, "0.8"));
-            _styleFormulaParameter_NewFactorDay1 = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.NewFactorDay1, "1.2"));
-            _styleFormulaParameter_NewFactorDay2 = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.NewFactorDay2, "1.1"));
+			_styleFormulaParameter_YesterdayFactor = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.YesterdayFactor, "0.8"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_NewFactorDay1 = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.NewFactorDay1, "1.2"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_NewFactorDay2 = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.NewFactorDay2, "1.1"), CultureInfo.InvariantCulture);
 
-            _styleFormulaParameter_OveruseFactor_AgeModifier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OveruseFactor_AgeModifier, "10"));
-            _styleFormulaParameter_OveruseFactor_PreviousUseModifer = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OveruseFactor_PreviousUseModifer, "10"));
-            _styleFormulaParameter_OveruseFactor_LowerCap = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OveruseFactor_LowerCap, "0.5"));
+            _styleFormulaParameter_OveruseFactor_AgeModifier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OveruseFactor_AgeModifier, "10"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_OveruseFactor_PreviousUseModifer = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OveruseFactor_PreviousUseModifer, "10"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_OveruseFactor_LowerCap = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OveruseFactor_LowerCap, "0.5"), CultureInfo.InvariantCulture);
 
-		    _styleFormulaParameter_OutfitGroupMultiplier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OutfitGroupMultiplier, "1.0"));
-            _styleFormulaParameter_AccessoriesGroupMultiplier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.AccessoriesGroupMultiplier, "1.0"));
-            _styleFormulaParameter_MakeupGroupMultiplier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.MakeupGroupMultiplier, "1.0"));
+		    _styleFormulaParameter_OutfitGroupMultiplier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.OutfitGroupMultiplier, "1.0"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_AccessoriesGroupMultiplier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.AccessoriesGroupMultiplier, "1.0"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_MakeupGroupMultiplier = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.MakeupGroupMultiplier, "1.0"), CultureInfo.InvariantCulture);
 
-            _styleFormulaParameter_PartyStyleDressCodeBonus = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.PartyStyleDressCodeBonus, "1.2"));
-            _styleFormulaParameter_PartyStyleDressCodePenalty = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.PartyStyleDressCodePenalty, "0.8"));
-            _styleFormulaParameter_PartyStyleOverAllDressCodeBonus = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.PartyStyleOverAllDressCodeBonus, "1.1"));
+            _styleFormulaParameter_PartyStyleDressCodeBonus = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.PartyStyleDressCodeBonus, "1.2"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_PartyStyleDressCodePenalty = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.PartyStyleDressCodePenalty, "0.8"), CultureInfo.InvariantCulture);
+            _styleFormulaParameter_PartyStyleOverAllDressCodeBonus = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.PartyStyleOverAllDressCodeBonus, "1.1"), CultureInfo.InvariantCulture);
 
 		    // This is the best case for one item: first use (NewFactorDay1) of an item bought at
 		    // the current level with one use. Then the overuse ratio reduces to AgeModifier /
@@ -112,7 +113,7 @@ namespace TabTale.CityGirl
 		    // 10) = 1.2.
 		    _styleFormulaParameter_LevelMaxFormulaMultiplier = _styleFormulaParameter_NewFactorDay1 * Math.Max(_styleFormulaParameter_OveruseFactor_LowerCap, Math.Min(1.0f, _styleFormulaParameter_OveruseFactor_AgeModifier / _styleFormulaParameter_OveruseFactor_PreviousUseModifer));
 
-            _styleFormulaParameter_HotZoneHeight = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.HotZoneHeight, "0.75"));
+            _styleFormulaParameter_HotZoneHeight = float.Parse(generalParameterConfigModel.GetString(StyleFormulaParameterKey.HotZoneHeight, "0.75"), CultureInfo.InvariantCulture);
 		    _styleFormulaParameter_DaimondsReward = generalParameterConfigModel.GetInt(StyleFormulaParameterKey.DaimondsReward, 2);
             // The per-level maximum tables are built here, indexed by level up to GetMaxLevel().
             // The scoring methods below index them by the player's or guest's level, so this must
@@ -254,9 +255,8 @@ namespace TabTale.CityGirl
 			var combinedCount = 0;
 			var makeupCount = 0;
 
-			// This iterates outfitScores, which keeps entries from every day's scoring, not only
-			// currentOutfitDataList.
-			foreach (var itemStyle in outfitScores)
+			// This iterates currentOutfitDataList, which holds only the items of today's outfit.
+			foreach (var itemStyle in currentOutfitDataList)
 			{
 				if (CategoryConfigData.IsClothingCategory(itemStyle.config.itemProperty.categoryId))
 				{
@@ -266,7 +266,7 @@ namespace TabTale.CityGirl
 				else
 				{
 					accessoriesSum += itemStyle.score;
-					accessoriesSum++;
+					combinedCount++;
 					if (itemStyle.score > accessoriesMaxClothing)
 					{
 						accessoriesMaxClothing = itemStyle.score;
@@ -297,7 +297,7 @@ namespace TabTale.CityGirl
 
 			var clothingAvg = _styleFormulaParameter_OutfitGroupMultiplier * (clothingSum / clothingCount);
 			var accessoriesSumDisplay = _styleFormulaParameter_AccessoriesGroupMultiplier * accessoriesSum;
-			var makeupAvg = _styleFormulaParameter_MakeupGroupMultiplier * (makeupSum / makeupCount);
+			var makeupAvg = _styleFormulaParameter_MakeupGroupMultiplier * (makeupCount > 0 ? makeupSum / makeupCount : 0.0f);
 	        
             float styleMeterScore = clothingAvg + accessoriesSumDisplay + makeupAvg;
 
@@ -364,7 +364,7 @@ namespace TabTale.CityGirl
 				else
 				{
 					accessoriesSum += itemScore;
-					accessoriesSum++;
+					combinedCount++;
 					if (itemScore > accessoriesMaxClothing)
 					{
 						accessoriesMaxClothing = itemScore;
@@ -398,7 +398,7 @@ namespace TabTale.CityGirl
 
 			var clothingAvg = _styleFormulaParameter_OutfitGroupMultiplier * (clothingSum / clothingCount);
 			var accessoriesSumDisplay = _styleFormulaParameter_AccessoriesGroupMultiplier * accessoriesSum;
-			var makeupAvg = _styleFormulaParameter_MakeupGroupMultiplier * (makeupSum / makeupCount);
+			var makeupAvg = _styleFormulaParameter_MakeupGroupMultiplier * (makeupCount > 0 ? makeupSum / makeupCount : 0.0f);
 
 	        guestNominalScore = clothingAvg + accessoriesSumDisplay + makeupAvg;
 
@@ -644,7 +644,7 @@ namespace TabTale.CityGirl
         {
             // The highest rating is taken only among items other than the excluded one. Matches
             // are then picked at random.
-            var maxRating = currentOutfitDataList.Where(item => item.config.name != excludeName).Max(item => item.config.ratePoints);
+            var maxRating = currentOutfitDataList.Where(item => item.config.name != excludeName).Select(item => item.config.ratePoints).DefaultIfEmpty().Max();
             var items = currentOutfitDataList.Where(item => item.config.ratePoints == maxRating && item.config.name != excludeName);
             return items.SelectRandom(1).FirstOrDefault();
         }
