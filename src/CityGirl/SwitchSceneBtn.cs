@@ -127,7 +127,11 @@ namespace TabTale.CityGirl
 
 		public void SetBreathAnimation()
 		{
-			// Throws if called before Start has fetched the Animation component.
+			// Fetches the Animation component here if Start has not run yet.
+			if (_breathAnim == null)
+			{
+				_breathAnim = GetComponent<Animation>();
+			}
 			_breathAnim.Play();
 		}
 
