@@ -115,6 +115,13 @@ namespace TabTale.CityGirl.Tools
         /// </summary>
         private IEnumerator ChangeMonitor()
         {
+            // The shader is applied again one frame later, once the capture camera has started.
+            yield return null;
+            if (_capturingCamera != null)
+            {
+                _capturingCamera.ImageProcessorShader = imageProcessor;
+            }
+
             while(true)
             {
                 if(captureCamera != _oldSelectedCamera)
