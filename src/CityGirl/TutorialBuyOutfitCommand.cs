@@ -43,6 +43,9 @@ namespace TabTale.CityGirl {
 
         private void OnToggleTag(bool isOpen, Vector3 tagPos) {
             if (isOpen == false) {
+                toggleTagSignal.RemoveListener(OnToggleTag);
+                outfitItemBuySignal.RemoveListener(OnBuyOutfitRequest);
+                outfitItemBuyCompleteSignal.RemoveListener(OnBuyItemComplete);
                 StepBack();
             }
         }
