@@ -34,8 +34,7 @@ namespace TabTale.CityGirl
                 _openClose.OnToggleAnimCompleteEvent -= HandleOnToggleAnimCompleteEvent;
                 var cameraMover = GameObject.FindObjectOfType<MoveCameraToPoint>();
                 cameraMover.OnCameraMoveCompleteEvent += HandleOnCameraMoveCompleteEvent;
-                // The camera-complete handler only unsubscribes itself; this command never calls
-                // ExecuteFinalStep.
+                // The camera-complete handler unsubscribes itself and calls ExecuteFinalStep.
                 cameraMover.MoveToScreenLeft();                
             }
         }
@@ -44,6 +43,7 @@ namespace TabTale.CityGirl
         {
             var cameraMover = GameObject.FindObjectOfType<MoveCameraToPoint>();
             cameraMover.OnCameraMoveCompleteEvent -= HandleOnCameraMoveCompleteEvent;
+            ExecuteFinalStep();
         }
     }
 }
