@@ -97,7 +97,10 @@ namespace TabTale.CityGirl
                         _inviteRandomGuestsButton.OnClickEvent += HandleOnClickInviteRandomEvent;
                     }
                     ShowTooltip();
-                    _inviteRandomGuestsButton.ToggleTutorialHand(true);
+                    if (_inviteRandomGuestsButton != null)
+                    {
+                        _inviteRandomGuestsButton.ToggleTutorialHand(true);
+                    }
                     break;
                 case "InviteCreate":
                     ShowHand(TutorialHand.Location.PhoneCreatePartyHand);
