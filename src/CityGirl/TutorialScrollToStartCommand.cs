@@ -26,6 +26,7 @@ namespace TabTale.CityGirl {
 
 		void HandlefocusedOnPlayerEvent ()
 		{
+			sceneView.focusedOnPlayerEvent -= HandlefocusedOnPlayerEvent;
 			ExecuteFinalStep();
 		}
 		
