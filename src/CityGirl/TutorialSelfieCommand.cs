@@ -58,6 +58,7 @@ namespace TabTale.CityGirl {
         protected override void RemoveListeners () {
             base.RemoveListeners ();
             _actionButton.OnActionFillEvent -= OnActionFill;
+            _actionButton.OnOpenedEvent -= OnActionClick;
         }
         
     }
