@@ -40,10 +40,9 @@ namespace TabTale.CityGirl {
 			clone.activeTutorial = activeTutorial;
 			clone.tutorialStep = tutorialStep;
 			clone.scene = scene;
-			// The lists are shared with the source, so adding to one clone's list changes the
-			// other; only the reward is cloned.
-			clone.finishedTutorials = finishedTutorials;
-			clone.startedTutorials = startedTutorials;
+			// The lists and the reward are copied, so changing the clone leaves the source as it was.
+			clone.finishedTutorials = finishedTutorials != null ? new List<string>(finishedTutorials) : null;
+			clone.startedTutorials = startedTutorials != null ? new List<string>(startedTutorials) : null;
 			clone.accumulatedStepReward = (accumulatedStepReward.Clone() as RewardConfigData);
 			
 			return clone;
