@@ -17,8 +17,7 @@ namespace TabTale.CityGirl
     {
         /// <summary>
         /// Total step count of the active tutorial, used as the denominator in progress reports. It
-        /// is only set in ValidateCurrentTutorial and DebugResetTutorials, so StartTutorial leaves
-        /// the value from the previous tutorial (or 0) until the next init.
+        /// is set in ValidateCurrentTutorial, StartTutorial and DebugResetTutorials.
         /// </summary>
         private int _currentTutorialSteps;
         /// <summary>
@@ -376,6 +375,7 @@ namespace TabTale.CityGirl
 
             _data.activeTutorial = id;
             currentStepData = tutorialStepConfigModel.GetTutorialCurrentStep(id, 0);
+            _currentTutorialSteps = tutorialStepConfigModel.CountSteps(id);
 
             _data.tutorialStep = currentStepData.index;
             _data.scene = currentStepData.scene;
