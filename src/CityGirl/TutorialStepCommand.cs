@@ -245,6 +245,10 @@ namespace TabTale.CityGirl
 
 		private void OnMissionCollect(string missionId, Vector3 origin)
 		{
+			if (missionId != tutorialStepData.missionEndId)
+			{
+				return;
+			}
 			// Unsubscribes first so a second collect request can't dispatch the ended signal
 			// again.
 			endMissionRequestSignal.RemoveListener(OnMissionCollect);
