@@ -157,6 +157,10 @@ namespace TabTale.CityGirl
 			toggleTagSignal.RemoveListener (OnShopTagToggled);
 			dragChangedSignal.RemoveListener (OnDragChanged);
 			outfitItemBuyCompleteSignal.RemoveListener (OnBuyItemComplete);
+
+			if (_missionsSidePanelView != null) {
+				_missionsSidePanelView.ToggleListenerForInnerPopupEvents (true);
+			}
 		}
 
 
