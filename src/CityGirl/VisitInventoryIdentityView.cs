@@ -149,13 +149,11 @@ namespace TabTale.CityGirl
             items.ForEach(item => item.owner = visitService.VisitData.PlayerId);
 
             List<InventoryCellData> views = items.Select(item => CreateInventoryCellData(item)).ToList();
-            // Pushes items that cannot be borrowed before borrowable ones; the comparer is not
-            // consistent, so order within each group is not kept.
+            // Pushes items that cannot be borrowed before borrowable ones; the sort is not
+            // stable, so order within each group is not kept.
             views.Sort( (InventoryCellData item1, InventoryCellData item2) =>
                {
-                   if(!item1.canBorrow)
-                       return -1;
-                   return 1;
+                   return item1.canBorrow.CompareTo(item2.canBorrow);
                }
             );
             inventoryItemList.SetItems(views);
