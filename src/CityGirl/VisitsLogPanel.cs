@@ -174,7 +174,7 @@ namespace TabTale.CityGirl
 		{
 			LeanTween.scale(go, Vector3.one * 1.05f, 0.15f);
 			LeanTween.moveLocal(go, new Vector3(-43f, 0f, -20f), 0.15f);
-			SetMask(go, currentIndex+1);
+			SetMask(go, Math.Max(currentIndex, 1));
 		}
 		
 		private void OnMoveMessageComplete(GameObject go, int index) 
