@@ -59,12 +59,12 @@ public class ZoomAvatarToPosition : MonoBehaviour
 			var targetPosition = transform.position;
 			try
 			{
-                _localAvatarZone.transform.position = Vector3.SmoothDamp(transform.position, targetPosition,ref velocity,10f,5f);
+                _localAvatarZone.transform.position = Vector3.SmoothDamp(_localAvatarZone.transform.position, targetPosition,ref velocity,10f,5f);
 				
                 // Scale is driven only under a perspective main camera.
                 if(Camera.main.orthographic == false)
 				{
-                    _localAvatarZone.transform.localScale = Vector3.SmoothDamp(transform.transform.localScale, toPerspectiveScale, ref velocity2, 10f, 5f);
+                    _localAvatarZone.transform.localScale = Vector3.SmoothDamp(_localAvatarZone.transform.localScale, toPerspectiveScale, ref velocity2, 10f, 5f);
 				}
 			}
 			catch (System.Exception e)
