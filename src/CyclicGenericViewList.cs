@@ -307,7 +307,11 @@ namespace TabTale
             // Loads from the path only when no prefab is assigned and a path is set.
             if (prefabData.itemPrefab == null && prefabData.itemPrefabPath != string.Empty)
             {
-                LoadPrefab(prefabData.itemPrefabPath);
+                prefabData.itemPrefab = _assetManager.GetResource<GameObject>(prefabData.itemPrefabPath);
+                if (prefabData.itemPrefab == null)
+                {
+                    Logger.LogError("GenericViewList", "LoadPrefab cannot find prefab " + prefabData.itemPrefabPath);
+                }
             }
         }
 
@@ -665,12 +669,20 @@ namespace TabTale
                 
             }, valueToChange, 0f, animationDuration).setEase(LeanTweenType.easeInOutSine).setOnComplete(() => {
                 
-                // minHeight and alpha are restored because RemoveItemById reuses this object for
-                // another entry.
+                // The collapsed height and alpha are restored because RemoveItemById reuses this
+                // object for another entry.
                 if(animateMinHeight)
                 {
                     c.minHeight = valueToChange;
-                    go.GetComponent<CanvasGroup>().alpha = 1f;
+                }
+                else if(animatePrefHeight)
+                {
+                    c.preferredHeight = valueToChange;
+                }
+                var cg = go.GetComponent<CanvasGroup>();
+                if (cg != null)
+                {
+                    cg.alpha = 1f;
                 }
 
                 onAnimationComplete(index);
@@ -686,6 +698,7 @@ namespace TabTale
 
         public void Reset()
         {
+            StopAllCoroutines();
             // Goes from last to first so the remaining indices stay valid, and removes without
             // animation.
             for (int i = _itemList.Count - 1; i >= 0; --i)
@@ -695,6 +708,23 @@ namespace TabTale
 
             visibleObjects.Clear();
             _dataList.Clear();
+            toRemoveFromTop.Clear();
+            toRemoveFromBottom.Clear();
+            var pos = transform.localPosition;
+            pos.y -= _innerListOffset;
+            transform.localPosition = pos;
+            _innerListOffset = 0;
+            _dataOffset = 0;
+
+            var contentSizeFitter = GetComponentInParent<ContentSizeFitter>();
+            if (contentSizeFitter != null)
+            {
+                contentSizeFitter.enabled = true;
+            }
+            if (parentVerticalLayout != null)
+            {
+                parentVerticalLayout.enabled = true;
+            }
         }
 
         public void OnDestroy()
