@@ -59,6 +59,8 @@ namespace TabTale
                     _dress = Instantiate(dressPrefab) as GameObject;
                     DressupItem d = _dress.GetComponent<DressupItem>();
                     _binding = _playerAvatar.Doll.BindItem(d);
+                    _playerAvatar.Doll.Attach(_binding, AttachmentPoint.EmptyList);
+                    _active = true;
                 }
                 else if(resourceName != string.Empty)
                 {
