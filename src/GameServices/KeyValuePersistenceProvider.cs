@@ -27,11 +27,11 @@ namespace TabTale.GameServices
             get
             {
                 // The dictionary removes duplicates. Each id is the part of a storage key before
-                // the first '.', and a key with no '.' is returned whole.
+                // the first '/', and a key with no '/' is returned whole.
                 var ids = new Dictionary<string, string>();
                 foreach (var key in _storage.Keys)
                 {
-                    var id = key.Split('.')[0];
+                    var id = key.Split('/')[0];
                     ids[id] = id;
                 }
                 foreach (var id in ids.Values)
