@@ -382,12 +382,10 @@ public class OpenClosetCommand : RetainableCommand
         base.RemoveListeners();
         // Skipped when setup failed early, since inventoryOpenClose would then be null.
         if (_initialized)
-        {
             inventoryOpenClose.OnToggleAnimCompleteEvent -= OnInventoryOpenClose;
-            selectOutfitForPartySignal.RemoveListener(RefreshViews);
-			suggestedOutfitCompleteSignal.RemoveListener(HandleCloseSuggestedOutfitEvent);
-			partyOutfitSavedMsgCompleteSignal.RemoveListener(OnClosedOutfitSavedMessage);
-        }
+        selectOutfitForPartySignal.RemoveListener(RefreshViews);
+        suggestedOutfitCompleteSignal.RemoveListener(HandleCloseSuggestedOutfitEvent);
+        partyOutfitSavedMsgCompleteSignal.RemoveListener(OnClosedOutfitSavedMessage);
         innerPopUpHideHudElementsSignal.Dispatch(false, "Closet");
 
     }
