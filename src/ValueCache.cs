@@ -121,6 +121,7 @@ namespace TabTale {
 				if (retain) {
 					entry.Retain();
 				}
+				entry.IncRequestCount();
 				Hit(key, entry.Value);
 				return entry.Value;
 			}
@@ -141,6 +142,7 @@ namespace TabTale {
 				if (retain) {
 					entry.Retain();
 				}
+				entry.IncRequestCount();
 				Hit(key, entry.Value);
 				return new CacheHit(key, entry.Value);
 			}
