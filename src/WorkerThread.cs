@@ -66,14 +66,16 @@ namespace TabTale {
 			public void AddListener(Action<IBatchRequest<Func<TResult>, TResult>, IDictionary<Func<TResult>, TResult>> listener) {
 				// A listener added after cancel or completion is called at once on the caller's
 				// thread instead of being stored.
+				lock (_listeners) {
+					if (!_cancel && !_done) {
+						_listeners.Add(listener);
+						return;
+					}
+				}
 				if (_cancel) {
 					listener(this, null);
-				} else if (_done) {
-					listener(this, _result);
 				} else {
-					lock (_listeners) {
-						_listeners.Add(listener);
-					}
+					listener(this, _result);
 				}
 			}
 
@@ -156,14 +158,16 @@ namespace TabTale {
 			}
 
 			public void AddListener(Action<IRequest<Func<TResult>, TResult>, TResult> listener) {
+				lock (_listeners) {
+					if (!_cancel && !_done) {
+						_listeners.Add(listener);
+						return;
+					}
+				}
 				if (_cancel) {
 					RunListener(listener, null);
-				} else if (_done) {
-					RunListener(listener);
 				} else {
-					lock (_listeners) {
-						_listeners.Add(listener);
-					}
+					RunListener(listener);
 				}
 			}
 
