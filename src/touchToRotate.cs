@@ -161,6 +161,7 @@ namespace TabTale
         public void OnDown()
         {
             m_isDown = true;
+            OnTouchBegin(TouchUtils.TouchPointToWorldPoint(sceneCamera));
         }
 
     }
