@@ -288,6 +288,7 @@ namespace TabTale.CityGirl.AvatarSystem
 			OutfitTarget target = itemData.GetAvatarTarget();
 
 			IDressupItemBinding currentAttachedItem = GetAttachmentByTarget(target);
+			bool reapplied = currentAttachedItem == binding;
 			// A different binding already on this target is detached first. The same binding is
 			// kept, so re-applying an item does not release it.
 			if (currentAttachedItem != null && currentAttachedItem != binding)
@@ -355,7 +356,7 @@ namespace TabTale.CityGirl.AvatarSystem
 				IList<OutfitTarget> coveredUpTargets = _coverups.Values.SelectMany(l => l).ToList();
 				int coverUpCount = coveredUpTargets.Count(t => t == target);
 
-				if (coverUpCount > 0)
+				if (coverUpCount > 0 && !reapplied)
 				{
 					binding.Cover(coverUpCount);
 				}
