@@ -64,6 +64,15 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void ThePoolsTwentyPercentPackDiscountChargesTheExactShareOfARoundPrice()
+        {
+            // PartyOutfitPackDiscount (selection_pool_config) gives 20% off; 600 then costs 480, not 481.
+            var costs = new List<CostData> { new CostData { type = "Cash", value = 600 } };
+            Assert.True(CostData.GiveDiscount(ref costs, 20));
+            Assert.Equal(480, costs[0].value);
+        }
+
+        [Fact]
         public void ThePartyClosetOffersThePackOfItsDressCodeOnHerAndItsBuyChargesItsDiscountedPriceOnceAndDressesTheParty()
         {
             using (var run = new GameRun())
