@@ -231,6 +231,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DoneWithinASecondOfTheFirstBoxLeavesOnlyCollectAndNoPaidPickOnOffer()
+        {
+            using (var run = new GameRun())
+            {
+                var modals = run.Get<IModalityManager>();
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("DailyGift");
+                run.Get<ModelSyncService>().ForceLogin();
+                Assert.True(GameRun.RunUntil(() => modals.GetById(DailyGiftView.PATH) != null, 1000));
+                GameRun.RunUntil(() => false, 5);
+
+                var panel = Object.FindObjectOfType<DailyGiftView>();
+                panel.OnGiftButtonClick(3);
+                GameRun.RunUntil(() => false, 5);
+                panel.OnImDoneButtonClicked();
+                // The opened box's one-second callback comes after Done.
+                GameRun.RunUntil(() => false, 30);
+                Assert.True(panel.collectButtons.CollectButtonTransform.gameObject.activeSelf);
+                Assert.False(panel.collectButtons.PickMoreOrDoneButtonsTransform.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void U34_TheRatePanelOpensOnceThePointsAddUpItsAnswerGoesToAnalyticsAndDontShowAgainStopsIt()
         {
             using (var run = new GameRun())
