@@ -1850,9 +1850,9 @@ namespace TabTale.CityGirl
             }
 
             LevelConfigData levelData = levelConfigModel.GetLevelConfig(playerStateModel.GetState().level);
-            float rewardXpFactor = float.Parse(generalParameterConfigModel.GetString("TemplateMissionRewardXpFactor", "1.0"));
+            float rewardXpFactor = float.Parse(generalParameterConfigModel.GetString("TemplateMissionRewardXpFactor", "1.0"), System.Globalization.CultureInfo.InvariantCulture);
             int jobExtention = generalParameterConfigModel.GetInt("TemplateJobExtention", 0);
-            float templateJobExtentionPriceFactor = float.Parse(generalParameterConfigModel.GetString("TemplateJobExtentionPriceFactor", "1.0"));
+            float templateJobExtentionPriceFactor = float.Parse(generalParameterConfigModel.GetString("TemplateJobExtentionPriceFactor", "1.0"), System.Globalization.CultureInfo.InvariantCulture);
 
             if (_data.missionTemplateData == null) {
                 _data.missionTemplateData = new MissionTemplateData();
