@@ -58,7 +58,7 @@ namespace TabTale.CityGirl
 				string[] data = item.Split(':');
 				// Each entry must read "letter:threshold"; an entry without a colon or number
 				// throws.
-				Pair<string,float> gradePair = new Pair<string,float>(data[0],float.Parse(data[1]));
+				Pair<string,float> gradePair = new Pair<string,float>(data[0],float.Parse(data[1], System.Globalization.CultureInfo.InvariantCulture));
 				whatGrade.Add(gradePair);
 			}
 			
