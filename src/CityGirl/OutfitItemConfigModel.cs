@@ -202,7 +202,7 @@ namespace TabTale.CityGirl
                 taken++;
             }
 
-            maxClothingPartyStyleScores[lastLevel] = (float)score / taken;
+            maxClothingPartyStyleScores[lastLevel] = taken > 0 ? (float)score / taken : 0.0f;
             maxClothingJobStyleScores[lastLevel] = (clothingFormulaFactor * maxClothingPartyStyleScores[lastLevel]);
 
             // Levels above the last unlock step keep the final scores.
