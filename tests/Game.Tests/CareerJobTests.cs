@@ -99,6 +99,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U9_AnActionThatFillsTheBarPastItsEndStillPutsTheNextPendingMissionOnCall()
+        {
+            using (var run = new GameRun())
+            {
+                var jobs = run.Get<JobStateModel>();
+                var missions = run.Get<MissionStateModel>();
+                Mission2JobInItsScene(run);
+                WorkScene(jobs.currentJob.GetConfig());
+                var modals = run.Get<IModalityManager>();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoJobPanel") != null, 60));
+                ((AppModalHandle)modals.GetById("Ad/RewardedVideoJobPanel")).View.GetComponent<RewardedVideoPanelView>().HandleBackButtonPress();
+                Assert.True(GameRun.RunUntil(() => jobs.currentJob.stage == "Working", 40));
+                GameRun.RunUntil(() => false, 2);
+                missions.GetState().pendingMissionIds.Add("Mission3");
+
+                // Two points short of level 1's bar of 20, the three-click Pose fills it to 21.
+                jobs.currentJob.progress = 18;
+                var pose = Object.FindObjectsOfType<EnergyActionButtonView>().Single(b => b.isActiveAndEnabled && b.id == "Pose");
+                for (int i = 0; i < 3; i++)
+                {
+                    pose.OnClick();
+                    GameRun.RunUntil(() => false, 40);
+                }
+
+                Assert.Equal(21, jobs.currentJob.progress);
+                Assert.NotNull(missions.GetMissionById("Mission3"));
+            }
+        }
+
+        [Fact]
         public void U9_TheFirstChatOpensTheContractItsSignStartsTheJobAndTheStyleMetersChatOkOpensTheStyleMeter()
         {
             using (var run = new GameRun())
