@@ -46,6 +46,13 @@ namespace Game.Tests
                 Assert.False(outfit.IsWearingItem("BasicSneakers"));
                 Assert.True(outfit.IsWearingItem("BasicJeans"));
 
+                // Left on its accessories tab and closed, the closet opens again on her clothing.
+                closet.topTabs.gameObjectList[1].GetComponent<GoToggle>().OnPointerClick(null);
+                Assert.DoesNotContain("Feet", closet.categoriesList.ItemList.Select(c => c.GetId()));
+                closet.CheckValidityAndClose();
+                door.OnAnimationEnd();
+                Assert.Equal(new[] { "Feet", "Legs", "Skirt", "Torso", "Body" }, closet.categoriesList.ItemList.Select(c => c.GetId()));
+
                 run.Restart();
 
                 outfit = run.Get<OutfitStateModel>();
