@@ -173,6 +173,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AtHerPartyWithNoGuestWhoCameSheStillHostsAndCanEndIt()
+        {
+            using (var run = new GameRun())
+            {
+                var controller = GoToParty(run, PlanParty(run).id);
+                Assert.Empty(controller.avatars.guestsInParty);
+                Assert.True(controller.endPartyButton.gameObject.activeSelf);
+                controller.OnEndPartyButtonClicked();
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<PartyScoreView>() != null, 100));
+            }
+        }
+
+        [Fact]
         public void AtHerPartyTheGiftOpensTheChatGameAWatchedVideoContinuesItAndTheFaceoffAndAFriendRequestEndIt()
         {
             using (var run = new GameRun())
