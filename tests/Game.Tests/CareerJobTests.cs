@@ -320,6 +320,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U12_AfterARestartAFinishedDiamondActionLeavesNoMoreEnergyActionsThanTheirMaximum()
+        {
+            using (var run = new GameRun())
+            {
+                for (int start = 0; start < 2; start++)
+                {
+                    if (start == 1) run.Restart(); // the chosen actions are saved and kept
+                    var skills = run.Get<SkillStateModel>();
+                    var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                    scenes.SwitchScene("Gym");
+                    Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Gym" && scenes.IsCurrentSceneReady, 400));
+                    var bubble = SkillScene(skills.GetSkill("Fitness").currentActions.Select(a => a.id));
+                    Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count == 1, 40));
+                    bubble.answersList.ItemList.Single().OnClick();
+                    Assert.True(GameRun.RunUntil(() => skills.currentSkill != null, 40));
+                }
+                // Fitness has three Energy actions, two shown at most; the one-click Diamonds action frees only a Diamonds place.
+                Object.FindObjectsOfType<CostActionButtonView>().Single(b => b.id == "PersonalTrainer").OnClick();
+                GameRun.RunUntil(() => false, 40);
+                Assert.Equal(2, run.Get<SkillStateModel>().GetActiveActions().Count(a => a.GetActionButtonType() == "Energy"));
+            }
+        }
+
+        [Fact]
         public void U13_LearningASkillFromTheListPaysAndRaisesItSkippingWithTooLittleMoneyPaysNothingAndSaysSo()
         {
             using (var run = new GameRun())
