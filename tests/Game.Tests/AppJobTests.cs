@@ -141,6 +141,8 @@ namespace Game.Tests
                 }
                 Assert.Equal(string.Empty, state.activeTutorial);
                 Assert.Equal(new[] { "Skills" }, state.finishedTutorials);
+                // Its last progress report counts the Skills tutorial's own two steps.
+                Assert.Contains("\"tutorialStepsCompleted\":2,\"tutorialStepsRequired\":2", Singleton<DDNA>.Instance.Recorded.Last(e => e.Name == "tutorial").ToString());
 
                 run.Get<StartTutorialByTriggerSignal>().Dispatch(jobComplete);
                 Assert.Equal(string.Empty, state.activeTutorial);
