@@ -367,6 +367,8 @@ namespace Game.Tests
 
                 var panel = JobScenes.Part<PartyInvitationsPanelView>(null, "Invitations", true);
                 panel.invitationsListView.prefabData.itemPrefab = JobScenes.Part<PartyInvitationCellView>(null, "Invitation", true).gameObject;
+                // The closet asked for before her avatar is in the scene opens nothing and leaves nothing behind.
+                run.Get<OpenClosetSignal>().Dispatch();
                 var closet = ClosetScene();
                 panel.OpenPanel();
                 panel.invitationsListView.ItemList[0].OnClickAccept();
