@@ -50,9 +50,8 @@ namespace TabTale.CityGirl
             state.fitnessPoints = fitnessPoints;
             state.socialPoints = socialPoints;
             state.educationPoints = educationPoints;
-            // The refund list is shared by reference, so changes to it through a clone also change
-            // this state.
-            state.pendingPartyRefunds = pendingPartyRefunds;
+            // The refund list is copied, so changing the clone leaves this state as it was.
+            state.pendingPartyRefunds = pendingPartyRefunds != null ? new List<CostData>(pendingPartyRefunds) : null;
 
             return state;
         }
