@@ -153,7 +153,7 @@ namespace TabTale.CityGirl
                             numItemsTaken++;
                         }
 
-                        maxClothingPartyStyleScores[lastLevel] = (float)clothingScore / numItemsTaken;
+                        maxClothingPartyStyleScores[lastLevel] = numItemsTaken > 0 ? (float)clothingScore / numItemsTaken : 0.0f;
                         // The job score is the party score scaled by clothingFormulaFactor.
                         maxClothingJobStyleScores[lastLevel] = (clothingFormulaFactor * maxClothingPartyStyleScores[lastLevel]);
                         first = false;
@@ -202,7 +202,7 @@ namespace TabTale.CityGirl
                 taken++;
             }
 
-            maxClothingPartyStyleScores[lastLevel] = (float)score / taken;
+            maxClothingPartyStyleScores[lastLevel] = taken > 0 ? (float)score / taken : 0.0f;
             maxClothingJobStyleScores[lastLevel] = (clothingFormulaFactor * maxClothingPartyStyleScores[lastLevel]);
 
             // Levels above the last unlock step keep the final scores.

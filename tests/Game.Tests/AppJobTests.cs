@@ -141,6 +141,8 @@ namespace Game.Tests
                 }
                 Assert.Equal(string.Empty, state.activeTutorial);
                 Assert.Equal(new[] { "Skills" }, state.finishedTutorials);
+                // Its last progress report counts the Skills tutorial's own two steps.
+                Assert.Contains("\"tutorialStepsCompleted\":2,\"tutorialStepsRequired\":2", Singleton<DDNA>.Instance.Recorded.Last(e => e.Name == "tutorial").ToString());
 
                 run.Get<StartTutorialByTriggerSignal>().Dispatch(jobComplete);
                 Assert.Equal(string.Empty, state.activeTutorial);
@@ -227,6 +229,28 @@ namespace Game.Tests
                 sync.ForceImmediateSync();
                 var server = run.Server.Store.Players.Single();
                 Assert.True(GameRun.RunUntil(() => (int)server.State("currencyState")["diamonds"] == diamonds + 1 && (int)server.State("dailyBonusState")["dayIndex"] == 1, 400));
+            }
+        }
+
+        [Fact]
+        public void DoneWithinASecondOfTheFirstBoxLeavesOnlyCollectAndNoPaidPickOnOffer()
+        {
+            using (var run = new GameRun())
+            {
+                var modals = run.Get<IModalityManager>();
+                run.Get<TutorialStateModel>().GetState().finishedTutorials.Add("DailyGift");
+                run.Get<ModelSyncService>().ForceLogin();
+                Assert.True(GameRun.RunUntil(() => modals.GetById(DailyGiftView.PATH) != null, 1000));
+                GameRun.RunUntil(() => false, 5);
+
+                var panel = Object.FindObjectOfType<DailyGiftView>();
+                panel.OnGiftButtonClick(3);
+                GameRun.RunUntil(() => false, 5);
+                panel.OnImDoneButtonClicked();
+                // The opened box's one-second callback comes after Done.
+                GameRun.RunUntil(() => false, 30);
+                Assert.True(panel.collectButtons.CollectButtonTransform.gameObject.activeSelf);
+                Assert.False(panel.collectButtons.PickMoreOrDoneButtonsTransform.gameObject.activeSelf);
             }
         }
 

@@ -99,6 +99,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U9_AnActionThatFillsTheBarPastItsEndStillPutsTheNextPendingMissionOnCall()
+        {
+            using (var run = new GameRun())
+            {
+                var jobs = run.Get<JobStateModel>();
+                var missions = run.Get<MissionStateModel>();
+                Mission2JobInItsScene(run);
+                WorkScene(jobs.currentJob.GetConfig());
+                var modals = run.Get<IModalityManager>();
+                Assert.True(GameRun.RunUntil(() => modals.GetById("Ad/RewardedVideoJobPanel") != null, 60));
+                ((AppModalHandle)modals.GetById("Ad/RewardedVideoJobPanel")).View.GetComponent<RewardedVideoPanelView>().HandleBackButtonPress();
+                Assert.True(GameRun.RunUntil(() => jobs.currentJob.stage == "Working", 40));
+                GameRun.RunUntil(() => false, 2);
+                missions.GetState().pendingMissionIds.Add("Mission3");
+
+                // Two points short of level 1's bar of 20, the three-click Pose fills it to 21.
+                jobs.currentJob.progress = 18;
+                var pose = Object.FindObjectsOfType<EnergyActionButtonView>().Single(b => b.isActiveAndEnabled && b.id == "Pose");
+                for (int i = 0; i < 3; i++)
+                {
+                    pose.OnClick();
+                    GameRun.RunUntil(() => false, 40);
+                }
+
+                Assert.Equal(21, jobs.currentJob.progress);
+                Assert.NotNull(missions.GetMissionById("Mission3"));
+            }
+        }
+
+        [Fact]
         public void U9_TheFirstChatOpensTheContractItsSignStartsTheJobAndTheStyleMetersChatOkOpensTheStyleMeter()
         {
             using (var run = new GameRun())
@@ -286,6 +316,30 @@ namespace Game.Tests
                 var server = run.Server.Store.Players.Single();
                 Assert.True(GameRun.RunUntil(() => server.State("skillState") != null
                     && server.State("skillState")["skills"].AsArray().Any(k => (string)k["id"] == "Fitness" && (int)k["level"] == 2), 400));
+            }
+        }
+
+        [Fact]
+        public void U12_AfterARestartAFinishedDiamondActionLeavesNoMoreEnergyActionsThanTheirMaximum()
+        {
+            using (var run = new GameRun())
+            {
+                for (int start = 0; start < 2; start++)
+                {
+                    if (start == 1) run.Restart(); // the chosen actions are saved and kept
+                    var skills = run.Get<SkillStateModel>();
+                    var scenes = run.Get<TabTale.SceneManager.ISceneManager>();
+                    scenes.SwitchScene("Gym");
+                    Assert.True(GameRun.RunUntil(() => scenes.CurrentScene == "Gym" && scenes.IsCurrentSceneReady, 400));
+                    var bubble = SkillScene(skills.GetSkill("Fitness").currentActions.Select(a => a.id));
+                    Assert.True(GameRun.RunUntil(() => bubble.answersList.ItemList.Count == 1, 40));
+                    bubble.answersList.ItemList.Single().OnClick();
+                    Assert.True(GameRun.RunUntil(() => skills.currentSkill != null, 40));
+                }
+                // Fitness has three Energy actions, two shown at most; the one-click Diamonds action frees only a Diamonds place.
+                Object.FindObjectsOfType<CostActionButtonView>().Single(b => b.id == "PersonalTrainer").OnClick();
+                GameRun.RunUntil(() => false, 40);
+                Assert.Equal(2, run.Get<SkillStateModel>().GetActiveActions().Count(a => a.GetActionButtonType() == "Energy"));
             }
         }
 

@@ -64,6 +64,15 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void ThePoolsTwentyPercentPackDiscountChargesTheExactShareOfARoundPrice()
+        {
+            // PartyOutfitPackDiscount (selection_pool_config) gives 20% off; 600 then costs 480, not 481.
+            var costs = new List<CostData> { new CostData { type = "Cash", value = 600 } };
+            Assert.True(CostData.GiveDiscount(ref costs, 20));
+            Assert.Equal(480, costs[0].value);
+        }
+
+        [Fact]
         public void ThePartyClosetOffersThePackOfItsDressCodeOnHerAndItsBuyChargesItsDiscountedPriceOnceAndDressesTheParty()
         {
             using (var run = new GameRun())
@@ -160,6 +169,19 @@ namespace Game.Tests
                 Assert.True(outfit.IsWearingItem("BasicSneakers"));
                 Assert.False(outfit.IsWearingItem("CanvasShoes"));
                 Assert.Empty(run.Get<PartyInvitationSharedModel>().GetOwnedUpcomingParties());
+            }
+        }
+
+        [Fact]
+        public void AtHerPartyWithNoGuestWhoCameSheStillHostsAndCanEndIt()
+        {
+            using (var run = new GameRun())
+            {
+                var controller = GoToParty(run, PlanParty(run).id);
+                Assert.Empty(controller.avatars.guestsInParty);
+                Assert.True(controller.endPartyButton.gameObject.activeSelf);
+                controller.OnEndPartyButtonClicked();
+                Assert.True(GameRun.RunUntil(() => Object.FindObjectOfType<PartyScoreView>() != null, 100));
             }
         }
 
@@ -345,6 +367,8 @@ namespace Game.Tests
 
                 var panel = JobScenes.Part<PartyInvitationsPanelView>(null, "Invitations", true);
                 panel.invitationsListView.prefabData.itemPrefab = JobScenes.Part<PartyInvitationCellView>(null, "Invitation", true).gameObject;
+                // The closet asked for before her avatar is in the scene opens nothing and leaves nothing behind.
+                run.Get<OpenClosetSignal>().Dispatch();
                 var closet = ClosetScene();
                 panel.OpenPanel();
                 panel.invitationsListView.ItemList[0].OnClickAccept();

@@ -284,9 +284,11 @@ namespace TabTale.CityGirl.AvatarSystem
 
 		void OnOutfitItemBindingDone(IDressupItemBinding binding, OutfitItemData itemData)
 		{
+			if (binding == null) return;
 			OutfitTarget target = itemData.GetAvatarTarget();
 
 			IDressupItemBinding currentAttachedItem = GetAttachmentByTarget(target);
+			bool reapplied = currentAttachedItem == binding;
 			// A different binding already on this target is detached first. The same binding is
 			// kept, so re-applying an item does not release it.
 			if (currentAttachedItem != null && currentAttachedItem != binding)
@@ -333,6 +335,14 @@ namespace TabTale.CityGirl.AvatarSystem
 
 				// Record which targets this item obscures, then cover each one by one step. The
 				// same target can be listed under several keys, so cover counts stack.
+				var previousCoverups = _coverups[target];
+				if (previousCoverups != null)
+				{
+					foreach (var t in previousCoverups)
+					{
+						ExposeTarget(t);
+					}
+				}
 				_coverups[target] = itemData.GetObscuredTargets().ToList();
 
 				foreach (var t in _coverups[target])
@@ -346,7 +356,7 @@ namespace TabTale.CityGirl.AvatarSystem
 				IList<OutfitTarget> coveredUpTargets = _coverups.Values.SelectMany(l => l).ToList();
 				int coverUpCount = coveredUpTargets.Count(t => t == target);
 
-				if (coverUpCount > 0)
+				if (coverUpCount > 0 && !reapplied)
 				{
 					binding.Cover(coverUpCount);
 				}
@@ -373,7 +383,7 @@ namespace TabTale.CityGirl.AvatarSystem
 
 			var request = this.avatarEngine.RequestBinding(this._doll, itemData.GetConfig().itemProperty.asset);
 
-			new OutfitListener(itemData, this, request);
+			_outfitListeners.Add(new OutfitListener(itemData, this, request));
 
 			return request;
 		}
@@ -406,6 +416,11 @@ namespace TabTale.CityGirl.AvatarSystem
 			{
 				this._batchOutfitRequest.Cancel();
 				this._batchOutfitRequest = null;
+			}
+
+			if (additions == null)
+			{
+				additions = Enumerable.Empty<OutfitItemData>();
 			}
 
 			bool hasAdditions = additions != null && additions.Count() > 0;
