@@ -11,13 +11,13 @@ using PlayerPrefs = TabTale.PlayerPrefs;
 namespace Game.Tests
 {
     /// <summary>
-    /// App jobs (issue 16) run from the start into Home.
+    /// App jobs run from the start into Home.
     /// </summary>
     [Collection("Engine")]
     public class AppJobTests
     {
         [Fact]
-        public void U1_ANewPlayersFirstTutorialStartsInHomeEachStepMovesItOnAndItsEndPutsTheFirstMissionOnCall()
+        public void ANewPlayersFirstTutorialStartsInHomeEachStepMovesItOnAndItsEndPutsTheFirstMissionOnCall()
         {
             using (var run = new GameRun(firstTutorial: true))
             {
@@ -104,7 +104,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U1_TheSkillsTutorialRunsStepByStepUnlocksTheCollegeAndOnceFinishedDoesNotStartAgain()
+        public void TheSkillsTutorialRunsStepByStepUnlocksTheCollegeAndOnceFinishedDoesNotStartAgain()
         {
             using (var run = new GameRun())
             {
@@ -163,7 +163,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U2_TheNameEnteredInTheChooseNameStepIsSavedAndSyncedAndAnEmptyOneIsRefused()
+        public void TheNameEnteredInTheChooseNameStepIsSavedAndSyncedAndAnEmptyOneIsRefused()
         {
             using (var run = new GameRun())
             {
@@ -195,7 +195,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U20_TheFirstSceneAfterLoginOffersTheGiftOnceADayAndThePickedBoxIsCreditedOnce()
+        public void TheFirstSceneAfterLoginOffersTheGiftOnceADayAndThePickedBoxIsCreditedOnce()
         {
             using (var run = new GameRun())
             {
@@ -255,7 +255,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U34_TheRatePanelOpensOnceThePointsAddUpItsAnswerGoesToAnalyticsAndDontShowAgainStopsIt()
+        public void TheRatePanelOpensOnceThePointsAddUpItsAnswerGoesToAnalyticsAndDontShowAgainStopsIt()
         {
             using (var run = new GameRun())
             {
@@ -304,7 +304,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U37_BackOpensTheQuitDialogCancelClosesItAndQuitEndsTheFrameLoop()
+        public void BackOpensTheQuitDialogCancelClosesItAndQuitEndsTheFrameLoop()
         {
             using (var run = new GameRun())
             {

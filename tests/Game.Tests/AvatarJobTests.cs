@@ -9,12 +9,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs of issue 13 (closet, leaving home, shop, makeup, store), each from the game started into Home.</summary>
+    /// <summary>Avatar jobs (closet, leaving home, shop, makeup, store), each from the game started into Home.</summary>
     [Collection("Engine")]
     public class AvatarJobTests
     {
         [Fact]
-        public void U3_TheClosetListsItsCategoriesAndOwnedItemsATapOnACellWearsItItIsThereAfterARestartAndUndressAllTakesAllOff()
+        public void TheClosetListsItsCategoriesAndOwnedItemsATapOnACellWearsItItIsThereAfterARestartAndUndressAllTakesAllOff()
         {
             using (var run = new GameRun())
             {
@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U4_LeaveHomeShowsTheDialogWhenUndressedAndLoadsTheNextSceneWhenDressed()
+        public void LeaveHomeShowsTheDialogWhenUndressedAndLoadsTheNextSceneWhenDressed()
         {
             using (var run = new GameRun())
             {
@@ -94,7 +94,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U5_ATapOnAShopItemTriesItOnAndOwnsNothingAndTheTagsBuyLowersCashByItsCostAndOwnsIt()
+        public void ATapOnAShopItemTriesItOnAndOwnsNothingAndTheTagsBuyLowersCashByItsCostAndOwnsIt()
         {
             using (var run = new GameRun())
             {
@@ -147,7 +147,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void U5_WithTooLittleCashNothingIsChargedAndTheStoreIsAsked()
+        public void WithTooLittleCashNothingIsChargedAndTheStoreIsAsked()
         {
             using (var run = new GameRun())
             {
@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U6_BuyingMakeupAndHairLowersCashByTheirCostsAndTheyAreWornAndSaved()
+        public void BuyingMakeupAndHairLowersCashByTheirCostsAndTheyAreWornAndSaved()
         {
             using (var run = new GameRun())
             {
@@ -188,7 +188,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U7_DiamondsBuyEnergyAndCashOnce()
+        public void DiamondsBuyEnergyAndCashOnce()
         {
             using (var run = new GameRun())
             {

@@ -35,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void LeaveHomeCamera_PastTheLeftEdge_IsMovedBackInside()
         {
-            // U4: the scene camera never shows beyond the scene edges.
+            // The scene camera never shows beyond the scene edges.
             var camera = OrthographicCamera(new Vector3(-9f, 0f, -10f));
             float halfViewWidth = 5f * camera.aspect;
 
@@ -60,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void CustomizationTargets_UnknownIdIsNullTarget_HairBindsLipsOnlyTint()
         {
-            // U6: makeup config targets map to doll slots.
+            // Makeup config targets map to doll slots.
             Assert.Same(CustomizationTarget.NullTarget, CustomizationTarget.IdToTarget("Tattoo"));
             Assert.Same(CustomizationTarget.NullTarget, CustomizationTarget.IdToTarget(null));
             Assert.Equal(new[] { AttachmentPoint.Hair }, CustomizationTarget.IdToTarget("Hair").AttachmentPoints);
@@ -111,7 +111,7 @@ namespace Game.Tests
         [Fact]
         public void CloseDressing_ItemPartHangsOnItsBone_OnlyWhileAttachedShownAndUncovered()
         {
-            // U3: a worn item shows on the avatar; a covering item (a coat over a top) hides it until
+            // A worn item shows on the avatar; a covering item (a coat over a top) hides it until
             // every cover is removed.
             Transform hips;
             var binding = SkirtBinding(out hips);

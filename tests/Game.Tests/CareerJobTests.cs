@@ -19,7 +19,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U38_APendingRewardIsCreditedOnceAndLeavesThePendingList()
+        public void APendingRewardIsCreditedOnceAndLeavesThePendingList()
         {
             using (var run = new GameRun())
             {
@@ -38,7 +38,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U9_WorkClicksSpendEnergyAndFillTheJobAFinishedJobCreditsItsStarsLeavesTheListAndItsTaskSucceeds()
+        public void WorkClicksSpendEnergyAndFillTheJobAFinishedJobCreditsItsStarsLeavesTheListAndItsTaskSucceeds()
         {
             using (var run = new GameRun())
             {
@@ -99,7 +99,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U9_AnActionThatFillsTheBarPastItsEndStillPutsTheNextPendingMissionOnCall()
+        public void AnActionThatFillsTheBarPastItsEndStillPutsTheNextPendingMissionOnCall()
         {
             using (var run = new GameRun())
             {
@@ -129,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U9_TheFirstChatOpensTheContractItsSignStartsTheJobAndTheStyleMetersChatOkOpensTheStyleMeter()
+        public void TheFirstChatOpensTheContractItsSignStartsTheJobAndTheStyleMetersChatOkOpensTheStyleMeter()
         {
             using (var run = new GameRun())
             {
@@ -214,7 +214,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U10_ExtendingAJobsTimerChargesItsPriceAndMovesTheTimeoutOnce()
+        public void ExtendingAJobsTimerChargesItsPriceAndMovesTheTimeoutOnce()
         {
             using (var run = new GameRun())
             {
@@ -264,7 +264,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U12_EachClickSpendsTheActionsCostAndAFullBarRaisesTheSkillAndItsMissionTask()
+        public void EachClickSpendsTheActionsCostAndAFullBarRaisesTheSkillAndItsMissionTask()
         {
             using (var run = new GameRun())
             {
@@ -320,7 +320,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U12_AfterARestartAFinishedDiamondActionLeavesNoMoreEnergyActionsThanTheirMaximum()
+        public void AfterARestartAFinishedDiamondActionLeavesNoMoreEnergyActionsThanTheirMaximum()
         {
             using (var run = new GameRun())
             {
@@ -344,7 +344,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U13_LearningASkillFromTheListPaysAndRaisesItSkippingWithTooLittleMoneyPaysNothingAndSaysSo()
+        public void LearningASkillFromTheListPaysAndRaisesItSkippingWithTooLittleMoneyPaysNothingAndSaysSo()
         {
             using (var run = new GameRun())
             {
@@ -383,7 +383,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U14_XpPastTheLevelsNeedRaisesTheLevelOnceAndRefillsEnergy()
+        public void XpPastTheLevelsNeedRaisesTheLevelOnceAndRefillsEnergy()
         {
             using (var run = new GameRun())
             {
@@ -416,7 +416,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void U15_FollowersPastTheRanksNeedRaiseTheRankAndItsRewardsAreCreditedOnceCollected()
+        public void FollowersPastTheRanksNeedRaiseTheRankAndItsRewardsAreCreditedOnceCollected()
         {
             using (var run = new GameRun())
             {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Missions, meetups, the phone and sound (issue 14), each from the game started into Home.
+    /// Missions, meetups, the phone and sound, each from the game started into Home.
     /// </summary>
     [Collection("Engine")]
     public class MissionJobTests : System.IDisposable
@@ -27,7 +27,7 @@ namespace Game.Tests
             return run.Get<MissionStateModel>();
         }
 
-        /// <summary>The first mission triggered and its call answered, as U16 ends.</summary>
+        /// <summary>The first mission triggered and its call answered.</summary>
         private static MissionData AcceptFirstMission(GameRun run)
         {
             var missions = TriggerFirstMission(run);
@@ -46,7 +46,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U16_ATriggeredMissionWaitsOnCallAndAcceptingTheCallMakesItActiveWithItsFirstTasks()
+        public void ATriggeredMissionWaitsOnCallAndAcceptingTheCallMakesItActiveWithItsFirstTasks()
         {
             using (var run = new GameRun())
             {
@@ -75,7 +75,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U17_TheTasksAdvanceWithThePlayersActionsAndEndingTheMissionCreditsItsRewardAndRemovesIt()
+        public void TheTasksAdvanceWithThePlayersActionsAndEndingTheMissionCreditsItsRewardAndRemovesIt()
         {
             using (var run = new GameRun())
             {
@@ -109,7 +109,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U17_AMissionFailedByItsJobCostsItsPermilOfFollowersAndCreditsNoReward()
+        public void AMissionFailedByItsJobCostsItsPermilOfFollowersAndCreditsNoReward()
         {
             using (var run = new GameRun())
             {
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U18_SkippingATasksDelayChargesTheComputedCostAndTheTaskIsAvailableAtOnceWithTooLittleMoneyNothing()
+        public void SkippingATasksDelayChargesTheComputedCostAndTheTaskIsAvailableAtOnceWithTooLittleMoneyNothing()
         {
             using (var run = new GameRun())
             {
@@ -227,7 +227,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U19_AMeetupsPaidAnswerCostsOnceItsRewardIsCreditedAndItsMissionTaskSucceeds()
+        public void AMeetupsPaidAnswerCostsOnceItsRewardIsCreditedAndItsMissionTaskSucceeds()
         {
             using (var run = new GameRun())
             {
@@ -276,7 +276,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U36_ThePhoneOpensOnTheScreenAskedForAndTheSoundAndMusicTogglesFlipAndPersist()
+        public void ThePhoneOpensOnTheScreenAskedForAndTheSoundAndMusicTogglesFlipAndPersist()
         {
             using (var run = new GameRun())
             {

@@ -14,7 +14,7 @@ using static Game.Tests.JobScenes;
 namespace Game.Tests
 {
     /// <summary>
-    /// Purchase, ad, notification and analytics jobs (issue 16) run from the start into Home.
+    /// Purchase, ad, notification and analytics jobs run from the start into Home.
     /// </summary>
     [Collection("Engine")]
     public class ServiceJobTests : System.IDisposable
@@ -36,7 +36,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U8_AnUnpaidPurchaseCreditsNothingAndAPaidOneStillNeedsItsReceiptVerified()
+        public void AnUnpaidPurchaseCreditsNothingAndAPaidOneStillNeedsItsReceiptVerified()
         {
             using (var run = new GameRun())
             {
@@ -96,7 +96,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U11_AWatchedVideoGivesTheJobBonusPointsOnceThenALongerJob()
+        public void AWatchedVideoGivesTheJobBonusPointsOnceThenALongerJob()
         {
             using (var run = new GameRun())
             {
@@ -139,7 +139,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U11_ADeclinedVideoGivesNothingAndTheJobGoesOnWithoutIt()
+        public void ADeclinedVideoGivesNothingAndTheJobGoesOnWithoutIt()
         {
             using (var run = new GameRun())
             {
@@ -169,7 +169,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U33_PausingSchedulesTheComputedRemindersAndStartingOrResumingCancelsThem()
+        public void PausingSchedulesTheComputedRemindersAndStartingOrResumingCancelsThem()
         {
             var scheduled = UTNotifications.Manager.Instance.Scheduled;
             UTNotifications.Manager.Instance.ScheduleNotification(System.DateTime.Now.AddHours(1), "City Girl", "left from the last run", 99, "energy");
@@ -210,7 +210,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U35_AMicroEventOfferIsPaidOnceCreditedAndHidden()
+        public void AMicroEventOfferIsPaidOnceCreditedAndHidden()
         {
             using (var run = new GameRun())
             {
@@ -255,7 +255,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U39_MoreAppsShowsOnceItsLocationIsLoadedAndATapShowsIt()
+        public void MoreAppsShowsOnceItsLocationIsLoadedAndATapShowsIt()
         {
             using (var run = new GameRun())
             {

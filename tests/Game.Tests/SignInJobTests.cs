@@ -31,7 +31,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U30_ConnectingToFacebookLinksTheUserToThePlayerOnTheServer()
+        public void ConnectingToFacebookLinksTheUserToThePlayerOnTheServer()
         {
             using (var run = new GameRun())
             {
@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U30_AnotherPlayersFacebookUserMeetsTheConflictDialogWhoseChoicesKeepOrSwitchThePlayer()
+        public void AnotherPlayersFacebookUserMeetsTheConflictDialogWhoseChoicesKeepOrSwitchThePlayer()
         {
             using (var run = new GameRun())
             {
@@ -83,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U30_AnotherFacebookUserOnALinkedGameIsOfferedANewGameOrTheSavedOne()
+        public void AnotherFacebookUserOnALinkedGameIsOfferedANewGameOrTheSavedOne()
         {
             using (var run = new GameRun())
             {
@@ -120,7 +120,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U31_InvitingFacebookFriendsSendsTheAppInviteWithTheConfiguredLinks()
+        public void InvitingFacebookFriendsSendsTheAppInviteWithTheConfiguredLinks()
         {
             using (var run = new GameRun())
             {
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U32_SigningInToGooglePlayGamesAuthenticatesHidesTheButtonAndLinksThePlayer()
+        public void SigningInToGooglePlayGamesAuthenticatesHidesTheButtonAndLinksThePlayer()
         {
             using (var run = new GameRun())
             {
@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U32_OnAnIPhoneTheStartSignsInToGameCenterAndLinksThePlayer()
+        public void OnAnIPhoneTheStartSignsInToGameCenterAndLinksThePlayer()
         {
             System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
             using (var run = new GameRun())

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Visits and borrowing (issue 15), each from the game started into Home; the host is a second player who
+    /// Visits and borrowing, each from the game started into Home; the host is a second player who
     /// logs in to the server stand-in and syncs her own outfit.
     /// </summary>
     [Collection("Engine")]
@@ -87,14 +87,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U26_VisitingAPlayerBringsHerOutfitIntoTheVisitSceneAndTheGradeReachesHer()
+        public void VisitingAPlayerBringsHerOutfitIntoTheVisitSceneAndTheGradeReachesHer()
         {
             using (var run = new GameRun())
             {
                 string hostId = LogInHost(run);
                 var visits = run.Get<VisitService>();
 
-                // The phone's random visit (no id); she is the only other player in the level range. U27 and U28 visit by id.
+                // The phone's random visit (no id); she is the only other player in the level range. The borrowing and selfie tests visit by id.
                 Visit(run, "");
 
                 Assert.Equal(hostId, visits.VisitData.PlayerId);
@@ -124,7 +124,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U27_ABorrowedItemIsWornWithItsLenderAndExpiryExtendingCostsTheSetPriceAndAtExpiryItGoesBack()
+        public void ABorrowedItemIsWornWithItsLenderAndExpiryExtendingCostsTheSetPriceAndAtExpiryItGoesBack()
         {
             using (var run = new GameRun())
             {
@@ -172,7 +172,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void U28_TheSelfieAndTheVisitReachTheServerAndTheVisitRewardsAreCreditedOnce()
+        public void TheSelfieAndTheVisitReachTheServerAndTheVisitRewardsAreCreditedOnce()
         {
             using (var run = new GameRun())
             {
