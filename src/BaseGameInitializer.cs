@@ -191,7 +191,7 @@ namespace TabTale
       // An interactive phase already current is yielded without advancing the sequence.
       if (phase != null && phase.ActivityLevel == ActivityLevel.Interactive)
       {
-        yield return (object) phase;
+        yield return phase;
       }
       else
       {
@@ -200,11 +200,11 @@ namespace TabTale
           phase = sequence.Current as ISequencePhase;
           if (phase != null && phase.ActivityLevel == ActivityLevel.Interactive)
           {
-            yield return (object) phase;
+            yield return phase;
             yield break;
           }
           else
-            yield return (object) null;
+            yield return null;
         }
       }
     }
@@ -213,7 +213,7 @@ namespace TabTale
     {
       if (splashScreenRemovals == null)
         return;
-      HandleRemovals((IEnumerable<GameObject>) splashScreenRemovals);
+      HandleRemovals(splashScreenRemovals);
       // Clearing the list keeps a second call from destroying anything again.
       splashScreenRemovals.Clear();
     }
@@ -230,12 +230,12 @@ namespace TabTale
     {
       // Registered sequences are enumerated only here. A lazy sequence is read as it stands at
       // this call, and the list is emptied afterwards.
-      using (IEnumerator<GameObject> enumerator = Enumerable.SelectMany<IEnumerable<GameObject>, GameObject>((IEnumerable<IEnumerable<GameObject>>) this._initSceneRemovals, (Func<IEnumerable<GameObject>, IEnumerable<GameObject>>) (l => l)).GetEnumerator())
+      using (IEnumerator<GameObject> enumerator = Enumerable.SelectMany<IEnumerable<GameObject>, GameObject>(this._initSceneRemovals, l => l).GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
           GameObject current = enumerator.Current;
-          UnityEngine.Object.DestroyObject((UnityEngine.Object) current);
+          UnityEngine.Object.DestroyObject(current);
         }
       }
       this._initSceneRemovals.Clear();
@@ -258,12 +258,12 @@ namespace TabTale
     {
       // Unity's equality treats destroyed objects as null, so entries that are already gone are
       // skipped.
-      using (IEnumerator<GameObject> enumerator = removals.Where<GameObject>((Func<GameObject, bool>) (go => (UnityEngine.Object) go != (UnityEngine.Object) null)).GetEnumerator())
+      using (IEnumerator<GameObject> enumerator = removals.Where<GameObject>(go => go != null).GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
           GameObject current = enumerator.Current;
-          UnityEngine.Object.DestroyObject((UnityEngine.Object) current);
+          UnityEngine.Object.DestroyObject(current);
         }
       }
     }
@@ -320,11 +320,11 @@ namespace TabTale
         }
         else
         {
-          string s = (string) (DataElement) dataPrimitve1;
+          string s = (string) dataPrimitve1;
           DataElement dataElement = GameApplication.ReadFrameworkConfiguration(Configurations.BuildStamp);
           if (dataElement.IsNull)
           {
-            Logger.LogWarning(LoggerModules.InitSequence, string.Format("unable to find configuration {0}, which serves as the build stamp - if this is an official build, it's a problem, if it's an editor run, it's not a problem", (object) Configurations.BuildStamp));
+            Logger.LogWarning(LoggerModules.InitSequence, string.Format("unable to find configuration {0}, which serves as the build stamp - if this is an official build, it's a problem, if it's an editor run, it's not a problem", Configurations.BuildStamp));
             this.sessionType = SessionType.FirstOnDevice;
           }
           else
@@ -338,7 +338,7 @@ namespace TabTale
             }
             else
             {
-              string str = (string) (DataElement) dataPrimitve2;
+              string str = (string) dataPrimitve2;
               if (str == s)
                 this.sessionType = SessionType.Normal;
               else
@@ -353,7 +353,7 @@ namespace TabTale
     {
       // The object must survive the single-mode scene load below, or the Init coroutine would stop
       // with it.
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
       this.StartCoroutine(this.Init());
     }
 
@@ -383,7 +383,7 @@ namespace TabTale
       // Runs before anything reads SessionType or SkipEnabled.
       this.HandleLastVersion();
       this._openingScene = this.openingScene;
-      GameApplication.GameInitializer = (IGameInitializer) this;
+      GameApplication.GameInitializer = this;
     }
 
     protected IEnumerator LoadAndActivateInitSequenceScene()
@@ -394,18 +394,18 @@ namespace TabTale
       // While activation is held back, Unity reports progress no higher than 0.9. A watermark
       // above 0.9 would keep this loop waiting forever.
       additiveLoadOperation.allowSceneActivation = false;
-      while ((double) additiveLoadOperation.progress < (double) this.additiveWatermark)
-        yield return (object) null;
+      while (additiveLoadOperation.progress < this.additiveWatermark)
+        yield return null;
       DebugLoadingView.SetText("reached watermark");
       additiveLoadOperation.allowSceneActivation = true;
-      yield return (object) additiveLoadOperation;
+      yield return additiveLoadOperation;
       DebugLoadingView.SetText("reached activated");
       // Splash objects are destroyed only after the new scene has activated.
       this.HandleSplashScreenRemovals();
       DebugLoadingView.SetText("removed old splash");
       // Zero or a negative count skips the wait.
       for (int frames = 0; frames < this.cooldownFrames; ++frames)
-        yield return (object) null;
+        yield return null;
       DebugLoadingView.SetText("finish cooldownFrames");
     }
   }
