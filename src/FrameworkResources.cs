@@ -20,18 +20,18 @@ namespace TabTale
       string s2 = Application.platform.ToString() + str1 + s1;
       string s3 = Application.platform.ToString() + str1 + FrameworkResources.s_frameworkResourcePath;
       TResource resource = Resources.Load<TResource>(s2 + str1 + name);
-      if ((Object) resource == (Object) null)
+      if (resource == null)
       {
         resource = Resources.Load<TResource>(s1 + str1 + name);
-        if ((Object) resource == (Object) null)
+        if (resource == null)
         {
           resource = Resources.Load<TResource>(s3 + str1 + name);
-          if ((Object) resource == (Object) null)
+          if (resource == null)
             resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + str1 + name);
         }
       }
-      if ((Object) resource == (Object) null)
-        Logger.LogWarning(LoggerModules.GameApplication, string.Format("resource {0} not found in framework paths!", (object) name));
+      if (resource == null)
+        Logger.LogWarning(LoggerModules.GameApplication, string.Format("resource {0} not found in framework paths!", name));
       return resource;
     }
 
@@ -46,22 +46,22 @@ namespace TabTale
     /// </summary>
     public static IList<TResource> LoadCascadingFrameworkResource<TResource>(string name) where TResource : Object
     {
-      IList<TResource> resources = (IList<TResource>) new List<TResource>();
+      IList<TResource> resources = new List<TResource>();
       char ch = '/';
       string s1 = "Local" + FrameworkResources.s_frameworkResourcePath;
       string s2 = Application.platform.ToString() + ch + s1;
       string s3 = Application.platform.ToString() + ch + FrameworkResources.s_frameworkResourcePath;
       TResource resource = Resources.Load<TResource>(s2 + ch + name);
-      if ((Object) resource != (Object) null)
+      if (resource != null)
         resources.Add(resource);
       resource = Resources.Load<TResource>(s1 + ch + name);
-      if ((Object) resource != (Object) null)
+      if (resource != null)
         resources.Add(resource);
       resource = Resources.Load<TResource>(s3 + ch + name);
-      if ((Object) resource != (Object) null)
+      if (resource != null)
         resources.Add(resource);
       resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + ch + name);
-      if ((Object) resource != (Object) null)
+      if (resource != null)
         resources.Add(resource);
       return resources;
     }
