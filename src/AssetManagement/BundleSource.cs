@@ -145,7 +145,7 @@ namespace TabTale.AssetManagement
             var typeDataElement = sourceConfiguration["type"] as DataPrimitve;
             if (typeDataElement != null && !typeDataElement.IsNull)
             {
-                type = (string)(DataElement)typeDataElement;
+                type = (string)typeDataElement;
             }
 
             var sourceClass = s_sourceTypeMapping[type];

@@ -53,8 +53,8 @@ namespace TabTale.CityGirl
 			clone.index = index;
 			clone.autoExpand = autoExpand;
 			// lines must not be null here, although ToLogString tolerates a null list.
-			clone.lines = (List<ConversationItemData>)lines.Select((line) => line.Clone()).ToList();
-			clone.restrictions = restrictions != null ? (List<RestrictionData>)restrictions.Select((res) => res.Clone()).ToList() : null;
+			clone.lines = lines.Select((line) => line.Clone()).ToList();
+			clone.restrictions = restrictions != null ? restrictions.Select((res) => res.Clone()).ToList() : null;
 
 			return clone;
         }

@@ -66,15 +66,15 @@ namespace TabTale.CityGirl
 			}
 
 			// Convert.ToInt32 rounds half to even, so 2.5 minutes left is reported as 2.
-			eventBuilder.AddParam("jobScore", (int)jobScore)
+			eventBuilder.AddParam("jobScore", jobScore)
 				.AddParam("jobTimerMinutes", Convert.ToInt32(serverTimeService.TimeLeft(jobData.timeout).TotalMinutes))
-				.AddParam("extension", (bool)jobData.extended);
+				.AddParam("extension", jobData.extended);
 
 			// Extension cost and gain are sent only for extended jobs.
 			if (jobData.extended)
 			{
-				eventBuilder.AddParam("extensionSpent", (int)jobData.GetConfig().extentionPrice)
-					.AddParam("extensionReceived", (int)jobData.GetConfig().extention);
+				eventBuilder.AddParam("extensionSpent", jobData.GetConfig().extentionPrice)
+					.AddParam("extensionReceived", jobData.GetConfig().extention);
 			}
 
 			RecordEvent(eventBuilder);

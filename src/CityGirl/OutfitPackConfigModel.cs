@@ -50,7 +50,7 @@ namespace TabTale.CityGirl
         {
             // This works on the stored config itself rather than a clone, so the item lists and
             // costs below are written into it.
-            OutfitPackConfigData pack = this._configs.FirstOrDefault((Func<OutfitPackConfigData, bool>) (item => item.id == "CreatePartyTutorial_FreeOutfit"));
+            OutfitPackConfigData pack = this._configs.FirstOrDefault(item => item.id == "CreatePartyTutorial_FreeOutfit");
             pack.SelectItems();
             pack.itemsInfo = (from id in pack.itemsIds
                 select this.itemConfigModel.GetConfig(id, false)).ToList();

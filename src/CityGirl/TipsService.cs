@@ -30,7 +30,7 @@ namespace TabTale.CityGirl
 			while(tipExists) {
 				string tipKey = string.Format("Tip{0}", _nextTip); 
 
-				string tipVal = (string)textConfigModel.GetText(tipKey, string.Empty);
+				string tipVal = textConfigModel.GetText(tipKey, string.Empty);
 
 				if(tipVal == null || tipVal == string.Empty)
 				{
