@@ -29,13 +29,9 @@ public class PartyInviteGuestsListView : GenericViewList<PartyInvitationItemView
     
     public void ChangeAvailability(bool enabled)
     {
-        PartyInvitationItemView item;
         foreach (var itemView in _itemList)
         {
-            // Each item is cast to the row type; every stored row is expected to be a
-            // PartyInvitationItemView.
-            item = itemView as PartyInvitationItemView;
-            item.ChangeAvailability(enabled);
+            itemView.ChangeAvailability(enabled);
         }
     }
 }
