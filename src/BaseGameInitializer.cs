@@ -306,40 +306,40 @@ namespace TabTale
     private void HandleLastVersion()
     {
       DataElement lastVersion;
-      bool flag = PlayerPrefs.GetValue(PlayerPrefsKeys.LastSessionVersion, out lastVersion);
-      if (!flag)
+      bool hasLastVersion = PlayerPrefs.GetValue(PlayerPrefsKeys.LastSessionVersion, out lastVersion);
+      if (!hasLastVersion)
       {
         this.sessionType = SessionType.FirstOnDevice;
       }
       else
       {
-        DataPrimitve dataPrimitve1 = lastVersion["buildId"] as DataPrimitve;
-        if (dataPrimitve1 == null)
+        DataPrimitve lastBuildIdElement = lastVersion["buildId"] as DataPrimitve;
+        if (lastBuildIdElement == null)
         {
           this.sessionType = SessionType.FirstOnDevice;
         }
         else
         {
-          string s = (string) dataPrimitve1;
-          DataElement dataElement = GameApplication.ReadFrameworkConfiguration(Configurations.BuildStamp);
-          if (dataElement.IsNull)
+          string lastBuildId = (string) lastBuildIdElement;
+          DataElement buildStamp = GameApplication.ReadFrameworkConfiguration(Configurations.BuildStamp);
+          if (buildStamp.IsNull)
           {
             Logger.LogWarning(LoggerModules.InitSequence, string.Format("unable to find configuration {0}, which serves as the build stamp - if this is an official build, it's a problem, if it's an editor run, it's not a problem", Configurations.BuildStamp));
             this.sessionType = SessionType.FirstOnDevice;
           }
           else
           {
-            this.LogBuildStamp(dataElement);
-            DataPrimitve dataPrimitve2 = dataElement["buildId"] as DataPrimitve;
-            if (dataPrimitve2 == null)
+            this.LogBuildStamp(buildStamp);
+            DataPrimitve buildIdElement = buildStamp["buildId"] as DataPrimitve;
+            if (buildIdElement == null)
             {
               Logger.LogError(LoggerModules.InitSequence, "value buildId not present in configuration!");
               this.sessionType = SessionType.FirstOnDevice;
             }
             else
             {
-              string str = (string) dataPrimitve2;
-              if (str == s)
+              string buildId = (string) buildIdElement;
+              if (buildId == lastBuildId)
                 this.sessionType = SessionType.Normal;
               else
                 this.sessionType = SessionType.Update;

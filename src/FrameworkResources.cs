@@ -15,19 +15,19 @@ namespace TabTale
     /// </summary>
     public static TResource LoadFrameworkResource<TResource>(string name) where TResource : Object
     {
-      string str1 = "/";
-      string s1 = "Local" + FrameworkResources.s_frameworkResourcePath;
-      string s2 = Application.platform.ToString() + str1 + s1;
-      string s3 = Application.platform.ToString() + str1 + FrameworkResources.s_frameworkResourcePath;
-      TResource resource = Resources.Load<TResource>(s2 + str1 + name);
+      string separator = "/";
+      string localFrameworkPath = "Local" + FrameworkResources.s_frameworkResourcePath;
+      string platformLocalFrameworkPath = Application.platform.ToString() + separator + localFrameworkPath;
+      string platformFrameworkPath = Application.platform.ToString() + separator + FrameworkResources.s_frameworkResourcePath;
+      TResource resource = Resources.Load<TResource>(platformLocalFrameworkPath + separator + name);
       if (resource == null)
       {
-        resource = Resources.Load<TResource>(s1 + str1 + name);
+        resource = Resources.Load<TResource>(localFrameworkPath + separator + name);
         if (resource == null)
         {
-          resource = Resources.Load<TResource>(s3 + str1 + name);
+          resource = Resources.Load<TResource>(platformFrameworkPath + separator + name);
           if (resource == null)
-            resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + str1 + name);
+            resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + separator + name);
         }
       }
       if (resource == null)
@@ -47,20 +47,20 @@ namespace TabTale
     public static IList<TResource> LoadCascadingFrameworkResource<TResource>(string name) where TResource : Object
     {
       IList<TResource> resources = new List<TResource>();
-      char ch = '/';
-      string s1 = "Local" + FrameworkResources.s_frameworkResourcePath;
-      string s2 = Application.platform.ToString() + ch + s1;
-      string s3 = Application.platform.ToString() + ch + FrameworkResources.s_frameworkResourcePath;
-      TResource resource = Resources.Load<TResource>(s2 + ch + name);
+      char separator = '/';
+      string localFrameworkPath = "Local" + FrameworkResources.s_frameworkResourcePath;
+      string platformLocalFrameworkPath = Application.platform.ToString() + separator + localFrameworkPath;
+      string platformFrameworkPath = Application.platform.ToString() + separator + FrameworkResources.s_frameworkResourcePath;
+      TResource resource = Resources.Load<TResource>(platformLocalFrameworkPath + separator + name);
       if (resource != null)
         resources.Add(resource);
-      resource = Resources.Load<TResource>(s1 + ch + name);
+      resource = Resources.Load<TResource>(localFrameworkPath + separator + name);
       if (resource != null)
         resources.Add(resource);
-      resource = Resources.Load<TResource>(s3 + ch + name);
+      resource = Resources.Load<TResource>(platformFrameworkPath + separator + name);
       if (resource != null)
         resources.Add(resource);
-      resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + ch + name);
+      resource = Resources.Load<TResource>(FrameworkResources.s_frameworkResourcePath + separator + name);
       if (resource != null)
         resources.Add(resource);
       return resources;
