@@ -91,8 +91,7 @@ public class SpotLightController : MonoBehaviour
 
   public void SetRadius(float radius)
   {
-    var vector = new Vector2(radius, radius);
-    _radius = vector;
+    _radius = new Vector2(radius, radius);
     _material.SetVector("_Radius", new Vector4(radius, radius, 0, 0));
 
     _spotLightImage.enabled = false;
