@@ -209,15 +209,15 @@ namespace TabTale.AssetManagement
         /// <summary>
         /// Any memoized level of LocalArchived or better counts as downloaded. This relies on the
         /// Availability values being ordered None &lt; Remote... &lt; LocalArchived &lt; Local &lt;
-        /// Memory.
+        /// Memory. A lower memoized level is checked on disk again, as a download may have come since.
         /// </summary>
         private bool IsBundleDownloaded(string key, int version, int size)
         {
-            if (_bundleAvailability.TryGetValue(key, out var availability))
+            if (_bundleAvailability.TryGetValue(key, out var availability) && availability >= Availability.LocalArchived)
             {
-                // Once a value is memoized, the file is not checked again, so its size is verified
-                // only on the first query.
-                return availability >= Availability.LocalArchived;
+                // Once a downloaded level is memoized, the file is not checked again, so its size
+                // is verified only on the first query that finds it.
+                return true;
             }
 
             var result = VerifyBundleFile(key, version, size);
@@ -487,6 +487,8 @@ namespace TabTale.AssetManagement
             {
                 Logger.LogError(LoggerModules.BundleManager, $"unable to retrieve bundle from {localUrl} after {DateTime.Now - startTime} seconds and {GameApplication.Instance.FrameCount - startFrame} frames: {wwwError ?? string.Empty}");
             }
+
+            handler(null);
         }
 
         /// <summary>
