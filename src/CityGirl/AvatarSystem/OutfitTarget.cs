@@ -63,11 +63,11 @@ namespace TabTale.CityGirl.AvatarSystem
             earings._attachmentPoints = new[] { AttachmentPoint.Ears };
             Earings = Add(earings);
 			
-			OutfitTarget purse = new OutfitTarget("Purse");
-            purse._attachmentPoints = new[] { AttachmentPoint.Ears };
-            Hat = Add(purse);
+			OutfitTarget hat = new OutfitTarget("Hat");
+            hat._attachmentPoints = new[] { AttachmentPoint.Head };
+            Hat = Add(hat);
 			
-			purse = new OutfitTarget("Purse");
+			OutfitTarget purse = new OutfitTarget("Purse");
             purse._attachmentPoints = new[] { AttachmentPoint.Purse };
             Purse = Add(purse);
 			
