@@ -692,11 +692,8 @@ namespace TabTale.CityGirl
 
 			// Commands
 			commandBinder.Bind<CreateRewardRequestSignal> ().To<CreateRewardCommand>();
-			// The command binding is made before the singleton binding on the next line. The
-			// command binder needs the signal instance to exist at dispatch time, not at bind
-			// time, so this order works.
-			commandBinder.Bind<ConversatinoCostUpdateSignal>().To<ConversatinoCostUpdateCommand>();
 			injectionBinder.Bind<ConversatinoCostUpdateSignal>().ToSingleton();
+			commandBinder.Bind<ConversatinoCostUpdateSignal>().To<ConversatinoCostUpdateCommand>();
 			injectionBinder.Bind<ConversationRewardSignal>().ToSingleton();
 
 			// For Selfie Monetization
