@@ -79,9 +79,6 @@ namespace TabTale.CityGirl
 			return playerLevel >= minLevel;
 		}
 
-		/// <summary>
-		/// careerId is not copied, so a clone keeps its default empty string.
-		/// </summary>
 		public IConfigData Clone()
 		{
 			MissionConfigData missionConfigData = new MissionConfigData();
@@ -112,6 +109,7 @@ namespace TabTale.CityGirl
 			missionConfigData.rewardDelayNotificationTextId = rewardDelayNotificationTextId;
 			missionConfigData.rewardDelayTaskDescription = rewardDelayTaskDescription;
 			missionConfigData.mutualyExclusiveGroup = mutualyExclusiveGroup;
+			missionConfigData.careerId = careerId;
 			return missionConfigData;
 		}
 	}
