@@ -315,8 +315,7 @@ namespace TabTale.CityGirl
 			}
 			else if (stepType == PartyStepType.DressCode)
 			{
-				// Dress code reads the stored catering id here.
-				string dresscodeId = partyCreateService.PartyData.catering;
+				string dresscodeId = partyCreateService.PartyData.dressCode;
 				if (!string.IsNullOrEmpty(dresscodeId))
 				{
 					ListView.SelectItemById(dresscodeId, true);
