@@ -65,9 +65,10 @@ namespace TabTale.CityGirl
 
             _personalMessagesPool = selectionPool.GetConfig("VisitPersonalMessages", true);
 
-            // Each Show should be matched by a Hide, or the handler is added twice. Items are
-            // added on every Show, and none are cleared here.
+            // Each Show should be matched by a Hide, or the handler is added twice. The items of
+            // an earlier Show are cleared before they are added again.
             answersList.SelectEvent += OnMessageSelected;
+            answersList.Reset();
 
             // Each item's data serves as both its display text and its result string.
             var answerBaseDataList = _personalMessagesPool.items.Select((item) => new AnswerTextData(item.data, item.data, "JumpToLine", "")).ToList();
