@@ -64,14 +64,13 @@ namespace TabTale {
 		
 		/// <summary>
 		/// Runs the wait synchronously; the WaitForSeconds yield is just skipped over, so no real
-		/// time passes. Done is raised twice, once inside Wait and once here.
+		/// time passes. Done is raised once, inside Wait.
 		/// </summary>
 		public TaskEnding Handle() {
 			_state = TaskState.Started;
 			IEnumerator iter = Wait();
 			while(iter.MoveNext()) { }
 			_state = TaskState.Done;
-			Done(TaskEnding.Done);
 			return TaskEnding.Done;
 		}
 
