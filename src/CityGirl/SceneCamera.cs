@@ -28,9 +28,9 @@ namespace TabTale.CityGirl
 			var height = orthographicSize;
 			var width = cam.aspect * orthographicSize;
 			var dim = new Vector2(width, height);
-			// Distance uses tan of the full field of view, taking the larger of half width and
-			// half height.
-			var dist = Mathf.Max(dim.x / 2 * Mathf.Tan(cam.fieldOfView*Mathf.PI/180), dim.y / 2 * Mathf.Tan(cam.fieldOfView*Mathf.PI/180));	
+			// Distance divides by tan of half the field of view (vertical; times the aspect for
+			// the width), taking the larger of the half width's and the half height's.
+			var dist = Mathf.Max(dim.x / 2 / (cam.aspect * Mathf.Tan(cam.fieldOfView*Mathf.PI/360)), dim.y / 2 / Mathf.Tan(cam.fieldOfView*Mathf.PI/360));	
 			transform.position = p - dir * dist;
 		}
 	}
