@@ -8,13 +8,14 @@ namespace TabTale.CityGirl
 	{
 		public CountDownView countDownView;
 		
-		void Awake()
+		protected override void Awake()
 		{
 			// The counter holds seconds and shows them in the countdown view's format.
 			FormattingFunc = (int i) => {
 				var timeSpan = TimeSpan.FromSeconds (i);
 				return countDownView.GetFormattedTime(timeSpan);
 			};
+			base.Awake();
 		} 
 	}
 }

@@ -39,7 +39,7 @@ namespace TabTale.CityGirl
 		
 		private SfxAudioSource _audioSource;
 		
-		void Awake()
+		protected virtual void Awake()
 		{
 			if (valueTxt == null)
 				valueTxt = GetComponent<Text>();
