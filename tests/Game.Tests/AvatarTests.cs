@@ -69,6 +69,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OutfitTargets_HatSitsOnTheHeadApartFromEaringsAndPurse()
+        {
+            Assert.Equal("Hat", OutfitTarget.Hat.Name);
+            Assert.Equal(new[] { AttachmentPoint.Head }, OutfitTarget.Hat.AttachmentPoints);
+            Assert.Equal(new[] { OutfitTarget.Hat }, OutfitTarget.Hat.GetOverlappingTargets());
+            Assert.Contains(OutfitTarget.Purse, OutfitTarget.Targets);
+        }
+
+        [Fact]
+        public void SceneCamera_Perspective_StandsBackSoTheViewFramesTheGivenSize()
+        {
+            var camera = new GameObject("camera").AddComponent<Camera>();
+            camera.fieldOfView = 40f;
+            var sceneCamera = camera.gameObject.AddComponent<SceneCamera>();
+            sceneCamera.orthographicSize = 10f;
+            sceneCamera.gameStateModel = new GameStateModel();
+            sceneCamera.gameStateModel.StartGame();
+
+            EngineLoop.Frame(0f);
+
+            float distance = -camera.transform.position.z;
+            Assert.Equal(5f, camera.ViewportToWorldPoint(new Vector3(0.5f, 1f, distance)).y, 3);
+        }
+
+        [Fact]
         public void BindingKeys_SameDollAndResource_AreOneCacheKey()
         {
             var doll = new GameObject("doll").AddComponent<AvatarDoll>();

@@ -66,5 +66,19 @@ namespace Game.Tests
             Assert.True(star.onGo.activeSelf);
             Assert.False(star.offGo.activeSelf);
         }
+
+        [Fact]
+        public void AnimatedTimerFindsItsTextAndShowsItsStartInTheCountdownsFormat()
+        {
+            var go = new GameObject("timer", typeof(Text), typeof(CountDownView));
+            go.SetActive(false);
+            var timer = go.AddComponent<UIAnimatedTimer>();
+            timer.countDownView = go.GetComponent<CountDownView>();
+            go.SetActive(true);
+
+            Assert.Equal("00:00:00", go.GetComponent<Text>().text);
+            timer.Value = 65;
+            Assert.Equal("00:01:05", go.GetComponent<Text>().text);
+        }
     }
 }

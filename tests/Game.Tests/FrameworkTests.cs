@@ -154,6 +154,18 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AWaitTaskHandledInPlaceTellsItsSubscribersOnce()
+        {
+            var task = new WaitTask(null, 0.5f, 2);
+            int done = 0;
+            task.Done += ending => done++;
+
+            Assert.Equal(TaskEnding.Done, task.Handle());
+            Assert.Equal(TaskState.Done, task.State);
+            Assert.Equal(1, done);
+        }
+
         class CapturingProvider : ILoggerProvider
         {
             public readonly List<string> lines = new List<string>();

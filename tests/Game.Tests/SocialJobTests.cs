@@ -131,6 +131,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnotherPartyStepStartingPutsTheDressCodeListBackOnTheChosenDressCode()
+        {
+            using (var run = new GameRun())
+            {
+                JobScenes.Part<PartyStepChecklistView>(null, "Checklist", true, typeof(CanvasGroup));
+                JobScenes.Part<PartyPreviewView>(null, "Preview", true);
+                var dressCode = JobScenes.Part<PartyStepButtonView>(null, "DressCode", true, typeof(CanvasGroup));
+                dressCode.stepType = PartyStepType.DressCode;
+                dressCode.ListView.prefabData.itemPrefab = JobScenes.Part<PartyOptionListItemView>(null, "Option", true).gameObject;
+                Assert.True(GameRun.RunUntil(() => dressCode.ListView.ItemList.Count == 3, 20));
+
+                // Catering and then Glam are chosen; she taps Sporty, then the theme step starts.
+                run.Get<StartPartySetupSignal>().Dispatch(false);
+                run.Get<PartySetupStepEndedSignal>().Dispatch(PartyStepType.Catering, "Pizza", new CostData("Cash", 30));
+                run.Get<PartySetupStepEndedSignal>().Dispatch(PartyStepType.DressCode, "Glam", new CostData());
+                dressCode.ListView.GetItemById("Sporty").toggle.isOn = true;
+                run.Get<PartySetupStepStartedSignal>().Dispatch(PartyStepType.Theme);
+
+                Assert.Equal("Glam", dressCode.ListView.SelectedItem.GetId());
+            }
+        }
+
+        [Fact]
         public void AtHerPartySheWearsThePartyOutfitEarnsAScoreCollectsTheRewardsOnceAndLeavesInHerOwn()
         {
             using (var run = new GameRun())
